@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public static class CharacterPositionsExtensions
+{
+    public static CharacterPositions ToCharacterPositions(this CharacterPortraitPositions value)
+    {
+        if (value == CharacterPortraitPositions.Bottom)
+        {
+            return CharacterPositions.PortraitBottom;
+        }
+        else
+        {
+            return CharacterPositions.PortraitTop;
+        }
+    }
+
+    public static CharacterPositions ToCharacterPositions(this CharacterLandscapePositions value)
+    {
+        if (value == CharacterLandscapePositions.Left)
+        {
+            return CharacterPositions.LandscapeLeft;
+        }
+        else
+        {
+            return CharacterPositions.LandscapeRight;
+        }
+    }
+}

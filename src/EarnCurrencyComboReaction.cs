@@ -1,0 +1,10 @@
+using System.Collections;
+using UnityEngine;
+
+public class EarnCurrencyComboReaction : ComboReaction 
+{
+	protected override IEnumerator ProcessCombo(ComboHarvestable comboType, Transform effectsPosition)
+	{
+		yield return new WaitForSeconds(0.5f);
+	}
+}

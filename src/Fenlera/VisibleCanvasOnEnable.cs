@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Fenlera
+{
+	public class VisibleCanvasOnEnable : MonoBehaviour
+	{
+		private CanvasGroup _canvasGroup;
+
+		private void Awake ()
+		{
+			_canvasGroup = GetComponent<CanvasGroup> ();
+		}
+
+		private void OnEnable ()
+		{
+			_canvasGroup.alpha = 1;
+			_canvasGroup.interactable = false;
+			_canvasGroup.blocksRaycasts = false;
+		}
+	}
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace GameUI.LevelListPopup
+{
+    public class RoomItemUI : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Harvestable : ScriptableObject 
+{
+    public abstract string GetTextureName();
+}

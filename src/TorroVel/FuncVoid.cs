@@ -1,0 +1,7 @@
+/*
+ * Parameterless callback delegate with no return value, for the connector namespace.
+ */
+namespace TorroVel
+{
+  public delegate void FuncVoid();
+}

@@ -1,0 +1,52 @@
+/*
+ * Exposes a game object's enable, disable and destroy callbacks as C# events. The component
+ * attaches itself on first request through Get, so any script can subscribe to another object's
+ * lifecycle.
+ */
+using UnityEngine;
+
+namespace Utilities
+{
+	public class ComponentEvents : MonoBehaviour
+	{
+		public event System.Action Enabled;
+		public event System.Action Disabled;
+		public event System.Action Destroyed;
+
+		public static ComponentEvents Get(GameObject go)
+		{
+			ComponentEvents events = go.GetComponent<ComponentEvents>() ?? go.AddComponent<ComponentEvents>();
+			return events;
+		}
+
+		void OnEnable()
+		{
+			if(Enabled != null)
+			{
+				Enabled();
+			}
+		}
+
+		void OnDisable()
+		{
+			if(Disabled != null)
+			{
+				Disabled();
+			}
+		}
+
+		void OnDestroy()
+		{
+			if(Destroyed != null)
+			{
+				Destroyed();
+			}
+
+			// Dropping all subscribers after the final event releases the delegates held by this
+			// component.
+			Enabled = null;
+			Disabled = null;
+			Destroyed = null;
+		}
+	}
+}
