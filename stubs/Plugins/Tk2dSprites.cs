@@ -21,7 +21,6 @@ public partial class tk2dBaseSprite : MonoBehaviour
 
 	public Color color { get { return m_color; } set { m_color = value; } }
 	public Vector3 scale { get { return m_scale; } set { m_scale = value; } }
-	public string spriteName { get { return m_spriteName; } }
 
 	public tk2dSpriteDefinition CurrentSprite
 	{
@@ -108,19 +107,6 @@ public partial class tk2dTextMesh : MonoBehaviour
 	public Color color { get { return m_color; } set { m_color = value; } }
 	public Color color2 { get { return m_color2; } set { m_color2 = value; } }
 	public bool inlineStyling { get { return m_inlineStyling; } set { m_inlineStyling = value; } }
-
-	// The text as shown: with inline styling on, the colour codes (^cRGBA, ^CRRGGBBAA, ^g.., ^G..) are not drawn.
-	public string ShownText
-	{
-		get
-		{
-			if (!m_inlineStyling || m_text == null)
-			{
-				return m_text;
-			}
-			return System.Text.RegularExpressions.Regex.Replace(m_text, @"\^(c[0-9A-Fa-f]{4}|C[0-9A-Fa-f]{8}|g[0-9A-Fa-f]{8}|G[0-9A-Fa-f]{16})", "");
-		}
-	}
 
 	public void Commit() { }
 }

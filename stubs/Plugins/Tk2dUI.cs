@@ -1,6 +1,7 @@
 // Stand-in for 2D Toolkit (tk2d) UI input: tk2dUIItem, tk2dUITouch, tk2dUIManager; plus the stand-in's entry
 // point UnityEngine.StandIn.Tk2dInput that presses, moves and releases the one simulated touch.
 using System;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -210,8 +211,13 @@ namespace UnityEngine.StandIn
 
 		static string ReadText(Component c)
 		{
+			// With inline styling on, the colour codes (^cRGBA, ^CRRGGBBAA, ^g.., ^G..) are not shown.
 			tk2dTextMesh mesh = c as tk2dTextMesh;
-			return mesh != null ? mesh.ShownText : null;
+			if (mesh == null || !mesh.inlineStyling || mesh.text == null)
+			{
+				return mesh != null ? mesh.text : null;
+			}
+			return Regex.Replace(mesh.text, @"\^(c[0-9A-Fa-f]{4}|C[0-9A-Fa-f]{8}|g[0-9A-Fa-f]{8}|G[0-9A-Fa-f]{16})", "");
 		}
 	}
 }
