@@ -29,28 +29,24 @@ namespace UnityEngine
 		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 
-		// Walks up from t through enabled CanvasGroups (stopping after one with ignoreParentGroups, or at a
-		// Canvas with overrideSorting when raycasting) and returns the first group failing the test, else null.
-		internal static CanvasGroup Denying(Transform t, bool raycast)
+		// The enabled CanvasGroups governing t, nearest first: up its parents, stopping after one with
+		// ignoreParentGroups (and, for raycasts, at a Canvas with overrideSorting), as uGUI does.
+		internal static List<CanvasGroup> Governing(Transform t, bool raycast)
 		{
-			for (; t != null; t = t.parent)
+			List<CanvasGroup> groups = new List<CanvasGroup>();
+			for (bool last = false; t != null && !last; t = t.parent)
 			{
-				bool last = false;
 				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-				{
-					if (!g.enabled)
-						continue;
-					if (raycast ? !g.blocksRaycasts : !g.interactable)
-						return g;
-					last |= g.ignoreParentGroups;
-				}
+					if (g.enabled)
+					{
+						groups.Add(g);
+						last |= g.ignoreParentGroups;
+					}
 				if (raycast)
 					foreach (Canvas c in t.GetComponents<Canvas>())
 						last |= c.overrideSorting;
-				if (last)
-					return null;
 			}
-			return null;
+			return groups;
 		}
 	}
 }
@@ -148,7 +144,7 @@ namespace UnityEngine.UI
 
 		public virtual bool IsInteractable()
 		{
-			return m_Interactable && CanvasGroup.Denying(transform, false) == null;
+			return m_Interactable && CanvasGroup.Governing(transform, false).TrueForAll(g => g.interactable);
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData) { }

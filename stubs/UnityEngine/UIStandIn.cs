@@ -74,7 +74,7 @@ namespace UnityEngine.StandIn
 		// any Canvas) no active PhysicsRaycaster whose eventMask holds its layer.
 		private static string Blocker(GameObject go)
 		{
-			CanvasGroup group = CanvasGroup.Denying(go.transform, true);
+			CanvasGroup group = CanvasGroup.Governing(go.transform, true).Find(g => !g.blocksRaycasts);
 			if (group != null)
 				return "input blocked by the CanvasGroup on " + ScreenDump.PathOf(group.transform);
 			for (Transform t = go.transform; t != null; t = t.parent)
@@ -112,13 +112,13 @@ namespace UnityEngine.StandIn
 		public static List<Func<Component, string>> TextReaders = new List<Func<Component, string>>();
 
 		// "path: text" for each active enabled non-empty Text, "path [button]" for each active interactable
-		// Button or Toggle, plus what TextReaders find; sorted by path.
+		// Button or Toggle, plus what TextReaders find; sorted by path. What a CanvasGroup fades out (alpha 0) is left out.
 		public static List<string> Lines()
 		{
 			List<KeyValuePair<string, string>> lines = new List<KeyValuePair<string, string>>();
 			foreach (Transform t in Object.FindObjectsOfType<Transform>())
 			{
-				if (!t.gameObject.activeInHierarchy)
+				if (!t.gameObject.activeInHierarchy || CanvasGroup.Governing(t, false).Exists(g => g.alpha <= 0f))
 					continue;
 				string path = PathOf(t);
 				foreach (Component c in t.GetComponents<Component>())
