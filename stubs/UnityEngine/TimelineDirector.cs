@@ -13,8 +13,11 @@ namespace UnityEngine.Playables
 		[SerializeField] DirectorWrapMode m_WrapMode = DirectorWrapMode.None;
 		[SerializeField] DirectorUpdateMode m_UpdateMode = DirectorUpdateMode.GameTime;
 		[SerializeField] double m_InitialTime;
-		readonly Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
-		readonly Dictionary<PropertyName, Object> m_References = new Dictionary<PropertyName, Object>();
+		// Bindings and exposed references as serialized lists, so that a cloned director points into the clone.
+		[SerializeField] List<Object> m_BindingKeys = new List<Object>();
+		[SerializeField] List<Object> m_BindingValues = new List<Object>();
+		[SerializeField] List<PropertyName> m_ExposedNames = new List<PropertyName>();
+		[SerializeField] List<Object> m_ExposedValues = new List<Object>();
 		PlayableGraph m_Graph;
 		Playable m_Root;
 		double m_Time;
@@ -87,13 +90,30 @@ namespace UnityEngine.Playables
 			Process(0f);
 		}
 
-		public void SetGenericBinding(Object key, Object value) { m_Bindings[key] = value; }
-		public Object GetGenericBinding(Object key) { return key != null && m_Bindings.TryGetValue(key, out Object value) ? value : null; }
-		public void ClearGenericBinding(Object key) { m_Bindings.Remove(key); }
+		public void SetGenericBinding(Object key, Object value) { Set(m_BindingKeys, m_BindingValues, key, value); }
+		public Object GetGenericBinding(Object key) { int i = m_BindingKeys.IndexOf(key); return i >= 0 ? m_BindingValues[i] : null; }
+		public void ClearGenericBinding(Object key) { Set(m_BindingKeys, m_BindingValues, key, null, true); }
 
-		public void SetReferenceValue(PropertyName id, Object value) { m_References[id] = value; }
-		public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = m_References.TryGetValue(id, out Object value); return value; }
-		public void ClearReferenceValue(PropertyName id) { m_References.Remove(id); }
+		public void SetReferenceValue(PropertyName id, Object value) { Set(m_ExposedNames, m_ExposedValues, id, value); }
+		public Object GetReferenceValue(PropertyName id, out bool idValid) { int i = m_ExposedNames.IndexOf(id); idValid = i >= 0; return idValid ? m_ExposedValues[i] : null; }
+		public void ClearReferenceValue(PropertyName id) { Set(m_ExposedNames, m_ExposedValues, id, null, true); }
+
+		static void Set<K>(List<K> keys, List<Object> values, K key, Object value, bool remove = false)
+		{
+			int i = keys.IndexOf(key);
+			if (i >= 0 && remove)
+			{
+				keys.RemoveAt(i);
+				values.RemoveAt(i);
+			}
+			else if (i >= 0)
+				values[i] = value;
+			else if (!remove)
+			{
+				keys.Add(key);
+				values.Add(value);
+			}
+		}
 
 		void OnEnable()
 		{

@@ -70,8 +70,6 @@ namespace UnityEngine.Playables
 
 		public PlayableHandle GetHandle() { return new PlayableHandle { node = node }; }
 
-		public Type GetPlayableType() { return node?.behaviour != null ? typeof(ScriptPlayable<>).MakeGenericType(node.behaviour.GetType()) : typeof(Playable); }
-
 		public bool Equals(Playable other) { return node == other.node; }
 	}
 
