@@ -17,6 +17,10 @@ public class BradenexGameObject : MonoBehaviour {
 	public Server server;
 	public string applicationKey;
 
+	// Base address of the server to use instead of the inspector's one, e.g. a server on this
+	// machine; when not set, Awake takes it from the environment variable GAME_SERVER_URL.
+	public static string ServerUrl;
+
 	private static byte[] sharedKey = Encryption.StringToByteArray("0000000000000000000000000000000000000000000000000000000000000000");
 
 	public TorroVel.QueueExecutor QueueExecutor { get; private set; }
@@ -111,6 +115,10 @@ public class BradenexGameObject : MonoBehaviour {
 				default:
 					baseServerUrl = "https://game-server.example/api/";
 					break;
+			}
+			string localServerUrl = string.IsNullOrEmpty(ServerUrl) ? Environment.GetEnvironmentVariable("GAME_SERVER_URL") : ServerUrl;
+			if (!string.IsNullOrEmpty(localServerUrl)) {
+				baseServerUrl = localServerUrl;
 			}
 
 			// Create persistance location

@@ -9,6 +9,8 @@ namespace TorroVel
   {
     T Get<T>(string name, T def);
 
+    T Get<T>(string key);
+
     bool Put(string name, object pootis);
 
     bool Remove(string name);
