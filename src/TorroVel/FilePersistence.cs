@@ -53,6 +53,7 @@ namespace TorroVel {
 		public bool Put(string name, object pootis) {
 			m_values[name] = pootis;
 			try {
+				Directory.CreateDirectory(m_directory);
 				File.WriteAllBytes(PathOf(name), Encryption.Encrypt(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(pootis, Velrono.JsonSettings)), m_key));
 				return true;
 			} catch(Exception e) {

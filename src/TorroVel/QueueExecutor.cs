@@ -109,12 +109,13 @@ namespace TorroVel {
 					m_currentResponse = null;
 					Complete(done, response);
 				}
-				m_current = m_queue.Find(queued => !queued.api.requiresLogin || Session != null);
-				if(m_current == null) {
+				QueuedRequest next = m_queue.Find(queued => !queued.api.requiresLogin || Session != null);
+				if(next == null) {
 					return;
 				}
-				m_queue.Remove(m_current);
-				m_currentResponse = m_httpExecutor.Request(m_baseUrl + m_current.api.uri, Encoding.UTF8.GetBytes(m_current.body), Headers());
+				m_queue.Remove(next);
+				m_currentResponse = m_httpExecutor.Request(m_baseUrl + next.api.uri, Encoding.UTF8.GetBytes(next.body), Headers());
+				m_current = next;
 			}
 		}
 

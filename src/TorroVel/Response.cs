@@ -43,6 +43,10 @@ namespace TorroVel {
 			Status = status;
 			ServerMessage = serverMessage;
 		}
+
+		public override string ToString() {
+			return "server error " + Status + ": " + ServerMessage;
+		}
 	}
 
 	/// <summary>
