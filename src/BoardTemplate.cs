@@ -226,7 +226,8 @@ public class BoardTemplate : ScriptableObject
         Default = 0,
         JumpOverGaps = 1,
         UseDiagonals = 2,
-        SpecifiedOrAboveOnly = 3
+        SpecifiedOrAboveOnly = 3,
+        Never = 4
     }
 
 }

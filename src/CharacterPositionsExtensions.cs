@@ -4,7 +4,7 @@ public static class CharacterPositionsExtensions
 {
     public static CharacterPositions ToCharacterPositions(this CharacterPortraitPositions value)
     {
-        if (value == CharacterPortraitPositions.Bottom)
+        if (value == CharacterPortraitPositions.PortraitBottom)
         {
             return CharacterPositions.PortraitBottom;
         }
@@ -16,7 +16,7 @@ public static class CharacterPositionsExtensions
 
     public static CharacterPositions ToCharacterPositions(this CharacterLandscapePositions value)
     {
-        if (value == CharacterLandscapePositions.Left)
+        if (value == CharacterLandscapePositions.LandscapeLeft)
         {
             return CharacterPositions.LandscapeLeft;
         }

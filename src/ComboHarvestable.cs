@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DataModel;
 using Utilities.SingletonPattern;
 
 public class ComboHarvestable : Harvestable

@@ -97,7 +97,7 @@ public class EffectHelper : Utilities.SingletonPattern.SingletonBehaviour
     /// <summary>
     /// Takes a pooled or newly instantiated FX and places it on the game or ui layer, triggering its effect between origin and destination
     /// </summary>
-    public GameObject SpawnFX(GameObject fxPrefab, Transform origin, Transform destination, BoardEffects.EffectColor color, float time, GameLayerType gameLayerType, int associatedValue)
+    public GameObject SpawnFX(GameObject fxPrefab, Transform origin, Transform destination, BoardEffects.EffectColor color, float time = 1f, GameLayerType gameLayerType = GameLayerType.GameLayer, int associatedValue = 0)
     {
         GameObject fx;
         if (m_usePooling)

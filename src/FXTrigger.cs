@@ -5,5 +5,5 @@
 using UnityEngine;
 
 public abstract class FXTrigger : MonoBehaviour {
-	public abstract void TriggerEffect(Vector3 origin, Vector3 target, float time, BoardEffects.EffectColor fxColour, int associatedValue);
+	public abstract void TriggerEffect(Vector3 origin, Vector3 target, float time, BoardEffects.EffectColor fxColour, int associatedValue = 0);
 }

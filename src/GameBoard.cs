@@ -1114,7 +1114,7 @@ public class GameBoard : MonoBehaviour
                 should = true;
             }
         }
-        else if (spawnRule.m_ruleType == BoardTemplate.SpawnRule.RuleType.AtMost)
+        else if (spawnRule.m_ruleType == BoardTemplate.SpawnRule.RuleType.MinOnBoard)
         {
             if (Count((PieceType)spawnRule.m_pieceTypeREF, (BehaviourModification)spawnRule.m_behaviourREF, (PieceModification)spawnRule.m_modificationREF) < spawnRule.m_value)
             {
@@ -1222,7 +1222,7 @@ public class GameBoard : MonoBehaviour
                 foreach (BoardTemplate.SpawnRule spawnRule in m_board.m_spawnRules)
                 {
                     // if type and correct rule
-                    if (GetTurnsSinceProcessed(spawnRule) != 0 && spawnRule.m_spawnType == BoardTemplate.SpawnRule.SpawnType.Generator && spawnRule.m_pieceTypeREF != null && ShouldSpawnRule(spawnRule))
+                    if (GetTurnsSinceProcessed(spawnRule) != 0 && spawnRule.m_spawnType == BoardTemplate.SpawnRule.SpawnType.Drop && spawnRule.m_pieceTypeREF != null && ShouldSpawnRule(spawnRule))
                     {
                         // spawn enemy
                         m_pieceCreator.CreatePiece(m_gameBoard[x, y], (PieceType)spawnRule.m_pieceTypeREF, offset);
@@ -1265,7 +1265,7 @@ public class GameBoard : MonoBehaviour
                     foreach (BoardTemplate.SpawnRule spawnRule in m_board.m_spawnRules)
                     {
                         // if not time processed (also means type but could be a location generator) and correct behaviour
-                        if (GetTurnsSinceProcessed(spawnRule) != 0 && spawnRule.m_spawnType == BoardTemplate.SpawnRule.SpawnType.Generator && spawnRule.m_pieceTypeREF == null && ShouldSpawnRule(spawnRule))
+                        if (GetTurnsSinceProcessed(spawnRule) != 0 && spawnRule.m_spawnType == BoardTemplate.SpawnRule.SpawnType.Drop && spawnRule.m_pieceTypeREF == null && ShouldSpawnRule(spawnRule))
                         {
                             if (m_gameBoard[x, y].GetPieceType().GetPieceCreatedFromMatch() == null && m_gameBoard[x, y].GetPieceType().IsUserMoveable() && m_gameBoard[x, y].GetPieceType().Matchable() && m_gameBoard[x, y].GetPieceType().GetPieceCreatedFromMatch() == null && m_gameBoard[x, y].GetActivePiece().GetModification() == null && m_gameBoard[x, y].GetPieceType().IsChameleon() == false)
                             {
@@ -2259,7 +2259,7 @@ public class GameBoard : MonoBehaviour
 
             int lineLength = m_searchTools.GetLongestLineLength(island); // improve
 
-            BoardEffects.EffectColor col = island[0].GetPieceType() == null ? BoardEffects.EffectColor.Goo : island[0].GetPieceType().m_effectColor;
+            BoardEffects.EffectColor col = island[0].GetPieceType() == null ? BoardEffects.EffectColor.None : island[0].GetPieceType().m_effectColor;
 
 
             // if i am in it and it's become vertical, then i am now this piece

@@ -4,7 +4,6 @@
  * including inactive ones, and then raises OnReset.
  */
 using System;
-using DG.Tweening;
 using ZalviZo;
 using UnityEngine;
 

@@ -90,7 +90,7 @@ public class GatherTypeDetails : SmartCounterFetch
 
             Vector3 position = new Vector3(percentage * m_progressBar.Value, 0, 0);
 
-            GameObject go = SpawningHelpers.InstantiateUnderWithIdentityTransforms(m_rewardItemPrefab, m_rewardItemParentTransform);
+            GameObject go = Fenlera.SpawningHelper.InstantiateUnderWithIdentityTransforms(m_rewardItemPrefab, m_rewardItemParentTransform);
             go.transform.localPosition = position;
 
             DailyChallengeRewardItem item = go.GetComponent<DailyChallengeRewardItem>();
@@ -99,7 +99,7 @@ public class GatherTypeDetails : SmartCounterFetch
         }
 
         foreach (Harvestable h in m_gatherTarget.m_gatherTargetREFs) {
-            GameObject go = SpawningHelpers.InstantiateUnderWithIdentityTransforms(m_gatherDetailItemPrefab, m_gatherItemParentTransform);
+            GameObject go = Fenlera.SpawningHelper.InstantiateUnderWithIdentityTransforms(m_gatherDetailItemPrefab, m_gatherItemParentTransform);
 
             GatherDetailsItem item = go.GetComponent<GatherDetailsItem>();
 

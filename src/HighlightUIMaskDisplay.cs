@@ -48,7 +48,7 @@ public class HighlightUIMaskDisplay : MonoBehaviour {
 
 		if ( element != null && element.GetMaskPrefab() != null )
 		{
-			m_maskGameObject = SpawningHelpers.InstantiateUnderWithPrefabTransforms( element.GetMaskPrefab(), m_maskTransform );
+			m_maskGameObject = Fenlera.SpawningHelper.InstantiateUnderWithPrefabTransforms( element.GetMaskPrefab(), m_maskTransform );
 
 			m_maskTransform.localPosition = element.transform.position;
 			m_maskGameObject.CustomActivate( true, 0.0f );

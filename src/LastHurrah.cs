@@ -97,7 +97,7 @@ public class LastHurrah : MonoBehaviour
                         //applying the power up that theory earned the player
                         Utilities.SingletonPattern.SingletonManager.Get<SessionData>().GetCurrentLevelSessionData().UseTurn();
                         
-                        m_scoringSystem.ScorePoints(selected.gameObject, ScoringData.ScoreType.LastHurrahMoveBonus, selected.GetPieceType() == null ? BoardEffects.EffectColor.WHITE : selected.GetPieceType().m_effectColor);
+                        m_scoringSystem.ScorePoints(selected.gameObject, ScoringData.ScoreType.LastHurrahMoveBonus, selected.GetPieceType() == null ? BoardEffects.EffectColor.White : selected.GetPieceType().m_effectColor);
                         WingroveAudio.WingroveRoot.Instance.PostEvent("SPECIAL_CREATE");
 
                         yield return new WaitForSeconds(m_betweenModificationsDelay);

@@ -110,7 +110,7 @@ public class PieceCreationAlgorithms : MonoBehaviour
         }
     }
 
-    public void CreatePiece(GameBoardSpace gbs, PieceType pt, Vector2 offset, bool useModifyChance, bool isFixedStartingPosition = false)
+    public void CreatePiece(GameBoardSpace gbs, PieceType pt, Vector2 offset, bool useModifyChance = false, bool isFixedStartingPosition = false)
     {
         Utilities.SingletonPattern.SingletonManager.Get<BoardStats>().Add(pt);
 

@@ -36,7 +36,7 @@ public class PromptMoveMaskDisplay : MonoBehaviour {
 		Clear();
 		if ( maskPrefab != null ) 
 		{
-			m_maskGameObject = SpawningHelpers.InstantiateUnderWithPrefabTransforms( maskPrefab, m_maskTransform );
+			m_maskGameObject = Fenlera.SpawningHelper.InstantiateUnderWithPrefabTransforms( maskPrefab, m_maskTransform );
 
 			m_maskTransform.localPosition = focusOn.transform.position;
 			m_maskGameObject.CustomActivate( true, 0.0f );

@@ -5,6 +5,6 @@ using UnityEngine;
 
 public abstract class SetFXProperty : MonoBehaviour 
 {
-    public abstract void SetProperties(BoardEffects.EffectColor color, int associatedValue);
+    public abstract void SetProperties(BoardEffects.EffectColor color, int associatedValue = 0);
 
 }

@@ -7,7 +7,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using GameRules;
+using static GameRules;
 using UnityEngine;
 using Utilities.SingletonPattern;
 

@@ -12,7 +12,7 @@ namespace Bradenex {
 	using System.Collections.Generic;
 	using UnityEngine;
 
-    public class CommerceMethods : TorroVel.Methods {
+    public class CommerceMethods : Bradenex.Methods {
     	
 		public const string CoinPackPrefix = "CoinPack";
 		public const string HintProductName = "Hint";

@@ -2,14 +2,12 @@ using Main.CustomEvents;
 using Main.CustomEvents.EventReciverInterfaces;
 using Main.Rooms.Items;
 using Main.Rooms.Tasks;
-using Main.WorldMap.LevelButtons;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Utilities.Ads;
 using static Currencies.CurrencyManager;
 using Levels;
 using Main;
@@ -18,7 +16,6 @@ using Main.Save;
 using Utilities.SingletonPattern;
 using TorroVel;
 using Bradenex;
-using Main.Rooms.Actions;
 
 namespace Currencies
 {

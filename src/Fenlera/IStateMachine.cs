@@ -2,7 +2,6 @@
  * Read-only view of a state machine: the MonoBehaviour behind it, its current StateMapping, and
  * whether it is currently locked in a transition.
  */
-using FullInspector;
 using UnityEngine;
 
 namespace Fenlera

@@ -1,7 +1,6 @@
 /*
  * Two transition modes, Safe and Overwrite, for the state-machine code.
  */
-using FullInspector;
 
 namespace Fenlera
 {

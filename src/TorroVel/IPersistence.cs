@@ -7,6 +7,8 @@ namespace TorroVel
 {
   public interface IPersistence
   {
+    T Get<T>(string name);
+
     T Get<T>(string name, T def);
 
     bool Put(string name, object pootis);

@@ -1,5 +1,3 @@
-using Main.MTX;
-using Stores;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities.SingletonPattern;

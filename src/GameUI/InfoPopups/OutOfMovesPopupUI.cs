@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GameRules;
+using static GameRules;
 using UnityEngine;
 using UnityEngine.UI;
 using Utilities;

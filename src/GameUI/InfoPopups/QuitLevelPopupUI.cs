@@ -29,7 +29,7 @@ namespace GameUI.InfoPopups
             get { return string.Format("Level {0}", Level.GetIndex() + 1); }
         }
 
-        public override void Setup(LevelReference failedLevel, bool disableButton)
+        public override void Setup(LevelReference failedLevel, bool disableButton = true)
         {
             m_quitButton.onClick.AddListener(OnQuit);
             base.Setup(failedLevel, disableButton);

@@ -1,4 +1,3 @@
-using GameUI.DurationWidget;
 using Main.Rooms.Items;
 using UnityEngine;
 using UnityEngine.UI;

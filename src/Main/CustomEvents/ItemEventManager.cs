@@ -41,7 +41,7 @@ namespace Main.CustomEvents
                 var item = eventData.GetPayloadAs<Item>();
                 if (item != null)
                 {
-                    m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, instant: false);
+                    m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, additive: false);
                     CoroutineRunner.Run(UpgradeItem(item, true));
                 }
             }
@@ -49,7 +49,7 @@ namespace Main.CustomEvents
 
         private IEnumerator OnClickItem(Item i, GameObject gameObject)
         {
-            m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, additive: false);
             yield return CoroutineRunner.Run(MoveCameraToItem(i, gameObject));
             m_upgradeUI = m_uiCoordinator.Open<ItemUpgradeUI>(m_itemUpgradePrefab);
             m_upgradeUI.OnClose = () => ItemUpgradeFinished(returnCamera: true);
@@ -81,7 +81,7 @@ namespace Main.CustomEvents
                 if (hasBoughtUpgrade)
                 {
                     m_uiCoordinator.OpenScreen(m_upgradeUI);
-                    m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, instant: false);
+                    m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, additive: false);
                     m_upgradeUI.Hide();
                     AnalyticData data = new AnalyticData();
                     data.SetItemUpgrade(i.Id, i.NextUpgradeLevel, i.NextUpgrade.CostStandard);
@@ -121,7 +121,7 @@ namespace Main.CustomEvents
             }
             else
             {
-                m_uiCoordinator.HubShow(HubUI.eHubElements.All, instant: false);
+                m_uiCoordinator.HubShow(HubUI.eHubElements.All, additive: false);
             }
         }
     }

@@ -7,7 +7,6 @@ namespace Main.CustomEvents
     using GameUI.InfoPopups;
     using GameUI.LevelListPopup;
     using Levels;
-    using Levels.Rounds;
     using UnityEngine;
     using UnityEngine.Events;
     using Utilities.SingletonPattern;
@@ -80,7 +79,7 @@ namespace Main.CustomEvents
         private void OnShowSettings(LevelReference level, UnityAction<eContinuationChoice> callBack)
         {
             m_quitLevelPopup = m_uiCoordinator.Open<QuitLevelPopupUI>(m_quitLevelPopupPrefab, true);
-            m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, additive: false);
             UnityAction returnToLevel = null;
             returnToLevel = () =>
                             {
@@ -107,7 +106,7 @@ namespace Main.CustomEvents
         private void OnOutOfMoves(LevelReference level, UnityAction<eContinuationChoice> callBack)
         {
             m_outOfMovesPopup = m_uiCoordinator.Open<OutOfMovesPopupUI>(m_outOfMovesPopupPrefab);
-            m_uiCoordinator.HubShow(HubUI.eHubElements.PremiumCurrencyUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.PremiumCurrencyUI, additive: false);
             m_outOfMovesPopup.OnClose = () =>
                                         {
                                             if (callBack != null)
@@ -167,7 +166,7 @@ namespace Main.CustomEvents
         private void OnWinLevel(LevelReference level, UnityAction<eContinuationChoice> callBack)
         {
             m_winLevelPopup = m_uiCoordinator.Open<WinLevelPopupUI>(m_winLevelPopupPrefab, true);
-            m_uiCoordinator.HubShow(HubUI.eHubElements.CommonMagicUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.CommonMagicUI, additive: false);
             m_uiCoordinator.Close<PotionPopMinigame>();
             UnityAction updateUI = () =>
                                    {
@@ -184,7 +183,7 @@ namespace Main.CustomEvents
                                               callBack(eContinuationChoice.Exit);
                                           }
                                       };
-            m_winLevelPopup.Setup(level, doCountUp: !level.WasLevelWon);
+            m_winLevelPopup.Setup(level, firstTimeWin: !level.WasLevelWon);
             CoroutineRunner.Run(m_currencyManager.AddMagic(SingletonManager.Get<GUIGameInterface>().GetCommonMagic(), updateUI));
         }
 
@@ -229,7 +228,7 @@ namespace Main.CustomEvents
         private IEnumerator OnStartNewLevel(LevelReference level, UnityAction finished)
         {
             yield return SingletonManager.Get<UICoordinator>().Transition.TransitionIn();
-            m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, additive: false);
             EnterPotionPopLevel();
             m_uiCoordinator.RequestLock(this);
             m_gameFlowManager.MiniGame.Setup(level);
@@ -243,7 +242,7 @@ namespace Main.CustomEvents
             GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.LevelStarted){EventPayload = level});
 
             AnalyticData analyticData = new AnalyticData();
-            analyticData.SetLevelData(level.GetIndex(), spentPrebuilts: 0f, moves: 0, enemies: null);
+            analyticData.SetLevelData(level.GetIndex(), manaCollected: 0f, movesRemaining: 0, harvestLeft: null);
             GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.LevelStarted, analyticData));
 
             var choice = eContinuationChoice.Waiting;
@@ -261,7 +260,7 @@ namespace Main.CustomEvents
                 {
                     m_uiCoordinator.RequestLock(this);
                     m_uiCoordinator.OpenScreen(m_gameFlowManager.MiniGame);
-                    m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, instant: false);
+                    m_uiCoordinator.HubShow(HubUI.eHubElements.Nothing, additive: false);
                     m_gameFlowManager.RunLevel();
                     choice = eContinuationChoice.Waiting;
                 }
@@ -302,7 +301,7 @@ namespace Main.CustomEvents
                         if (!m_gameFlowManager.HasWon)
                         {
                             // Show pre-game popup and wait for the player's choice:
-                            m_pregamePopup = m_uiCoordinator.Open<PregamePopupUI>(m_preGamePopupPrefab, renderMode: RenderMode.ScreenSpaceOverlay);
+                            m_pregamePopup = m_uiCoordinator.Open<PregamePopupUI>(m_preGamePopupPrefab, overrideRenderMode: RenderMode.ScreenSpaceOverlay);
                             m_pregamePopup.OnPlayClicked = () => retryLevel = true;
                             m_pregamePopup.OnClose = () => retryLevel = false;
                             m_pregamePopup.Setup(level, true);
@@ -380,7 +379,7 @@ namespace Main.CustomEvents
 
         private void OnLevelSelected(LevelReference level)
         {
-            m_uiCoordinator.HubShow(HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.EnergyUI | HubUI.eHubElements.CommonMagicUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.EnergyUI | HubUI.eHubElements.CommonMagicUI, additive: false);
             m_pregamePopup = m_uiCoordinator.Open<PregamePopupUI>(m_preGamePopupPrefab);
             m_pregamePopup.OnClose += () =>
                                       {
@@ -401,7 +400,7 @@ namespace Main.CustomEvents
 
         private void OnShowLevelList()
         {
-            m_uiCoordinator.HubShow(HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.CommonMagicUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.CommonMagicUI, additive: false);
             m_levelList = m_uiCoordinator.Open(m_levelListPrefab);
             m_levelList.OnClose = () => m_uiCoordinator.Close(m_levelList);
             m_levelList.OnLevelSelected = (LevelReference level) => GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.LevelSelected, level));

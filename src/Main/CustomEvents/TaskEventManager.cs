@@ -44,7 +44,7 @@ namespace Main.CustomEvents
             m_taskListPopup.OnClose = () => m_uiCoordinator.Close(m_taskListPopup);
             m_taskListPopup.OnTaskSelected = OnClickTaskInTaskList;
             m_taskListPopup.Setup();
-            m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.EnergyUI, instant: false);
+            m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.StarVaultUI | HubUI.eHubElements.EnergyUI, additive: false);
         }
 
         private void OnClickTaskInTaskList(RoomTask task, Transform t)

@@ -13,9 +13,7 @@ using UnityEngine.Events;
 using Levels;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using Level.Playable;
 using System.Linq;
-using Purchasing;
 using Main.Rooms;
 using Main.Rooms.Items;
 

@@ -13,10 +13,7 @@ using UnityEngine.Events;
 using Levels;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using Level.Playable;
-using Purchasing;
 using Main.Rooms;
-using Level.Playable.Map;
 
 namespace Main.Rooms.Tasks
 {

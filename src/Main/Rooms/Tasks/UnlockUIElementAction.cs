@@ -12,8 +12,6 @@ using UnityEngine.Events;
 using Levels;
 using UnityEngine.UI;
 using UnityEngine.Playables;
-using Level.Playable;
-using Purchasing;
 using Main.Rooms;
 
 namespace Main.Rooms.Tasks
