@@ -22,8 +22,8 @@ public class DestroyBlockerComboReaction : ComboReaction
 		//get list of valid
 		List<GameBoardSpace> potentials = new List<GameBoardSpace>();
 
-		int width = 0;
-		int height = 0;
+		int width = m_gameBoard.GetWidth();
+		int height = m_gameBoard.GetHeight();
 		for (int i = 0; i < width; ++i)
 		{
 			for (int j = 0; j < height; ++j)

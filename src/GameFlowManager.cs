@@ -210,6 +210,11 @@ public class GameFlowManager : SingletonBehaviour
 		m_wonThisSession = false;
 		m_isRoundRunning = false;
 		m_roundWasWon = false;
+
+		if (OnRoundLoseConditionsMet != null)
+		{
+			OnRoundLoseConditionsMet.Invoke();
+		}
 	}
 
 	public void LevelWon()
@@ -218,6 +223,11 @@ public class GameFlowManager : SingletonBehaviour
 		m_wonThisSession = true;
 		m_isRoundRunning = false;
 		m_roundWasWon = true;
+
+		if (OnRoundWinConditionsMet != null)
+		{
+			OnRoundWinConditionsMet.Invoke();
+		}
 	}
 
 	public bool IsLastHurrahRunning()

@@ -65,12 +65,40 @@ public class GameRuleMultiPlayGather : GameRules
 
     public System.Collections.IEnumerator FinishLevel()
     {
-        yield break;
+        GameFlowManager gameFlowManager = SingletonManager.Get<GameFlowManager>();
+        if (gameFlowManager.HasWon || gameFlowManager.HasLost)
+        {
+            yield break;
+        }
+
+        AwardReward();
+
+        bool gatheredAll = true;
+
+        foreach (GameRules.RuleData.GatherTarget.RewardTier rewardTier in m_ruleData.m_gatherTarget.m_rewardTiers)
+        {
+            gatheredAll &= rewardTier.m_target <= TotalGatheredCounter.Get();
+        }
+
+        if (gatheredAll)
+        {
+            Win();
+        }
+        else
+        {
+            Lose();
+        }
     }
 
     void AwardReward()
     {
-
+        foreach (GameRules.RuleData.GatherTarget.RewardTier rewardTier in m_ruleData.m_gatherTarget.m_rewardTiers)
+        {
+            if (rewardTier.m_target <= TotalGatheredCounter.Get())
+            {
+                StartCoroutine(rewardTier.m_reward.AwardReward());
+            }
+        }
     }
 
     public override void Reset()

@@ -46,12 +46,15 @@ public class PlayerReward
             case PlayerRewardType.Nothing:
                 break;
             case PlayerRewardType.Lives:
+                Utilities.SingletonPattern.SingletonManager.Get<Currencies.CurrencyManager>().AddEnergy(m_rewardValue);
                 break;
             case PlayerRewardType.PuzzlePiece:
                 break;
             case PlayerRewardType.SoftCurrency:
+                Utilities.SingletonPattern.SingletonManager.Get<Currencies.CurrencyManager>().AddMagic(m_rewardValue);
                 break;
             case PlayerRewardType.HardCurrency:
+                Utilities.SingletonPattern.SingletonManager.Get<Currencies.CurrencyManager>().AddPremiumCurrency(m_rewardValue);
                 break;
 
             case PlayerRewardType.PreGameBoost:
@@ -70,6 +73,7 @@ public class PlayerReward
                 break;
 
             case PlayerRewardType.RefillLives:
+                Utilities.SingletonPattern.SingletonManager.Get<Currencies.CurrencyManager>().RefillEnergy();
                 break;
             case PlayerRewardType.SetOfExtraMoves:
                 break;

@@ -8,10 +8,25 @@ public class SpawnSpecialComboReaction : ComboReaction
 	private GameBoard m_gameBoard;
 	[SerializeField]
 	private GameObject m_fxPrefab;
+	[SerializeField]
+	private PieceModificationReference[] m_specialsREF;
 
 	private IEnumerator SpawnSpecial(ComboHarvestable comboType, List<GameBoardSpace> potentials, int numToCreate, Transform vfxSource)
 	{
-		yield break;
+		for (int i = 0; i < numToCreate && potentials.Count > 0; ++i)
+		{
+			int selectedIndex = Random.Range(0, potentials.Count);
+			GameBoardSpace selected = potentials[selectedIndex];
+
+			if (m_fxPrefab != null)
+			{
+				Utilities.SingletonPattern.SingletonManager.Get<EffectHelper>().SpawnFX(m_fxPrefab, vfxSource, selected.transform, comboType.GetEffectColor());
+			}
+
+			yield return new WaitForSeconds(0.2f);
+			selected.GetActivePiece().SetModification(m_specialsREF[Random.Range(0, m_specialsREF.Length)].Get());
+			potentials.RemoveAt(selectedIndex);
+		}
 	}
 
 	protected override IEnumerator ProcessCombo(ComboHarvestable comboType, Transform effectsPosition)
@@ -23,8 +38,8 @@ public class SpawnSpecialComboReaction : ComboReaction
 		//get list of valid
 		List<GameBoardSpace> potentials = new List<GameBoardSpace>();
 
-		int width = 0;
-		int height = 0;
+		int width = m_gameBoard.GetWidth();
+		int height = m_gameBoard.GetHeight();
 		for (int i = 0; i < width; ++i)
 		{
 			for (int j = 0; j < height; ++j)

@@ -68,14 +68,28 @@ public class WinterSpecialComboReaction : ComboReaction
 	private IEnumerator DoAward(ComboHarvestable comboType, ChanceResult resultType, int amount, Transform vfxSource)
 	{
 		yield return new WaitForSeconds(0.75f);
+
+		Currencies.CurrencyManager currencyManager = SingletonManager.Get<Currencies.CurrencyManager>();
+		switch (resultType)
+		{
+			case ChanceResult.MagicBeans:
+				currencyManager.AddMagic(amount);
+				break;
+			case ChanceResult.Gems:
+				currencyManager.AddPremiumCurrency(amount);
+				break;
+			case ChanceResult.ExtraLives:
+				currencyManager.AddEnergy(amount);
+				break;
+		}
 	}
 
 	private IEnumerator SpawnRainbow(ComboHarvestable comboType, int numToCreate, Transform vfxSource)
 	{
 		List<GameBoardSpace> potentials = new List<GameBoardSpace>();
 
-		int width = 0;
-		int height = 0;
+		int width = m_gameBoard.GetWidth();
+		int height = m_gameBoard.GetHeight();
 		for (int i = 0; i < width; ++i)
 		{
 			for (int j = 0; j < height; ++j)

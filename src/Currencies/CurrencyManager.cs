@@ -345,6 +345,12 @@ namespace Currencies
             GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
         }
 
+        public void AddPremiumCurrency(int amount)
+        {
+            m_currencies.PremiumCurrency += amount;
+            GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
+        }
+
         public IEnumerator AddMagic(int addedMagic, UnityAction callBack, bool actuallyAddToCurrency = false)
         {
             float timePerIncrease = 2 / (float)addedMagic;
@@ -459,7 +465,7 @@ namespace Currencies
             }
         }
 
-        private void AddEnergy(int energy)
+        public void AddEnergy(int energy)
         {
             m_currencies.Energy += energy;
             if(m_currencies.Energy > m_currencies.MaxEnergy)
@@ -469,7 +475,7 @@ namespace Currencies
             GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.AwardEnergy, m_currencies));
         }
 
-        private void RefillEnergy()
+        public void RefillEnergy()
         {
             AddEnergy(m_currencies.MaxEnergy);
         }

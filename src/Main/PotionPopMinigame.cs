@@ -37,6 +37,8 @@ namespace Main
 				link.Bind();
 			}
 
+			GameEventManager.RegisterForEvents(this);
+
 			m_settingsButton.OnClick += () =>
 			{
 				//Used to display an accurate level number on the settings screen.

@@ -162,12 +162,12 @@ namespace Rooms
 			{
 				Main.Save.SaveModel data = eventData.GetPayloadAs<Main.Save.SaveModel>();
 
-				//Lets load all the tasks
-				foreach (RoomTask taskData in m_roomTasks)
-					taskData.Load(data);
 				//Lets load all the items
 				foreach (Item i in Items)
 					i.Load(data);
+				//Lets load all the tasks
+				foreach (RoomTask taskData in m_roomTasks)
+					taskData.Load(data);
 
 				//Do our own loading, since we don't do the CurrencyEvent.eEventInfo.NotEnoughStarsForTask if we don;t 
 				//meet the requirements each time

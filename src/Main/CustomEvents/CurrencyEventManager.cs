@@ -95,7 +95,7 @@ namespace Main.CustomEvents
                    
                     m_getMoreMagicPopup = m_uiCoordinator.Open<MagicPopupUI>(m_getMoreMagicPopupPrefab);
                     m_getMoreMagicPopup.OnBuyMagicClicked = (magicNeeded) => {
-                        OnClickBuyMagicForItemUpgrade(callBack, magicNeeded);
+                        OnClickBuyMagicForItemUpgrade(item, callBack, magicNeeded);
                     };
                     m_getMoreMagicPopup.OnClose += () =>
                     {
@@ -119,9 +119,15 @@ namespace Main.CustomEvents
             m_uiCoordinator.Close(m_getMoreEnergyPopup);
         }
 
-        void OnClickBuyMagicForItemUpgrade(UnityAction<bool> callBack, int magicNeeded)
+        void OnClickBuyMagicForItemUpgrade(Item item, UnityAction<bool> callBack, int magicNeeded)
         {
-            m_currencyManager.BuyMagic(magicNeeded, callBack);
+            m_currencyManager.BuyMagic(magicNeeded, (hasBoughtMagic) =>
+            {
+                if (hasBoughtMagic)
+                    m_currencyManager.BuyItemUpgrade(item, callBack);
+                else if (callBack != null)
+                    callBack(false);
+            });
             m_uiCoordinator.Close(m_getMoreMagicPopup);
         }
 

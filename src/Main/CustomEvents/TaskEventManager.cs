@@ -67,7 +67,7 @@ namespace Main.CustomEvents
                                                                            }, delay);
                         delay += 0.2f;
                     }
-                    else
+                    else if (finalIndex == task.RequiredStars - 1)
                     {
                         task.SpendStar();
                     }
