@@ -59,11 +59,11 @@ public class GameRuleMultiPlayGather : GameRules
 
         if (outOfTurns || gatheredAll)
         {
-            StartCoroutine(FinishLevel());
+            StartCoroutine(FinishLevel(gatheredAll));
         }
     }
 
-    public System.Collections.IEnumerator FinishLevel()
+    public System.Collections.IEnumerator FinishLevel(bool gatheredAll)
     {
         GameFlowManager gameFlowManager = SingletonManager.Get<GameFlowManager>();
         if (gameFlowManager.HasWon || gameFlowManager.HasLost)
@@ -72,13 +72,6 @@ public class GameRuleMultiPlayGather : GameRules
         }
 
         AwardReward();
-
-        bool gatheredAll = true;
-
-        foreach (GameRules.RuleData.GatherTarget.RewardTier rewardTier in m_ruleData.m_gatherTarget.m_rewardTiers)
-        {
-            gatheredAll &= rewardTier.m_target <= TotalGatheredCounter.Get();
-        }
 
         if (gatheredAll)
         {

@@ -34,7 +34,7 @@ namespace Bradenex {
 		public int duration { get; set; }
 	}
 
-    public class BrainworksMethods : Bradenex.Methods {
+    public class BrainworksMethods : Methods {
     	public static void LevelStarted (int pack, int levelInPack, int hintsBalance, string language) {
 
 			// The object initializer copies each argument straight into the request; no value is

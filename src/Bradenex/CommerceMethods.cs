@@ -12,7 +12,7 @@ namespace Bradenex {
 	using System.Collections.Generic;
 	using UnityEngine;
 
-    public class CommerceMethods : Bradenex.Methods {
+    public class CommerceMethods : Methods {
     	
 		public const string CoinPackPrefix = "CoinPack";
 		public const string HintProductName = "Hint";

@@ -7,9 +7,9 @@ namespace TorroVel
 {
   public interface IPersistence
   {
-    T Get<T>(string name);
-
     T Get<T>(string name, T def);
+
+    T Get<T>(string key);
 
     bool Put(string name, object pootis);
 
