@@ -1,9 +1,9 @@
 /*
- * Marker for every event receiver; GameEventManager registers receivers through it.
+ * Marker for every event receiver: GameEventBroadCaster keeps receivers of any event type under it.
  */
 namespace Main.CustomEvents.EventReciverInterfaces
 {
-	public interface IGameEventReceiverBase
-	{
-	}
+    public interface IGameEventReceiverBase
+    {
+    }
 }
