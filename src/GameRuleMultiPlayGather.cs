@@ -1,4 +1,3 @@
-using DataModel;
 using UnityEngine;
 using Utilities.SingletonPattern;
 
@@ -60,18 +59,39 @@ public class GameRuleMultiPlayGather : GameRules
 
         if (outOfTurns || gatheredAll)
         {
-            StartCoroutine(FinishLevel());
+            StartCoroutine(FinishLevel(gatheredAll));
         }
     }
 
-    public System.Collections.IEnumerator FinishLevel()
+    public System.Collections.IEnumerator FinishLevel(bool gatheredAll)
     {
-        yield break;
+        GameFlowManager gameFlowManager = SingletonManager.Get<GameFlowManager>();
+        if (gameFlowManager.HasWon || gameFlowManager.HasLost)
+        {
+            yield break;
+        }
+
+        AwardReward();
+
+        if (gatheredAll)
+        {
+            Win();
+        }
+        else
+        {
+            Lose();
+        }
     }
 
     void AwardReward()
     {
-
+        foreach (GameRules.RuleData.GatherTarget.RewardTier rewardTier in m_ruleData.m_gatherTarget.m_rewardTiers)
+        {
+            if (rewardTier.m_target <= TotalGatheredCounter.Get())
+            {
+                StartCoroutine(rewardTier.m_reward.AwardReward());
+            }
+        }
     }
 
     public override void Reset()

@@ -2,14 +2,12 @@ using Main.CustomEvents;
 using Main.CustomEvents.EventReciverInterfaces;
 using Main.Rooms.Items;
 using Main.Rooms.Tasks;
-using Main.WorldMap.LevelButtons;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using Utilities.Ads;
 using static Currencies.CurrencyManager;
 using Levels;
 using Main;
@@ -18,7 +16,6 @@ using Main.Save;
 using Utilities.SingletonPattern;
 using TorroVel;
 using Bradenex;
-using Main.Rooms.Actions;
 
 namespace Currencies
 {
@@ -348,6 +345,12 @@ namespace Currencies
             GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
         }
 
+        public void AddPremiumCurrency(int amount)
+        {
+            m_currencies.PremiumCurrency += amount;
+            GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
+        }
+
         public IEnumerator AddMagic(int addedMagic, UnityAction callBack, bool actuallyAddToCurrency = false)
         {
             float timePerIncrease = 2 / (float)addedMagic;
@@ -462,7 +465,7 @@ namespace Currencies
             }
         }
 
-        private void AddEnergy(int energy)
+        public void AddEnergy(int energy)
         {
             m_currencies.Energy += energy;
             if(m_currencies.Energy > m_currencies.MaxEnergy)
@@ -472,7 +475,7 @@ namespace Currencies
             GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.AwardEnergy, m_currencies));
         }
 
-        private void RefillEnergy()
+        public void RefillEnergy()
         {
             AddEnergy(m_currencies.MaxEnergy);
         }
