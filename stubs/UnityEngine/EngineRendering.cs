@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_enabled = true;
 		[SerializeField] Material[] m_materials = new Material[1];
-		Material m_ownMaterial;
+		[NonSerialized] Material m_ownMaterial;
 		Bounds? m_bounds;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
