@@ -7,7 +7,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public partial class SerializeField : Attribute { }
 
-	[AttributeUsage(AttributeTargets.Field)]
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public partial class HideInInspector : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]

@@ -226,7 +226,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_Notified; } }
+		public bool isActiveAndEnabled { get { return !m_Disabled && m_GameObject != null && Engine.Live(m_GameObject); } }
 	}
 
 	public partial class MonoBehaviour
