@@ -59,13 +59,6 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		internal Object ShallowClone()
-		{
-			Object o = (Object)MemberwiseClone();
-			o.m_InstanceID = 0;
-			return o;
-		}
-
 		public static Object Instantiate(Object original) { return Serial.Instantiate(original, null, false, false, default, default); }
 		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Serial.Instantiate(original, parent, instantiateInWorldSpace, false, default, default); }
@@ -239,15 +232,9 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			if (go == null)
 			{
-				Object copy;
-				if (original is ScriptableObject)
-				{
-					copy = ScriptableObject.CreateInstance(original.GetType());
-					map[original] = copy;
-					CopyFields(original, copy, map, 0);
-				}
-				else
-					copy = original.ShallowClone();
+				Object copy = original is ScriptableObject ? ScriptableObject.CreateInstance(original.GetType()) : (Object)NewInstance(original.GetType());
+				map[original] = copy;
+				CopyFields(original, copy, map, 0);
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}

@@ -178,6 +178,16 @@ namespace UnityEngine.StandIn
 		}
 
 		public static bool IsRegistered(string name) { return IndexOf(name) >= 0; }
+
+		// The root objects of every loaded scene, DontDestroyOnLoad's included, in creation order.
+		public static List<GameObject> Roots()
+		{
+			List<GameObject> r = new List<GameObject>();
+			foreach (GameObject go in Engine.s_Objects)
+				if (go.IsLive && go.transform.m_Parent == null)
+					r.Add(go);
+			return r;
+		}
 		internal static int IndexOf(string name) { return s_Builders.FindIndex(p => p.Key == name); }
 		internal static string NameOf(int index) { return index >= 0 && index < s_Builders.Count ? s_Builders[index].Key : "#" + index; }
 		internal static Action Builder(string name) { int i = IndexOf(name); return i < 0 ? null : s_Builders[i].Value; }
@@ -190,7 +200,7 @@ namespace UnityEngine.StandIn
 		public static GameObject CreateUI(string name) { return new GameObject(name, null, true); }
 	}
 
-	// Assets by name, for references in JSON assets and for Resources.Load.
+	// Assets by name, for references in JSON assets and for Resources.Load (a GameObject also answers for its components).
 	public static partial class Assets
 	{
 		static readonly Dictionary<string, List<Object>> s_Assets = new Dictionary<string, List<Object>>();
@@ -207,8 +217,12 @@ namespace UnityEngine.StandIn
 		{
 			if (name != null && s_Assets.TryGetValue(name, out List<Object> list))
 				foreach (Object o in list)
+				{
 					if (o && type.IsInstanceOfType(o))
 						return o;
+					if (o is GameObject go && go && typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) is Component c)
+						return c;
+				}
 			return null;
 		}
 
