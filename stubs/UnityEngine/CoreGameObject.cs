@@ -211,7 +211,7 @@ namespace UnityEngine
 
 	public partial class Behaviour
 	{
-		internal bool m_Disabled, m_Awoken, m_Notified, m_Started;
+		internal bool m_Disabled, m_Awoken, m_Notified, m_Started, m_Queued;
 
 		public bool enabled
 		{

@@ -141,7 +141,7 @@ namespace UnityEngine
 		internal static readonly List<Invocation> s_Invokes = new List<Invocation>();
 		internal static readonly List<KeyValuePair<Object, double>> s_Destroys = new List<KeyValuePair<Object, double>>();
 		internal static int s_Suspend;
-		static readonly Dictionary<string, MethodInfo> s_Messages = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_Messages = new Dictionary<(Type, string, int), MethodInfo>();
 
 		internal static void Guard(Action a)
 		{
@@ -151,7 +151,7 @@ namespace UnityEngine
 
 		static MethodInfo FindMessage(Type type, string name, int args)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name + ":" + args;
+			(Type, string, int) key = (type, name, args);
 			MethodInfo found;
 			if (s_Messages.TryGetValue(key, out found))
 				return found;
@@ -205,8 +205,11 @@ namespace UnityEngine
 			{
 				b.m_Notified = true;
 				s_Enabled.Add(b);
-				if (!b.m_Started && !s_PendingStart.Contains(b))
+				if (!b.m_Started && !b.m_Queued)
+				{
+					b.m_Queued = true;
 					s_PendingStart.Add(b);
+				}
 				Send(b, "OnEnable");
 			}
 			else if (!want && b.m_Notified)
