@@ -116,6 +116,9 @@ namespace UnityEngine.Timeline
 		public override Playable CreatePlayable(PlayableGraph graph, GameObject go) { return Playable.Null; }
 	}
 
+	// The track that holds clips of any PlayableAsset (the game's own clip assets go on one).
+	public partial class PlayableTrack : TrackAsset { }
+
 	[Serializable]
 	public partial class TimelineClip
 	{
