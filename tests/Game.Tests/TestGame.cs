@@ -20,6 +20,14 @@ public static class TestGame
 		var casters = (IDictionary)typeof(GameEventManager).GetField("m_gameEventBroadCasters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		foreach (object caster in casters.Values)
 			((IList)caster.GetType().GetField("m_receivers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(caster)).Clear();
+		// The shop's product lists, coin wallet and listeners live in CommerceMethods' statics.
+		foreach (FieldInfo field in typeof(Bradenex.CommerceMethods).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+		{
+			if (field.GetValue(null) is IList list)
+				list.Clear();
+			else
+				field.SetValue(null, null);
+		}
 		return dir;
 	}
 }

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Bradenex;
+using Fenlera;
+using Telemetry;
+using TorroVel;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.StandIn;
+using Xunit;
+
+// The backend connector against the server stand-in, each test on its own port and data folder.
+public class BackendTests : IDisposable
+{
+	public BackendTests()
+	{
+		TestGame.Fresh();
+		BradenexGameObject.ServerUrl = GameServer.Start(0);
+	}
+
+	public void Dispose()
+	{
+		GameServer.Stop();
+		BradenexGameObject.ServerUrl = null;
+	}
+
+	static GameObject Boot()
+	{
+		GameObject go = new GameObject("Bradenex");
+		go.AddComponent<BradenexGameObject>();
+		return go;
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++)
+		{
+			Player.Step();
+			Thread.Sleep(5);
+		}
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void NewDeviceRegistersLogsInAndReadsCoinPacks()
+	{
+		Boot();
+		Until(() => CommerceMethods.GetCoinsProducts.Count > 0);
+		Assert.Equal(new[] { "user/device", "user/autoRegister", "user/login" }, GameServer.Requests.Take(3));
+		Assert.Equal(new[] { "CoinPack1", "CoinPack2", "CoinPack3", "CoinPack4" }, CommerceMethods.GetCoinsProducts.Select(p => p.name));
+	}
+
+	[Fact]
+	public void KnownDeviceLogsInWithoutRegistering()
+	{
+		Boot();
+		Until(() => UserMethods.LoggedIn);
+		Player.Reset();
+		Boot();
+		Until(() => UserMethods.LoggedIn);
+		Assert.Equal(new[] { "user/device", "user/autoRegister", "user/login", "user/login" }, GameServer.Requests.Where(r => r.StartsWith("user/")));
+	}
+
+	[Fact]
+	public void PlayerUnknownToServerIsCreatedAgain()
+	{
+		Boot();
+		Until(() => UserMethods.LoggedIn);
+		Player.Reset();
+		BradenexGameObject.ServerUrl = GameServer.Start(0);
+		Boot();
+		Until(() => UserMethods.LoggedIn);
+		Assert.Equal(new[] { "user/login", "user/device", "user/autoRegister", "user/login" }, GameServer.Requests.Where(r => r.StartsWith("user/")));
+	}
+
+	[Fact]
+	public void TelemetryQueuedBeforeQuitIsSentAtNextStart()
+	{
+		Boot().AddComponent<VelroNoTelemetry>().LogEvent("LevelLost");
+		Player.Reset();
+		Boot();
+		Until(() => GameServer.Events.Count > 0);
+		Assert.Equal("LevelLost {}", GameServer.Events[0]);
+	}
+
+	[Fact]
+	public void UnknownEndpointIsServerError()
+	{
+		Boot();
+		Error error = null;
+		BradenexGameObject.Instance.QueueExecutor.QueueRequest(new RequestGetMultipleBalances(), (response, e) => error = e);
+		Until(() => error != null);
+		Assert.Equal(404, Assert.IsType<ServerError>(error).Status);
+	}
+
+	[Fact]
+	public void TelemetryQueuedLoggedOutIsSentOnceAfterLogin()
+	{
+		Boot().AddComponent<VelroNoTelemetry>().LogEvent("LevelWon", new Dictionary<string, object> { { "LevelIndex", 3 } });
+		Until(() => CommerceMethods.GetCoinsProducts.Count > 0);
+		Assert.Equal("LevelWon {\"LevelIndex\":\"3\"}", Assert.Single(GameServer.Events));
+		Assert.True(GameServer.Requests.IndexOf("user/login") < GameServer.Requests.IndexOf("game/common/registerCustomEvent"));
+	}
+
+	[Fact]
+	public void StorePurchaseIsAnsweredUnpaid()
+	{
+		PotionSchoolIAPManager iap = Boot().AddComponent<PotionSchoolIAPManager>();
+		PurchaseResult result = null;
+		iap.OnPurchaseResult = r => result = r;
+		Until(() => iap.IsInitialized());
+		iap.PurchaseProduct(CommerceMethods.GetProductWithName("CoinPack1"));
+		Assert.False(result.Success);
+		Assert.Equal(PurchaseFailureReason.PaymentDeclined, result.FailureReason);
+	}
+}
