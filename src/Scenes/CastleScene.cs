@@ -1,0 +1,53 @@
+/*
+ * The scene "Castle": the room binding, its two items with their default and upgrade hierarchies and camera
+ * points, the wizard, and the map camera. And "AudioScene_Mobile": the Wingrove root.
+ */
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace GameScenes
+{
+	public static class CastleScene
+	{
+		public static void Build()
+		{
+			GameObject room = Kit.Go("CastleRoom", null, false).Claim("Link_CastleRoom");
+			Kit.Go("Furnished", room.transform, false).Claim("Link_CastleFurnished").SetActive(false);
+			Item(room.transform, "Table", new Vector3(-3, 0, 0));
+			Item(room.transform, "Cauldron", new Vector3(3, 0, 0));
+
+			Wizard wizard = Kit.Add<Wizard>("Wizard", room.transform, false);
+			wizard.gameObject.AddComponent<BoxCollider>();
+			wizard.Set("m_speechBubbleNode", Kit.Go("SpeechBubbleNode", wizard.transform, false).transform);
+
+			GameObject target = Kit.Go("CameraTarget", null, false);
+			target.AddComponent<CameraTarget>();
+			Camera cam = Kit.Add<Camera>("MapCamera", null, false);
+			cam.tag = "MainCamera";
+			cam.gameObject.AddComponent<PhysicsRaycaster>();
+			CameraZoom zoom = cam.gameObject.AddComponent<CameraZoom>();
+			CameraFollowTarget follow = cam.gameObject.AddComponent<CameraFollowTarget>().Set("_zoom", zoom);
+			cam.gameObject.AddComponent<MapCamera>().Set("_camTarget", target.GetComponent<CameraTarget>()).Set("_zoom", zoom).Set("_followTarget", follow);
+		}
+
+		static void Item(Transform room, string name, Vector3 position)
+		{
+			GameObject item = Kit.Go(name, room, false).Claim("Link_" + name);
+			item.transform.position = position;
+			Kit.Go("TaskView", item.transform, false).transform.localPosition = new Vector3(0, 2, -6);
+			Kit.Go("UpgradeUIView", item.transform, false).transform.localPosition = new Vector3(0, 2, -5);
+			Kit.Go("UpgradeFX", item.transform, false);
+			Kit.Add<MeshRenderer>(name + "Default", item.transform, false).gameObject.Claim("Link_" + name + "Default");
+			for (int i = 1; i <= 2; i++)
+			{
+				GameObject upgrade = Kit.Add<MeshRenderer>(name + "Upgrade" + i, item.transform, false).gameObject.Claim("Link_" + name + "Upgrade" + i);
+				upgrade.SetActive(false);
+			}
+		}
+
+		public static void BuildAudio()
+		{
+			new GameObject("WingroveRoot").AddComponent<WingroveAudio.WingroveRoot>();
+		}
+	}
+}
