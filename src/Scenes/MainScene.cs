@@ -78,10 +78,12 @@ namespace GameScenes
 			Service<HighlightableUI>();
 
 			Service<LevelEventManager>().Set("m_uiCoordinator", ui).Set("m_gameFlowManager", flow).Set("m_currencyManager", currency)
-				.Set("m_levelListPrefab", UIPrefabs.LevelList()).Set("m_preGamePopupPrefab", UIPrefabs.Pregame());
-			Service<TaskEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency);
-			Service<ItemEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency);
-			Service<CurrencyEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency);
+				.Set("m_levelListPrefab", UIPrefabs.LevelList()).Set("m_preGamePopupPrefab", UIPrefabs.Pregame())
+				.Set("m_winLevelPopupPrefab", UIPrefabs.WinLevel()).Set("m_outOfMovesPopupPrefab", UIPrefabs.OutOfMoves()).Set("m_quitLevelPopupPrefab", UIPrefabs.QuitLevel());
+			Service<TaskEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency).Set("m_taskListPopupPrefab", UIPrefabs.TaskList());
+			Service<ItemEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency).Set("m_itemUpgradePrefab", UIPrefabs.ItemUpgrade());
+			Service<CurrencyEventManager>().Set("m_uiCoordinator", ui).Set("m_currencyManager", currency).Set("m_buyCoinsPopupPrefab", UIPrefabs.BuyCoins())
+				.Set("m_getMoreMagicPopupPrefab", UIPrefabs.Magic()).Set("m_getMoreEnergyPopupPrefab", UIPrefabs.Energy());
 
 			BradenexGameObject backend = Service<BradenexGameObject>();
 			backend.applicationName = "Game";

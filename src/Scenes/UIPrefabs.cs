@@ -5,7 +5,9 @@
 using GameUI;
 using GameUI.GameHub;
 using GameUI.InfoPopups;
+using GameUI.ItemUpgrade;
 using GameUI.LevelListPopup;
+using GameUI.TaskListPopup;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -107,7 +109,7 @@ namespace GameScenes
 				.Set("m_levelNumber", number).Set("m_fullyCompletedIndicator", Kit.Go("Completed", item.transform))
 				.Set("m_progressBar", ProgressBar("ManaBar", unlocked.transform))
 				.Set("m_starUnfilled", Kit.Go("StarEmpty", unlocked.transform).transform).Set("m_starFilled", Kit.Go("StarFilled", unlocked.transform).transform);
-			item.gameObject.AddComponent<NameFromText>().m_text = number;
+			NameFromText.Add(item.gameObject, "Level", number);
 			return item;
 		}
 
@@ -145,16 +147,113 @@ namespace GameScenes
 				.Set("m_closeButton", Kit.Button("CloseButton", p.transform, "Close")).Set("m_lostLifeHierarchy", lostLife)
 				.Set("m_targetRoots", Targets(p.transform));
 		}
+		public static WinLevelPopupUI WinLevel()
+		{
+			WinLevelPopupUI w = Kit.Screen<WinLevelPopupUI>("WinLevelPopupUI");
+			Kit.Text("Title", w.transform, "Level complete!");
+			GameObject star = Kit.Go("Star", w.transform);
+			Kit.Text("Text", star.transform, "You earned a star");
+			return w.Set("m_progressBarUI", ProgressBar("ManaBar", w.transform)).Set("m_tapToContinue", Kit.Button("ContinueButton", w.transform, "Continue"))
+				.Set("m_starHierarchy", star.transform).Set("m_noStarHierarchy", Kit.Go("NoStar", w.transform).transform);
+		}
+
+		static T OutOfMovesFields<T>(T p) where T : OutOfMovesPopupUI
+		{
+			Button cont = Kit.Button("ContinueButton", p.transform);
+			return p.Set("m_progressBarUI", ProgressBar("ManaBar", p.transform)).Set("m_title", Kit.Text("Title", p.transform))
+				.Set("m_levelType", Kit.Text("LevelType", p.transform)).Set("m_extraMovesCost", Kit.Text("ExtraMovesCost", cont.transform))
+				.Set("m_extraMovesAmount", Kit.Text("ExtraMoves", cont.transform)).Set("m_tapToContinue", cont)
+				.Set("m_buttonText", Kit.Text("Label", cont.transform, "Continue")).Set("m_closeButton", Kit.Button("CloseButton", p.transform, "Close"))
+				.Set("m_targetRoots", Targets(p.transform));
+		}
+
+		public static OutOfMovesPopupUI OutOfMoves()
+		{
+			return OutOfMovesFields(Kit.Screen<OutOfMovesPopupUI>("OutOfMovesPopupUI"));
+		}
+
+		public static QuitLevelPopupUI QuitLevel()
+		{
+			QuitLevelPopupUI q = OutOfMovesFields(Kit.Screen<QuitLevelPopupUI>("QuitLevelPopupUI"));
+			return q.Set("m_quitButton", Kit.Button("QuitButton", q.transform, "Quit"));
+		}
+
+		public static TaskListUI TaskList()
+		{
+			TaskItemUI item = Prefabs.CreateUI("TaskItemUI").AddComponent<TaskItemUI>();
+			Button buy = Kit.Button("BuyButton", item.transform);
+			Kit.Add<Image>("StarIcon", buy.transform);
+			Text title = Kit.Text("Title", item.transform);
+			item.Set("m_taskTitle", title).Set("m_taskImage", Kit.Add<Image>("Image", item.transform))
+				.Set("m_taskCost", Kit.Text("Cost", buy.transform)).Set("m_taskButton", buy);
+			NameFromText.Add(item.gameObject, "Task ", title);
+
+			TaskListUI list = Kit.Screen<TaskListUI>("TaskListUI");
+			return list.Set("m_closeButton", Kit.Button("CloseButton", list.transform, "Close")).Set("m_roomTitle", Kit.Text("Title", list.transform))
+				.Set("m_progressBar", ProgressBar("Progress", list.transform)).Set("m_taskItemUIPrefab", item)
+				.Set("m_listTransform", (RectTransform)Kit.Go("Tasks", list.transform).transform);
+		}
+
+		public static ItemUpgradeUI ItemUpgrade()
+		{
+			ItemUpgradeUI u = Kit.Screen<ItemUpgradeUI>("ItemUpgradeUI");
+			Kit.Text("Title", u.transform, "Upgrade");
+			Button buy = Kit.Button("BuyButton", u.transform, "Buy");
+			return u.Set("m_xpAward", Kit.Text("XpAward", u.transform)).Set("m_upgradeTime", Kit.Text("UpgradeTime", u.transform))
+				.Set("m_nextUpgradePreview", Kit.Add<Image>("Preview", u.transform)).Set("m_standardCost", Kit.Text("MagicCost", buy.transform))
+				.Set("m_rareCost", Kit.Text("CoinCost", buy.transform)).Set("m_buyUpgradeButton", buy)
+				.Set("m_closeButton", Kit.Button("CloseButton", u.transform, "Close"));
+		}
+
+		public static BuyCoinsPopupUI BuyCoins()
+		{
+			BuyCoinsPopupUI b = Kit.Screen<BuyCoinsPopupUI>("BuyCoinsPopupUI");
+			Kit.Text("Title", b.transform, "Buy coins");
+			foreach (string pack in new[] { "Tiny", "Small", "Medium", "Large" })
+			{
+				GameObject root = Kit.Go(pack + "Pack", b.transform);
+				Kit.Text("Status", root.transform);
+				Button buy = Kit.Button("BuyButton", root.transform);
+				b.Set("m_buy" + pack + "Pack", buy).Set("m_" + (pack == "Medium" ? "med" : pack.ToLower()) + "PackCost", Kit.Text("Cost", buy.transform));
+			}
+			return b.Set("m_closeButton", Kit.Button("CloseButton", b.transform, "Close"));
+		}
+
+		public static MagicPopupUI Magic()
+		{
+			MagicPopupUI m = Kit.Screen<MagicPopupUI>("MagicPopupUI");
+			Kit.Text("Title", m.transform, "Not enough magic");
+			Button buy = Kit.Button("BuyButton", m.transform, "Buy");
+			return m.Set("m_excessMagicNeeded", Kit.Text("MagicNeeded", m.transform)).Set("m_coinsNeededToBuyExcess", Kit.Text("CoinCost", buy.transform))
+				.Set("m_buyCoinsButton", buy).Set("m_closeButton", Kit.Button("CloseButton", m.transform, "Close"));
+		}
+
+		public static EnergyPopupUI Energy()
+		{
+			EnergyPopupUI e = Kit.Screen<EnergyPopupUI>("EnergyPopupUI");
+			Kit.Text("Title", e.transform, "Energy");
+			Button refill = Kit.Button("RefillButton", e.transform, "Refill");
+			return e.Set("m_refillEnergyButton", refill).Set("m_refillEnergyCost", Kit.Text("Cost", refill.transform))
+				.Set("m_timeToNextRefill", Kit.Text("NextRefill", e.transform)).Set("m_closeButton", Kit.Button("CloseButton", e.transform, "Close"));
+		}
 	}
 
-	// Names a list item after its number ("Level3"), so the host can click one item of a list.
+	// Names a list item after its text ("Level3", "Task Repair the table"), so the host can click one item of a list.
 	public class NameFromText : MonoBehaviour
 	{
 		public Text m_text;
+		public string m_prefix;
 
 		private void Start()
 		{
-			name = "Level" + m_text.text;
+			name = m_prefix + m_text.text;
+		}
+
+		public static void Add(GameObject go, string prefix, Text text)
+		{
+			NameFromText n = go.AddComponent<NameFromText>();
+			n.m_prefix = prefix;
+			n.m_text = text;
 		}
 	}
 }
