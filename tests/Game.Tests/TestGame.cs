@@ -20,6 +20,7 @@ public static class TestGame
 		var casters = (IDictionary)typeof(GameEventManager).GetField("m_gameEventBroadCasters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		foreach (object caster in casters.Values)
 			((IList)caster.GetType().GetField("m_receivers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(caster)).Clear();
+		typeof(LoadAudioScene).GetField("m_audioSceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		return dir;
 	}
 }

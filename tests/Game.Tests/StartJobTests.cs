@@ -1,0 +1,79 @@
+using System;
+using GameScenes;
+using GameUI;
+using GameUI.GameHub;
+using GameUI.InfoPopups;
+using GameUI.LevelListPopup;
+using Levels;
+using Main;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Utilities.SingletonPattern;
+using Xunit;
+
+// The start jobs through the built scenes, as the host plays them: a fresh game on a server stand-in.
+public class StartJobTests : IDisposable
+{
+	public StartJobTests()
+	{
+		TestGame.Fresh();
+		BradenexGameObject.ServerUrl = GameServer.Start(0);
+	}
+
+	public void Dispose()
+	{
+		GameServer.Stop();
+		BradenexGameObject.ServerUrl = null;
+	}
+
+	static UICoordinator UI { get { return SingletonManager.Get<UICoordinator>(); } }
+
+	static bool Shows(string text) { return ScreenDump.Lines().Exists(l => l.Contains(text)); }
+
+	static void Click(string name)
+	{
+		Assert.True(UserInput.Click(name), name);
+		Player.Run(1f);
+	}
+
+	// Boots, presses Play and reads the intro's dialogue to its end.
+	static void Start()
+	{
+		GameStart.Boot();
+		Player.Run(2f);
+		Click("PlayButton");
+		Player.Run(3f);
+		Assert.True(UI.IsOpen<DialogueUI>());
+		for (int i = 0; i < 6 && UI.IsOpen<DialogueUI>(); i++)
+		{
+			Click("ContinueButton");
+			Player.Run(3f);
+		}
+	}
+
+	[Fact]
+	public void PlayOpensTheHubAndTheIntroUnlocksItsButtons()
+	{
+		Start();
+		Assert.False(UI.IsOpen<StartScreen>());
+		Assert.False(UI.IsOpen<DialogueUI>());
+		foreach (string s in new[] { "Stars: 0", "Magic: 0", "Coins: 1000", "Energy: 5/5", "PrestigeUI(Clone)/Level: 1", "LevelsButton [button]", "TasksButton [button]" })
+			Assert.True(Shows(s), s);
+	}
+
+	[Fact]
+	public void LevelListOpensThePregameOfUnlockedLevelsOnly()
+	{
+		PlayerPrefs.SetString("SaveGame", "{\"m_levelProgressPerRoom\":{\"0\":{\"HasWonLevel\":true},\"1\":{}}}");
+		Start();
+		Click("LevelsButton");
+		Assert.True(UI.IsOpen<LevelListUI>());
+		Click("Level3");
+		Assert.False(UI.IsOpen<PregamePopupUI>());
+		Click("Level2");
+		Assert.True(UI.IsOpen<PregamePopupUI>());
+		Assert.True(Shows("PregamePopupUI(Clone)/Title: Level 2"));
+		Assert.True(Shows("LevelType: Collect:"));
+		Assert.True(Shows("Target1/Count: 12"));
+	}
+}
