@@ -76,4 +76,15 @@ public class StartJobTests : IDisposable
 		Assert.True(Shows("LevelType: Collect:"));
 		Assert.True(Shows("Target1/Count: 12"));
 	}
+
+	[Fact]
+	public void TappingTheWizardOpensTheBubbleOfTheRoomsState()
+	{
+		Start();
+		// The first tap after a bubble becomes available gives nothing (SpeechBubbleContentResolver.AddAvailableBubble).
+		Click("Wizard");
+		Click("Wizard");
+		Assert.True(UI.IsOpen<SpeechBubbleUI>());
+		Assert.True(Shows("BubbleText: Win a level to earn a star."));
+	}
 }
