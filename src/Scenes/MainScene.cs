@@ -73,7 +73,7 @@ namespace GameScenes
 			Service<PoolManager>();
 			Service<InputLayerInterface>();
 			Service<EffectHelper>();
-			Service<BoardEffects>();
+			Service<BoardEffects>().Set("m_effectPrefabs", new BoardEffects.EffectPrefab[0]);
 			Service<BoardStats>();
 			Service<HighlightableUI>();
 
