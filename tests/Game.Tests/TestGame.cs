@@ -28,6 +28,7 @@ public static class TestGame
 			else
 				field.SetValue(null, null);
 		}
+		typeof(LoadAudioScene).GetField("m_audioSceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		return dir;
 	}
 }
