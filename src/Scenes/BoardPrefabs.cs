@@ -1,0 +1,300 @@
+// Builds, from the game's own classes, what the mini-game prefab held: the PotionPopMinigame HUD, the GameScreen,
+// the board with its helpers, rules and combo reactions, and the space, border, piece and FX prefabs they spawn.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Utilities.RuntimeLinking;
+using ZalviZo;
+
+namespace GameScenes
+{
+	public static class BoardPrefabs
+	{
+		// The board's own prefabs, built once (pools and the FX table key on them).
+		static GameObject s_fx, s_piece, s_space, s_border;
+
+		public static GameObject FX { get { Build(); return s_fx; } }
+
+		public static Main.PotionPopMinigame BuildMiniGame()
+		{
+			Build();
+			GameObject root = Prefabs.Create("PotionPopMinigame");
+			GameObject settings = Node(root, "SettingsButton"), mana = Node(root, "ManaBar");
+			GameObject screen = Node(root, "GameScreen"), board = Node(root, "Board");
+			GameObject rules = Node(board, "Rules"), grid = Node(board, "Grid"), pieces = Node(board, "Pieces");
+			GameObject dim = Node(board, "Dim"), show = Node(board, "LastHurrah"), fx = Node(board, "FX");
+			GameObject cam = Node(board, "BoardCamera"), uiFx = Node(root, "FXUI"), uiFront = Node(root, "FXUIFront");
+			GameObject reactions = Node(board, "ComboReactions"), movesLabel = Node(screen, "Moves"), scoreLabel = Node(screen, "Score");
+			GameObject targetLabel = Node(screen, "Target");
+
+			Claim(root, "UIScreenRoot");
+			settings.AddComponent<tk2dUIItem>();
+			settings.AddComponent<BoxCollider>();
+			Main.PotionPopMinigame game = root.AddComponent<Main.PotionPopMinigame>();
+			Set(game, "m_settingsButton", settings.GetComponent<tk2dUIItem>());
+			Set(game, "m_manaProgress", mana.AddComponent<tk2dUIProgressBar>());
+			Set(game, "m_disableTheseWhenNoManaToCollect", new[] { mana });
+
+			GameBoard gb = board.AddComponent<GameBoard>();
+			LastHurrah hurrah = board.AddComponent<LastHurrah>();
+			Digger digger = board.AddComponent<Digger>();
+			PanicShuffler shuffler = board.AddComponent<PanicShuffler>();
+			PieceCreationAlgorithms creator = board.AddComponent<PieceCreationAlgorithms>();
+			SearchTools search = board.AddComponent<SearchTools>();
+			ScoreCalculator scorer = board.AddComponent<ScoreCalculator>();
+			DamagePatterns damage = board.AddComponent<DamagePatterns>();
+			ComboTracker combos = board.AddComponent<ComboTracker>();
+			BoardSpeechTriggers speech = board.AddComponent<BoardSpeechTriggers>();
+			GameRuleSelection selection = rules.AddComponent<GameRuleSelection>();
+			BoardDim boardDim = dim.AddComponent<BoardDim>();
+			Claim(board, "BoardController");
+
+			ScoringData scoring = Resources.Load<ScoringData>("Scoring/DefaultScoring");
+			Set(gb, "m_spacePrefab", s_space);
+			Set(gb, "m_borderPrefab", s_border);
+			Set(gb, "m_tileWidth", 1);
+			Set(gb, "m_tileHeight", 1);
+			Set(gb, "m_scoringData", scoring);
+			Set(gb, "m_gridLocationNode", grid.transform);
+			Set(gb, "m_shuffler", shuffler);
+			Set(gb, "m_matchableIsland", Islands());
+			Set(gb, "m_ruleSelections", selection);
+			Set(gb, "m_pieceCreator", creator);
+			Set(gb, "m_damagePatterns", damage);
+			Set(gb, "m_comboTracker", combos);
+			Set(gb, "m_combinationData", Array.ConvertAll(new[] { "StripeStripe", "StripeBomb", "StripeRainbow", "BombBomb", "BombRainbow", "RainbowRainbow", "RainbowPlain" },
+				n => Resources.Load<SpecialCombination>("Combinations/Combo_" + n)));
+			Set(gb, "m_matchConsequences", Array.ConvertAll(new[] { "Match5Line", "Match5Shape", "Match4Line", "Match3" }, n => Resources.Load<MatchConsequence>("MatchConsequences/" + n)));
+			Set(gb, "m_searchTools", search);
+			Set(gb, "m_scoreCalculator", scorer);
+			Set(gb, "m_gameScreen", screen.AddComponent<GameScreen>());
+			Set(gb, "m_digger", digger);
+			Set(gb, "m_boardSpeechTriggers", speech);
+			Set(gb, "m_avoidOffsets", new[] { new GameBoard.Offset(-1, 0), new GameBoard.Offset(1, 0), new GameBoard.Offset(0, -1), new GameBoard.Offset(0, 1) });
+			Set(shuffler, "m_board", gb);
+			Set(search, "m_gameBoard", gb);
+			Set(creator, "m_board", gb);
+			Set(creator, "m_tilePrefab", s_piece);
+			Set(creator, "m_pieceLocationNode", pieces.transform);
+			Set(creator, "m_searchTools", search);
+			Set(creator, "m_temporaryPieceScale", Vector3.one);
+			Set(scorer, "m_scoreData", scoring);
+			Set(hurrah, "m_board", gb);
+			Set(hurrah, "m_searchTools", search);
+			Set(hurrah, "m_modifications", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod") });
+			Set(hurrah, "m_effectTypes", new[] { BoardEffects.EffectType.CreateStripeHorizontal, BoardEffects.EffectType.CreateSpriteVertical });
+			Set(hurrah, "m_maxAtOnce", 3);
+			Set(hurrah, "m_showHierarchy", show);
+			Set(hurrah, "m_scoringSystem", scorer);
+			show.SetActive(false);
+			Set(digger, "m_digPieceTypeREF", new PieceTypeReference(Resources.Load<PieceType>("Pieces/SoilPiece")));
+			Set(damage, "m_verticalPieceModREF", Mod("StripeVerticalMod"));
+			Set(damage, "m_horizontalPieceModREF", Mod("StripeHorizontalMod"));
+			Set(damage, "m_glowingPieceModREF", Mod("BombMod"));
+			Set(damage, "m_boardDim", boardDim);
+			Set(speech, "m_thresholds", new BoardSpeechTriggers.SpeechTriggerThreshold[0]);
+			Set(boardDim, "m_dimActivateObject", dim);
+			Set(boardDim, "m_minimumDimDisplay", 0.5f);
+			Set(boardDim, "m_showDim", true);
+			Clips(dim.AddComponent<Animation>(), 0.3f, "BoardDimUp", "BoardDimDown");
+
+			foreach (GameRules.RuleSelection r in Enum.GetValues(typeof(GameRules.RuleSelection)))
+			{
+				GameObject node = Node(rules, r.ToString());
+				GameRules rule = (GameRules)node.AddComponent(typeof(GameRules).Assembly.GetType(r == GameRules.RuleSelection.OrderedSpecifiedMatches ? "GameRuleOrderedExactHarvest" : "GameRule" + r, true));
+				Set(rule, "m_activeForRuleType", r);
+				if (rule is GameRuleDig)
+					Set(rule, "m_digger", digger);
+				if (r == GameRules.RuleSelection.Harvest || r == GameRules.RuleSelection.Clear)
+					Claim(node, r + "Rule");
+				if (r == GameRules.RuleSelection.OrderedSpecifiedMatches)
+					Claim(node, "OrderedRule");
+			}
+
+			Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple" },
+				c => new ComboHarvestableReference(Resources.Load<ComboHarvestable>("Combos/" + c + "Combo"))));
+			Set(combos, "m_ruleSelection", selection);
+			Set(combos, "m_reactionTypes", new ComboReaction[]
+			{
+				Reaction<AddMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddMoves, gb, "m_movesTarget", movesLabel.transform),
+				Reaction<AddExtremeMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddExtremeMoves, gb, "m_movesTarget", movesLabel.transform),
+				Reaction<ScoreBonusComboReaction>(reactions, ComboHarvestable.ComboResultType.AddPoints, gb, "m_scoreTarget", scoreLabel.transform),
+				Reaction<DestroyBlockerComboReaction>(reactions, ComboHarvestable.ComboResultType.RemoveBlockers, gb, null, null),
+				Reaction<SpawnSpecialComboReaction>(reactions, ComboHarvestable.ComboResultType.AddSpecials, gb, null, null),
+				Reaction<EarnCurrencyComboReaction>(reactions, ComboHarvestable.ComboResultType.AddBeans, null, null, null),
+				Reaction<WinterSpecialComboReaction>(reactions, ComboHarvestable.ComboResultType.SpecialEventCombo, gb, "m_movesTarget", movesLabel.transform),
+			});
+
+			screen.AddComponent<UIScreen>();
+			Set(screen.GetComponent<GameScreen>(), "m_boardDisplay", board);
+			Set(screen.GetComponent<GameScreen>(), "m_gameBoard", gb);
+			Claim(screen, "GameScreen");
+			Label(movesLabel, GameGUIValue.ValueToDisplay.NumberOfMovesRemaining, "Moves {0}");
+			Label(scoreLabel, GameGUIValue.ValueToDisplay.PlayerCurrentScore, "Score {0}");
+			Label(targetLabel, GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}");
+			// Shown by UIScreenManager.ShowScreen("GameScreen") once a board is set up (its labels read that board).
+			screen.SetActive(false);
+
+			Camera camera = cam.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 8f;
+			cam.tag = "MainCamera";
+			cam.transform.localPosition = new Vector3(0f, 0f, -10f);
+			Claim(cam, "GameCamera");
+			Claim(cam, "UICamera");
+			Claim(fx, "FXGame");
+			Claim(uiFx, "FXUI");
+			Claim(uiFront, "FXUIFront");
+			return game;
+		}
+
+		static void Build()
+		{
+			if (s_fx != null)
+				return;
+			s_fx = Prefabs.Create("BoardFX");
+			FXBurst burst = s_fx.AddComponent<FXBurst>();
+			foreach (string f in new[] { "m_particlesChargeBurst", "m_particlesChargeLoop", "m_particlesBurst" })
+				Set(burst, f, new ParticleSystemHelper[0]);
+			Set(burst, "m_fxPropertySetters", new SetFXProperty[0]);
+			Set(burst, "m_animationsToPlay", new Animation[0]);
+			Set(burst, "m_returnToPoolDelay", 0.5f);
+
+			s_piece = Prefabs.Create("Piece");
+			GameObject[] parts = { Node(s_piece, "Sprite"), Node(s_piece, "Special"), Node(s_piece, "Behaviour"), Node(s_piece, "BehaviourBehind"), Node(s_piece, "Boost"), Node(s_piece, "Model") };
+			ActivePiece piece = s_piece.AddComponent<ActivePiece>();
+			Clips(s_piece.AddComponent<Animation>(), 0.2f, "Standard", "PieceDropping", "PieceLand", "PieceDestroy", "PieceBump");
+			string[] sprites = { "m_texture", "m_additionalTexture", "m_behModTexture", "m_behModBehindTexture" };
+			for (int i = 0; i < 4; i++)
+				Set(piece, sprites[i], Sprite(parts[i]));
+			Set(piece, "m_boostIndicatorRenderer", parts[4].AddComponent<MeshRenderer>());
+			Set(piece, "m_3dHierarchyRoot", parts[5].transform);
+			Set(piece, "m_destroyDuration", 0.2f);
+			foreach (string f in new[] { "m_dropCurve", "m_standardMovementCurve", "m_accelerationMultiplier" })
+				Set(piece, f, new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(1f, 2f)));
+
+			s_space = Prefabs.Create("Space");
+			GameObject spaceSprite = Node(s_space, "Sprite");
+			GameBoardSpace space = s_space.AddComponent<GameBoardSpace>();
+			tk2dUIItem item = s_space.AddComponent<tk2dUIItem>();
+			DragCalculator drag = s_space.AddComponent<DragCalculator>();
+			s_space.AddComponent<BoxCollider>();
+			Set(drag, "m_uiItem", item);
+			Set(space, "m_texture", Sprite(spaceSprite));
+			Set(space, "m_minDragDist", 0.5f);
+			Set(space, "m_uiItem", item);
+			Set(space, "m_dragCalculator", drag);
+
+			s_border = Prefabs.Create("Border");
+			GameObject edge = Node(s_border, "Edge"), corner = Node(s_border, "Corner");
+			BorderRenderer border = s_border.AddComponent<BorderRenderer>();
+			Set(border, "m_borderSpriteFormat", "Border{0}");
+			Set(border, "m_cornerSpriteFormat", "Corner{0}");
+			Set(border, "m_borderSprite", new tk2dSprite[] { Sprite(edge), Sprite(corner) });
+			Set(border, "m_borderRenderer", new Renderer[] { edge.GetComponent<Renderer>(), corner.GetComponent<Renderer>() });
+			bool[] shown = new bool[16];
+			for (int i = 1; i < 16; i++)
+				shown[i] = true;
+			Set(border, "m_primaryEnabledValues", shown);
+			Set(border, "m_secondaryEnabledValues", shown.Clone());
+		}
+
+		// Moves that complete a line: the two matching cells around a piece that moves one step (GameBoard.cs:1967-2030).
+		static GameBoard.MatchableIsland[] Islands()
+		{
+			int[][] o =
+			{
+				new[] { 0, 2, 0, 3 }, new[] { 0, -2, 0, -3 }, new[] { 2, 0, 3, 0 }, new[] { -2, 0, -3, 0 },
+				new[] { 1, 1, 1, 2 }, new[] { 1, -1, 1, -2 }, new[] { 1, -1, 1, 1 }, new[] { -1, 1, -1, 2 }, new[] { -1, -1, -1, -2 }, new[] { -1, -1, -1, 1 },
+				new[] { 1, 1, 2, 1 }, new[] { -1, 1, -2, 1 }, new[] { -1, 1, 1, 1 }, new[] { 1, -1, 2, -1 }, new[] { -1, -1, -2, -1 }, new[] { -1, -1, 1, -1 },
+			};
+			return Array.ConvertAll(o, a => new GameBoard.MatchableIsland { m_offsets = new[] { new GameBoard.Offset(a[0], a[1]), new GameBoard.Offset(a[2], a[3]) } });
+		}
+
+		static T Reaction<T>(GameObject parent, ComboHarvestable.ComboResultType type, GameBoard gb, string target, Transform to) where T : ComboReaction
+		{
+			T r = Node(parent, typeof(T).Name).AddComponent<T>();
+			Set(r, "m_resultType", type);
+			if (gb != null)
+				Set(r, "m_gameBoard", gb);
+			FieldInfo fx = Field(typeof(T), "m_fxPrefab") ?? Field(typeof(T), "m_effectPrefab");
+			if (fx != null)
+				fx.SetValue(r, s_fx);
+			if (target != null)
+				Set(r, target, to);
+			if (r is DestroyBlockerComboReaction)
+			{
+				Set(r, "m_blockersToDestroyREF", new[] { new BehaviourModificationReference(Resources.Load<BehaviourModification>("Behaviours/WebBlocker")) });
+				Set(r, "m_piecesToDestroyREF", new[] { new PieceTypeReference(Resources.Load<PieceType>("Pieces/RockPiece")) });
+			}
+			if (r is SpawnSpecialComboReaction)
+				Set(r, "m_specialsREF", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod"), Mod("BombMod") });
+			if (r is WinterSpecialComboReaction)
+				Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece")));
+			return r;
+		}
+
+		static void Label(GameObject go, GameGUIValue.ValueToDisplay value, string format)
+		{
+			GameGUIValue v = go.AddComponent<GameGUIValue>();
+			Set(v, "m_label", go.AddComponent<tk2dTextMesh>());
+			Set(v, "m_valueToDisplay", value);
+			Set(v, "m_format", format);
+		}
+
+		static PieceModificationReference Mod(string name)
+		{
+			return new PieceModificationReference(Resources.Load<PieceModification>("Modifications/" + name));
+		}
+
+		static tk2dSprite Sprite(GameObject go)
+		{
+			go.AddComponent<MeshRenderer>();
+			return go.AddComponent<tk2dSprite>();
+		}
+
+		static void Clips(Animation anim, float length, params string[] names)
+		{
+			foreach (string n in names)
+				anim.AddClip(new AnimationClip { name = n, length = length }, n);
+		}
+
+		internal static GameObject Node(GameObject parent, string name)
+		{
+			GameObject go = Prefabs.Create(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		internal static void Claim(GameObject go, string link)
+		{
+			Set(go.AddComponent<ClaimRuntimeLink>(), "m_bindedTo", Link(link));
+		}
+
+		internal static RuntimeLink Link(string name)
+		{
+			return Resources.Load<RuntimeLink>("Links/Link_" + name);
+		}
+
+		// Sets a serialized field (private ones included, through the base classes), as the editor did.
+		internal static void Set(object target, string field, object value)
+		{
+			FieldInfo f = Field(target.GetType(), field);
+			if (f == null)
+				throw new MissingFieldException(target.GetType().Name, field);
+			f.SetValue(target, value);
+		}
+
+		static FieldInfo Field(Type t, string name)
+		{
+			for (; t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+				if (f != null)
+					return f;
+			}
+			return null;
+		}
+	}
+}
