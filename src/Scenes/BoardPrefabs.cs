@@ -115,6 +115,7 @@ namespace GameScenes
 			Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple" },
 				c => new ComboHarvestableReference(Resources.Load<ComboHarvestable>("Combos/" + c + "Combo"))));
 			Set(combos, "m_ruleSelection", selection);
+			Set(combos, "m_comboCauldron", Cauldron(Node(root, "Cauldron")));
 			Set(combos, "m_reactionTypes", new ComboReaction[]
 			{
 				Reaction<AddMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddMoves, gb, "m_movesTarget", movesLabel.transform),
@@ -154,12 +155,7 @@ namespace GameScenes
 			if (s_fx != null)
 				return;
 			s_fx = Prefabs.Create("BoardFX");
-			FXBurst burst = s_fx.AddComponent<FXBurst>();
-			foreach (string f in new[] { "m_particlesChargeBurst", "m_particlesChargeLoop", "m_particlesBurst" })
-				Set(burst, f, new ParticleSystemHelper[0]);
-			Set(burst, "m_fxPropertySetters", new SetFXProperty[0]);
-			Set(burst, "m_animationsToPlay", new Animation[0]);
-			Set(burst, "m_returnToPoolDelay", 0.5f);
+			Burst(s_fx.AddComponent<FXBurst>(), true);
 
 			s_piece = Prefabs.Create("Piece");
 			GameObject[] parts = { Node(s_piece, "Sprite"), Node(s_piece, "Special"), Node(s_piece, "Behaviour"), Node(s_piece, "BehaviourBehind"), Node(s_piece, "Boost"), Node(s_piece, "Model") };
@@ -233,6 +229,70 @@ namespace GameScenes
 			if (r is WinterSpecialComboReaction)
 				Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece")));
 			return r;
+		}
+
+		// The cauldron HUD character: every serialized part gets a placeholder child (sprites, renderers, particles,
+		// flash/smoke effects, the bolt source), the clips go on its Animation.
+		static ComboCauldronCharacter Cauldron(GameObject go)
+		{
+			Animation anim = go.AddComponent<Animation>();
+			ComboCauldronCharacter c = go.AddComponent<ComboCauldronCharacter>();
+			for (Type t = typeof(ComboCauldronCharacter); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType, et = ft.IsArray ? ft.GetElementType() : ft;
+					if (!f.IsDefined(typeof(SerializeField), false) || et == typeof(SetFXProperty))
+					{
+						if (et == typeof(SetFXProperty))
+							f.SetValue(c, new SetFXProperty[0]);
+						continue;
+					}
+					object v = null;
+					if (ft == typeof(AnimationClip))
+					{
+						AnimationClip clip = new AnimationClip { name = f.Name.Substring(2), length = 0.5f };
+						anim.AddClip(clip, clip.name);
+						v = clip;
+					}
+					else if (ft == typeof(string))
+						v = "CAULDRON_" + f.Name.Substring(2).ToUpperInvariant();
+					else if (et.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(et))
+					{
+						v = Activator.CreateInstance(ft, true);
+						foreach (FieldInfo n in ft.GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+							n.SetValue(v, "Cauldron_" + n.Name);
+					}
+					else if (typeof(Component).IsAssignableFrom(et))
+					{
+						GameObject part = Node(go, f.Name.Substring(2));
+						if (typeof(tk2dBaseSprite).IsAssignableFrom(et) || typeof(Renderer).IsAssignableFrom(et))
+							part.AddComponent<MeshRenderer>();
+						Component comp = et == typeof(Transform) ? part.transform : part.AddComponent(et == typeof(tk2dBaseSprite) ? typeof(tk2dSprite) : et == typeof(Renderer) ? typeof(MeshRenderer) : et == typeof(FXTrigger) ? typeof(FXBurst) : et);
+						if (comp is FXBurst)
+							Burst((FXBurst)comp, false);
+						if (ft.IsArray)
+						{
+							Array a = Array.CreateInstance(et, 1);
+							a.SetValue(comp, 0);
+							v = a;
+						}
+						else
+							v = comp;
+					}
+					if (v != null)
+						f.SetValue(c, v);
+				}
+			return c;
+		}
+
+		static void Burst(FXBurst burst, bool pooled)
+		{
+			foreach (string f in new[] { "m_particlesChargeBurst", "m_particlesChargeLoop", "m_particlesBurst" })
+				Set(burst, f, new ParticleSystemHelper[0]);
+			Set(burst, "m_fxPropertySetters", new SetFXProperty[0]);
+			Set(burst, "m_animationsToPlay", new Animation[0]);
+			Set(burst, "m_returnToPoolDelay", 0.5f);
+			Set(burst, "m_usePooling", pooled);
 		}
 
 		static void Label(GameObject go, GameGUIValue.ValueToDisplay value, string format)

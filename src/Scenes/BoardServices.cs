@@ -17,8 +17,11 @@ namespace GameScenes
 			BoardPrefabs.Set(effects, "m_effectPrefabs", table);
 
 			EffectHelper helper = servicesRoot.AddComponent<EffectHelper>();
-			foreach (string link in new[] { "FXHierarchyGame:FXGame", "FXHierarchyUI:FXUI", "FXHierarchyUIFront:FXUIFront", "GameCamera:GameCamera", "UICamera:UICamera" })
-				BoardPrefabs.Set(helper, "m_" + char.ToLower(link[0]) + link.Substring(1, link.IndexOf(':') - 1) + "Link", BoardPrefabs.Link(link.Substring(link.IndexOf(':') + 1)));
+			BoardPrefabs.Set(helper, "m_fxHierarchyGameLink", BoardPrefabs.Link("FXGame"));
+			BoardPrefabs.Set(helper, "m_fxHierarchyUILink", BoardPrefabs.Link("FXUI"));
+			BoardPrefabs.Set(helper, "m_fxHierarchyUIFrontLink", BoardPrefabs.Link("FXUIFront"));
+			BoardPrefabs.Set(helper, "m_gameCameraLink", BoardPrefabs.Link("GameCamera"));
+			BoardPrefabs.Set(helper, "m_uiCameraLink", BoardPrefabs.Link("UICamera"));
 			BoardPrefabs.Set(helper, "m_usePooling", true);
 
 			GUIGameInterface gui = servicesRoot.AddComponent<GUIGameInterface>();
@@ -26,6 +29,14 @@ namespace GameScenes
 			BoardPrefabs.Set(gui, "m_harvestGameModeLink", BoardPrefabs.Link("HarvestRule"));
 			BoardPrefabs.Set(gui, "m_clearGameModeLink", BoardPrefabs.Link("ClearRule"));
 			BoardPrefabs.Set(gui, "m_orderedHarvestLink", BoardPrefabs.Link("OrderedRule"));
+
+			BoardTutorialRunner tutorials = servicesRoot.AddComponent<BoardTutorialRunner>();
+			BoardPrefabs.Set(tutorials, "m_tutorialCharacterLink", BoardPrefabs.Link("TutorialCharacter"));
+			BoardPrefabs.Set(tutorials, "m_cameraSwitcherLink", BoardPrefabs.Link("CameraSwitcher"));
+			BoardPrefabs.Set(tutorials, "m_boardFingerPointerLink", BoardPrefabs.Link("BoardFingerPointer"));
+			BoardPrefabs.Set(tutorials, "m_uiFingerPointerLink", BoardPrefabs.Link("UIFingerPointer"));
+			BoardPrefabs.Set(tutorials, "m_continueButtonLink", BoardPrefabs.Link("TutorialContinue"));
+			BoardPrefabs.Set(tutorials, "m_tutorialsEnabledHierarchyLink", BoardPrefabs.Link("TutorialsEnabled"));
 
 			servicesRoot.AddComponent<BoardStats>();
 			servicesRoot.AddComponent<SessionData>();
