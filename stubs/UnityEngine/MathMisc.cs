@@ -139,9 +139,10 @@ namespace UnityEngine
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
 	}
 
+	[System.Serializable]
 	public partial class AnimationCurve
 	{
-		private readonly List<Keyframe> m_keys = new List<Keyframe>();
+		private List<Keyframe> m_keys = new List<Keyframe>();
 
 		public AnimationCurve()
 		{

@@ -64,13 +64,58 @@ public class BoardTests
 		}
 	}
 
-	[Fact]
-	public void Scratch()
+	static PieceType T(GameBoard b, int x, int y) { GameBoardSpace s = b.Get(x, y); return s == null ? null : s.GetPieceType(); }
+
+	static bool Line(GameBoard b, int x, int y, System.Func<int, int, PieceType> at)
 	{
-		int n = 0;
-		Application.logMessageReceived += (c, st, t) => { if (t == LogType.Exception && n++ < 3) m_out.WriteLine(c + "\n" + st); };
+		PieceType t = at(x, y);
+		int h = 1, v = 1;
+		for (int i = x - 1; at(i, y) == t && i >= 0; i--) h++;
+		for (int i = x + 1; at(i, y) == t && i < b.GetWidth(); i++) h++;
+		for (int j = y - 1; at(x, j) == t && j >= 0; j--) v++;
+		for (int j = y + 1; at(x, j) == t && j < b.GetHeight(); j++) v++;
+		return t != null && (h >= 3 || v >= 3);
+	}
+
+	// The first neighbour swap that makes (or, with want=false, does not make) a line.
+	static int[] FindSwap(GameBoard b, bool want)
+	{
+		for (int x = 0; x < b.GetWidth(); x++)
+			for (int y = 0; y < b.GetHeight(); y++)
+				foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
+				{
+					int x2 = x + d[0], y2 = y + d[1];
+					if (T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2)) continue;
+					System.Func<int, int, PieceType> at = (i, j) => i == x && j == y ? T(b, x2, y2) : i == x2 && j == y2 ? T(b, x, y) : T(b, i, j);
+					if ((Line(b, x, y, at) || Line(b, x2, y2, at)) == want) return new[] { x, y, x2, y2 };
+				}
+		return null;
+	}
+
+	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
+
+	[Fact]
+	public void MatchingSwapClearsScoresAndRefills()
+	{
 		GameFlowManager gfm = Play("Level01");
-		foreach (string l in BoardInput.Lines()) m_out.WriteLine(l);
+		int[] m = FindSwap(gfm.Board, true);
+		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
+		Player.Run(3f);
+		Assert.Equal(1, Session.GetMoveCount());
+		Assert.True(Session.GetScore() > 0);
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
+	}
+
+	[Fact]
+	public void NonMatchingSwapSwapsBackAndCostsNoMove()
+	{
+		GameFlowManager gfm = Play("Level01");
+		List<string> before = BoardInput.Lines();
+		int[] m = FindSwap(gfm.Board, false);
+		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
+		Player.Run(2f);
+		Assert.Equal(before, BoardInput.Lines());
+		Assert.Equal(0, Session.GetMoveCount());
 		Assert.True(gfm.Board.IsInteractive());
 	}
 }
