@@ -53,8 +53,11 @@ namespace GameScenes
 			ScoringData scoring = Resources.Load<ScoringData>("Scoring/DefaultScoring");
 			Set(gb, "m_spacePrefab", s_space);
 			Set(gb, "m_borderPrefab", s_border);
-			Set(gb, "m_tileWidth", 1);
-			Set(gb, "m_tileHeight", 1);
+			// Cells of 92 units on nodes scaled so the board spans about 2 world units: pieces that fall below
+			// ActivePiece.m_offScreenY (-1.1) re-enter at the top.
+			Set(gb, "m_tileWidth", 92);
+			Set(gb, "m_tileHeight", 92);
+			grid.transform.localScale = pieces.transform.localScale = Vector3.one * 0.0025f;
 			Set(gb, "m_scoringData", scoring);
 			Set(gb, "m_gridLocationNode", grid.transform);
 			Set(gb, "m_shuffler", shuffler);
@@ -139,7 +142,7 @@ namespace GameScenes
 
 			Camera camera = cam.AddComponent<Camera>();
 			camera.orthographic = true;
-			camera.orthographicSize = 8f;
+			camera.orthographicSize = 2f;
 			cam.tag = "MainCamera";
 			cam.transform.localPosition = new Vector3(0f, 0f, -10f);
 			Claim(cam, "GameCamera");
@@ -168,7 +171,7 @@ namespace GameScenes
 			Set(piece, "m_3dHierarchyRoot", parts[5].transform);
 			Set(piece, "m_destroyDuration", 0.2f);
 			foreach (string f in new[] { "m_dropCurve", "m_standardMovementCurve", "m_accelerationMultiplier" })
-				Set(piece, f, new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(1f, 2f)));
+				Set(piece, f, new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
 
 			s_space = Prefabs.Create("Space");
 			GameObject spaceSprite = Node(s_space, "Sprite");
@@ -178,7 +181,7 @@ namespace GameScenes
 			s_space.AddComponent<BoxCollider>();
 			Set(drag, "m_uiItem", item);
 			Set(space, "m_texture", Sprite(spaceSprite));
-			Set(space, "m_minDragDist", 0.5f);
+			Set(space, "m_minDragDist", 0.1f);
 			Set(space, "m_uiItem", item);
 			Set(space, "m_dragCalculator", drag);
 

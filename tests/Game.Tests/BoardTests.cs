@@ -118,4 +118,63 @@ public class BoardTests
 		Assert.Equal(0, Session.GetMoveCount());
 		Assert.True(gfm.Board.IsInteractive());
 	}
+
+	static void Purple(GameBoard b, int x, int y) { b.Get(x, y).GetActivePiece().ChangeType(Resources.Load<PieceType>("Pieces/PurplePiece")); }
+
+	[Fact]
+	public void FourInLineMakesAStripeThatClearsItsLineWhenMatched()
+	{
+		GameFlowManager gfm = Play("Level01");
+		GameBoard b = gfm.Board;
+		foreach (int[] c in new[] { new[] { 0, 0 }, new[] { 1, 0 }, new[] { 3, 0 }, new[] { 2, 1 } })
+			Purple(b, c[0], c[1]);
+		BoardInput.Swap(2, 1, 2, 0);
+		Player.Run(3f);
+		GameBoardSpace stripe = null;
+		foreach (GameBoardSpace s in b.GetSpaces())
+			if (s.GetPieceModification() != null) stripe = s;
+		Assert.StartsWith("Stripe", stripe.GetPieceModification().name);
+		int sx = stripe.GetX(), sy = stripe.GetY(), dx = sx <= 4 ? 1 : -1, dy = sy < 7 ? 1 : -1;
+		Purple(b, sx + dx, sy + dy);
+		Purple(b, sx + 2 * dx, sy);
+		int cleared = Session.GetTotalPiecesClearedDuringLevel();
+		BoardInput.Swap(sx + dx, sy + dy, sx + dx, sy);
+		Player.Run(4f);
+		Assert.True(Session.GetTotalPiecesClearedDuringLevel() - cleared >= 8);
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("Stripe"));
+	}
+
+	static void PlayOut(GameFlowManager gfm)
+	{
+		while (gfm.IsRunning && Session.GetMoveCount() < 40)
+		{
+			int[] m = FindSwap(gfm.Board, true);
+			BoardInput.Swap(m[0], m[1], m[2], m[3]);
+			Player.Run(3f);
+		}
+	}
+
+	[Fact]
+	public void ReachingTheTargetWinsAndTheLastHurrahSpendsTheMovesLeft()
+	{
+		GameFlowManager gfm = Play("Level01");
+		PlayOut(gfm);
+		Assert.True(gfm.HasWon);
+		int moves = Session.GetMoveCount(), score = Session.GetScore();
+		Assert.True(moves < 15);
+		gfm.StartCoroutine(gfm.DoLastHurrah());
+		Player.Run(30f);
+		Assert.Equal(15, Session.GetMoveCount());
+		Assert.True(Session.GetScore() > score);
+		Assert.True(gfm.Board.IsInteractive());
+	}
+
+	[Fact]
+	public void RunningOutOfMovesLoses()
+	{
+		GameFlowManager gfm = Play("Level03");
+		PlayOut(gfm);
+		Assert.True(gfm.HasLost);
+		Assert.Equal(25, Session.GetMoveCount());
+	}
 }
