@@ -85,7 +85,7 @@ public class BoardTests
 				foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
 				{
 					int x2 = x + d[0], y2 = y + d[1];
-					if (T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2)) continue;
+					if (T(b, x, y) == null || T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2) || !b.Get(x, y).GetActivePiece().IsSwappable() || !b.Get(x2, y2).GetActivePiece().IsSwappable()) continue;
 					System.Func<int, int, PieceType> at = (i, j) => i == x && j == y ? T(b, x2, y2) : i == x2 && j == y2 ? T(b, x, y) : T(b, i, j);
 					if ((Line(b, x, y, at) || Line(b, x2, y2, at)) == want) return new[] { x, y, x2, y2 };
 				}
@@ -146,7 +146,7 @@ public class BoardTests
 
 	static void PlayOut(GameFlowManager gfm)
 	{
-		while (gfm.IsRunning && Session.GetMoveCount() < 40)
+		for (int i = 0; i < 40 && gfm.IsRunning; i++)
 		{
 			int[] m = FindSwap(gfm.Board, true);
 			BoardInput.Swap(m[0], m[1], m[2], m[3]);
