@@ -22,11 +22,10 @@ namespace GameScenes
 			GameObject root = Prefabs.Create("PotionPopMinigame");
 			GameObject settings = Node(root, "SettingsButton"), mana = Node(root, "ManaBar");
 			GameObject screen = Node(root, "GameScreen"), board = Node(root, "Board");
-			GameObject rules = Node(board, "Rules"), grid = Node(board, "Grid"), pieces = Node(board, "Pieces");
-			GameObject dim = Node(board, "Dim"), show = Node(board, "LastHurrah"), fx = Node(board, "FX");
-			GameObject cam = Node(board, "BoardCamera"), uiFx = Node(root, "FXUI"), uiFront = Node(root, "FXUIFront");
-			GameObject reactions = Node(board, "ComboReactions"), movesLabel = Node(screen, "Moves"), scoreLabel = Node(screen, "Score");
-			GameObject targetLabel = Node(screen, "Target");
+			GameObject rules = Node(board, "Rules"), display = Node(board, "Display"), grid = Node(display, "Grid"), pieces = Node(display, "Pieces");
+			GameObject dim = Node(display, "Dim"), show = Node(display, "LastHurrah"), fx = Node(display, "FX");
+			GameObject cam = Node(display, "BoardCamera"), uiFx = Node(root, "FXUI"), uiFront = Node(root, "FXUIFront");
+			GameObject reactions = Node(board, "ComboReactions"), scoreLabel = Node(screen, "Score"), movesTarget = Node(screen, "MovesTarget");
 
 			Claim(root, "UIScreenRoot");
 			settings.AddComponent<tk2dUIItem>();
@@ -109,6 +108,17 @@ namespace GameScenes
 				Set(rule, "m_activeForRuleType", r);
 				if (rule is GameRuleDig)
 					Set(rule, "m_digger", digger);
+				if (rule is GameRuleMultiPlayGather)
+					Set(rule, "m_gatherDetails", Gather(screen));
+				// The labels reading the board's rule data sit in the rule's GameModeUI panel, shown once a board is set up.
+				if (r != GameRules.RuleSelection.Endless)
+				{
+					GameObject mode = Node(screen, r + "Mode");
+					Set(mode.AddComponent<GameModeUI>(), "m_ruleSet", r);
+					Label(Node(mode, "Moves"), GameGUIValue.ValueToDisplay.NumberOfMovesRemaining, "Moves {0}").SetActive(false);
+					if (r == GameRules.RuleSelection.ScoreMoveLimit)
+						Label(Node(mode, "Target"), GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}").SetActive(false);
+				}
 				if (r == GameRules.RuleSelection.Harvest || r == GameRules.RuleSelection.Clear)
 					Claim(node, r + "Rule");
 				if (r == GameRules.RuleSelection.OrderedSpecifiedMatches)
@@ -121,24 +131,20 @@ namespace GameScenes
 			Set(combos, "m_comboCauldron", Cauldron(Node(root, "Cauldron")));
 			Set(combos, "m_reactionTypes", new ComboReaction[]
 			{
-				Reaction<AddMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddMoves, gb, "m_movesTarget", movesLabel.transform),
-				Reaction<AddExtremeMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddExtremeMoves, gb, "m_movesTarget", movesLabel.transform),
+				Reaction<AddMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddMoves, gb, "m_movesTarget", movesTarget.transform),
+				Reaction<AddExtremeMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddExtremeMoves, gb, "m_movesTarget", movesTarget.transform),
 				Reaction<ScoreBonusComboReaction>(reactions, ComboHarvestable.ComboResultType.AddPoints, gb, "m_scoreTarget", scoreLabel.transform),
 				Reaction<DestroyBlockerComboReaction>(reactions, ComboHarvestable.ComboResultType.RemoveBlockers, gb, null, null),
 				Reaction<SpawnSpecialComboReaction>(reactions, ComboHarvestable.ComboResultType.AddSpecials, gb, null, null),
 				Reaction<EarnCurrencyComboReaction>(reactions, ComboHarvestable.ComboResultType.AddBeans, null, null, null),
-				Reaction<WinterSpecialComboReaction>(reactions, ComboHarvestable.ComboResultType.SpecialEventCombo, gb, "m_movesTarget", movesLabel.transform),
+				Reaction<WinterSpecialComboReaction>(reactions, ComboHarvestable.ComboResultType.SpecialEventCombo, gb, "m_movesTarget", movesTarget.transform),
 			});
 
 			screen.AddComponent<UIScreen>();
-			Set(screen.GetComponent<GameScreen>(), "m_boardDisplay", board);
+			Set(screen.GetComponent<GameScreen>(), "m_boardDisplay", display);
 			Set(screen.GetComponent<GameScreen>(), "m_gameBoard", gb);
 			Claim(screen, "GameScreen");
-			Label(movesLabel, GameGUIValue.ValueToDisplay.NumberOfMovesRemaining, "Moves {0}");
 			Label(scoreLabel, GameGUIValue.ValueToDisplay.PlayerCurrentScore, "Score {0}");
-			Label(targetLabel, GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}");
-			// Shown by UIScreenManager.ShowScreen("GameScreen") once a board is set up (its labels read that board).
-			screen.SetActive(false);
 
 			Camera camera = cam.AddComponent<Camera>();
 			camera.orthographic = true;
@@ -288,6 +294,25 @@ namespace GameScenes
 			return c;
 		}
 
+		// The gather-mode HUD panel (a progress bar, reward tier marks and target icons), awake from the start:
+		// a GameModeUI hides its children before they wake.
+		static GatherTypeDetails Gather(GameObject screen)
+		{
+			GameObject panel = Node(screen, "Gather"), bar = Node(panel, "Progress"), items = Node(panel, "Targets"), rewards = Node(panel, "Rewards");
+			GameObject item = Prefabs.Create("GatherItem"), reward = Prefabs.Create("RewardItem"), earnt = Node(reward, "Earnt");
+			Set(item.AddComponent<GatherDetailsItem>(), "m_typeSprite", Sprite(Node(item, "Icon")));
+			Set(reward.AddComponent<DailyChallengeRewardItem>(), "m_earntHierarchy", earnt);
+			Set(items.AddComponent<FixedLayout>(), "m_numberOfColumns", 4);
+			GatherTypeDetails details = panel.AddComponent<GatherTypeDetails>();
+			Set(details, "m_progressBar", bar.AddComponent<tk2dUIProgressBar>());
+			Set(details, "m_rampTime", 0.5f);
+			Set(details, "m_gatherDetailItemPrefab", item);
+			Set(details, "m_gatherItemParentTransform", items.transform);
+			Set(details, "m_rewardItemPrefab", reward);
+			Set(details, "m_rewardItemParentTransform", rewards.transform);
+			return details;
+		}
+
 		static void Burst(FXBurst burst, bool pooled)
 		{
 			foreach (string f in new[] { "m_particlesChargeBurst", "m_particlesChargeLoop", "m_particlesBurst" })
@@ -298,12 +323,13 @@ namespace GameScenes
 			Set(burst, "m_usePooling", pooled);
 		}
 
-		static void Label(GameObject go, GameGUIValue.ValueToDisplay value, string format)
+		static GameObject Label(GameObject go, GameGUIValue.ValueToDisplay value, string format)
 		{
 			GameGUIValue v = go.AddComponent<GameGUIValue>();
 			Set(v, "m_label", go.AddComponent<tk2dTextMesh>());
 			Set(v, "m_valueToDisplay", value);
 			Set(v, "m_format", format);
+			return go;
 		}
 
 		static PieceModificationReference Mod(string name)

@@ -15,7 +15,7 @@ public class BoardTests
 
 	// The smallest world the board accepts: the board services, the Main services the board waits on, and
 	// GameFlowManager with the mini-game; then a level set up and run as LevelEventManager.OnStartNewLevel does.
-	static GameFlowManager Play(string level)
+	internal static GameFlowManager Play(string level)
 	{
 		TestGame.Fresh();
 		Tk2dInput.Install();
@@ -31,7 +31,7 @@ public class BoardTests
 			go.AddComponent<InputLayerInterface>();
 			Levels.LevelManager lm = go.AddComponent<Levels.LevelManager>();
 			object combos = System.Activator.CreateInstance(typeof(Levels.LevelManager).GetNestedType("PotionPopCombos", BindingFlags.NonPublic), true);
-			foreach (FieldInfo f in combos.GetType().GetFields()) f.SetValue(combos, 99);
+			foreach (FieldInfo f in combos.GetType().GetFields()) f.SetValue(combos, BoardTestsAccess.ComboLevel);
 			Set(lm, "m_comboSetup", combos);
 			Set(lm, "m_roomData", Resources.Load<Rooms.Room>("Rooms/CastleRoom"));
 			Set(go.AddComponent<ZalviZo.UIScreenManager>(), "m_uiRootLink", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "UIScreenRoot"));
@@ -78,7 +78,7 @@ public class BoardTests
 	}
 
 	// The first neighbour swap that makes (or, with want=false, does not make) a line.
-	static int[] FindSwap(GameBoard b, bool want)
+	internal static int[] FindSwap(GameBoard b, bool want)
 	{
 		for (int x = 0; x < b.GetWidth(); x++)
 			for (int y = 0; y < b.GetHeight(); y++)
@@ -178,3 +178,5 @@ public class BoardTests
 		Assert.Equal(25, Session.GetMoveCount());
 	}
 }
+
+public static class BoardTestsAccess { public static int ComboLevel = 99; public static GameFlowManager Play(string l) { return (GameFlowManager)typeof(BoardTests).GetMethod("Play", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { l }); } public static int[] FindSwap(GameBoard b, bool w) { return (int[])typeof(BoardTests).GetMethod("FindSwap", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { b, w }); } }
