@@ -6,18 +6,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Utilities.SingletonPattern;
 using Xunit;
-using Xunit.Abstractions;
 
 public class BoardTests
 {
-	readonly ITestOutputHelper m_out;
-	public BoardTests(ITestOutputHelper o) { m_out = o; }
-
 	// The smallest world the board accepts: the board services, the Main services the board waits on, and
 	// GameFlowManager with the mini-game; then a level set up and run as LevelEventManager.OnStartNewLevel does.
-	internal static GameFlowManager Play(string level)
+	static GameFlowManager Play(string level)
 	{
 		TestGame.Fresh();
+		Random.InitState(7);
 		Tk2dInput.Install();
 		Scenes.Register("AudioScene_Mobile", () => { });
 		Scenes.Register("Castle", () => { });
@@ -31,15 +28,15 @@ public class BoardTests
 			go.AddComponent<InputLayerInterface>();
 			Levels.LevelManager lm = go.AddComponent<Levels.LevelManager>();
 			object combos = System.Activator.CreateInstance(typeof(Levels.LevelManager).GetNestedType("PotionPopCombos", BindingFlags.NonPublic), true);
-			foreach (FieldInfo f in combos.GetType().GetFields()) f.SetValue(combos, BoardTestsAccess.ComboLevel);
+			foreach (FieldInfo f in combos.GetType().GetFields()) f.SetValue(combos, 99);
 			Set(lm, "m_comboSetup", combos);
 			Set(lm, "m_roomData", Resources.Load<Rooms.Room>("Rooms/CastleRoom"));
-			Set(go.AddComponent<ZalviZo.UIScreenManager>(), "m_uiRootLink", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "UIScreenRoot"));
+			Set(go.AddComponent<ZalviZo.UIScreenManager>(), "m_uiRootLink", Link("UIScreenRoot"));
 			BoardServices.Add(go);
 			GameFlowManager flow = go.AddComponent<GameFlowManager>();
 			Set(flow, "m_assetTable", Resources.Load<AssetSelectionTable>("Tables/PieceAssetTable"));
-			Set(flow, "m_boardControllerGameObject", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "BoardController"));
-			Set(flow, "m_gameScreenLink", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "GameScreen"));
+			Set(flow, "m_boardControllerGameObject", Link("BoardController"));
+			Set(flow, "m_gameScreenLink", Link("GameScreen"));
 			Set(flow, "m_potionPopMinigamePrefab", BoardPrefabs.BuildMiniGame());
 		});
 		SceneManager.LoadScene("BoardWorld");
@@ -54,6 +51,8 @@ public class BoardTests
 		Player.Run(2f);
 		return gfm;
 	}
+
+	static Utilities.RuntimeLinking.RuntimeLink Link(string name) { return Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + name); }
 
 	static void Set(object o, string f, object v)
 	{
@@ -78,7 +77,7 @@ public class BoardTests
 	}
 
 	// The first neighbour swap that makes (or, with want=false, does not make) a line.
-	internal static int[] FindSwap(GameBoard b, bool want)
+	static int[] FindSwap(GameBoard b, bool want)
 	{
 		for (int x = 0; x < b.GetWidth(); x++)
 			for (int y = 0; y < b.GetHeight(); y++)
@@ -179,4 +178,3 @@ public class BoardTests
 	}
 }
 
-public static class BoardTestsAccess { public static int ComboLevel = 99; public static GameFlowManager Play(string l) { return (GameFlowManager)typeof(BoardTests).GetMethod("Play", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { l }); } public static int[] FindSwap(GameBoard b, bool w) { return (int[])typeof(BoardTests).GetMethod("FindSwap", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { b, w }); } }
