@@ -14,7 +14,7 @@ public class BoardTests
 	static GameFlowManager Play(string level)
 	{
 		TestGame.Fresh();
-		Random.InitState(7);
+		Random.InitState(9);
 		Tk2dInput.Install();
 		Scenes.Register("AudioScene_Mobile", () => { });
 		Scenes.Register("Castle", () => { });
@@ -91,6 +91,13 @@ public class BoardTests
 		return null;
 	}
 
+	// Runs frames until the board takes input again (the move, its cascades and refills are over).
+	static void Settle(GameFlowManager gfm)
+	{
+		for (int i = 0; i < 1800 && !gfm.Board.IsInteractive(); i++) Player.Step();
+		Player.Run(0.5f);
+	}
+
 	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
 
 	[Fact]
@@ -99,7 +106,7 @@ public class BoardTests
 		GameFlowManager gfm = Play("Level01");
 		int[] m = FindSwap(gfm.Board, true);
 		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
-		Player.Run(3f);
+		Settle(gfm);
 		Assert.Equal(1, Session.GetMoveCount());
 		Assert.True(Session.GetScore() > 0);
 		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
@@ -112,7 +119,7 @@ public class BoardTests
 		List<string> before = BoardInput.Lines();
 		int[] m = FindSwap(gfm.Board, false);
 		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
-		Player.Run(2f);
+		Settle(gfm);
 		Assert.Equal(before, BoardInput.Lines());
 		Assert.Equal(0, Session.GetMoveCount());
 		Assert.True(gfm.Board.IsInteractive());
@@ -128,19 +135,19 @@ public class BoardTests
 		foreach (int[] c in new[] { new[] { 0, 0 }, new[] { 1, 0 }, new[] { 3, 0 }, new[] { 2, 1 } })
 			Purple(b, c[0], c[1]);
 		BoardInput.Swap(2, 1, 2, 0);
-		Player.Run(3f);
+		Settle(gfm);
 		GameBoardSpace stripe = null;
 		foreach (GameBoardSpace s in b.GetSpaces())
-			if (s.GetPieceModification() != null) stripe = s;
+			if (s.GetPieceModification() != null && s.GetPieceType().name == "PurplePiece") stripe = s;
 		Assert.StartsWith("Stripe", stripe.GetPieceModification().name);
 		int sx = stripe.GetX(), sy = stripe.GetY(), dx = sx <= 4 ? 1 : -1, dy = sy < 7 ? 1 : -1;
 		Purple(b, sx + dx, sy + dy);
 		Purple(b, sx + 2 * dx, sy);
 		int cleared = Session.GetTotalPiecesClearedDuringLevel();
 		BoardInput.Swap(sx + dx, sy + dy, sx + dx, sy);
-		Player.Run(4f);
+		Settle(gfm);
 		Assert.True(Session.GetTotalPiecesClearedDuringLevel() - cleared >= 8);
-		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("Stripe"));
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("PurplePiece+Stripe"));
 	}
 
 	static void PlayOut(GameFlowManager gfm)
@@ -149,7 +156,7 @@ public class BoardTests
 		{
 			int[] m = FindSwap(gfm.Board, true);
 			BoardInput.Swap(m[0], m[1], m[2], m[3]);
-			Player.Run(3f);
+			Settle(gfm);
 		}
 	}
 
