@@ -6,18 +6,15 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Utilities.SingletonPattern;
 using Xunit;
-using Xunit.Abstractions;
 
 public class BoardTests
 {
-	readonly ITestOutputHelper m_out;
-	public BoardTests(ITestOutputHelper o) { m_out = o; }
-
 	// The smallest world the board accepts: the board services, the Main services the board waits on, and
 	// GameFlowManager with the mini-game; then a level set up and run as LevelEventManager.OnStartNewLevel does.
 	static GameFlowManager Play(string level)
 	{
 		TestGame.Fresh();
+		Random.InitState(9);
 		Tk2dInput.Install();
 		Scenes.Register("AudioScene_Mobile", () => { });
 		Scenes.Register("Castle", () => { });
@@ -34,12 +31,12 @@ public class BoardTests
 			foreach (FieldInfo f in combos.GetType().GetFields()) f.SetValue(combos, 99);
 			Set(lm, "m_comboSetup", combos);
 			Set(lm, "m_roomData", Resources.Load<Rooms.Room>("Rooms/CastleRoom"));
-			Set(go.AddComponent<ZalviZo.UIScreenManager>(), "m_uiRootLink", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "UIScreenRoot"));
+			Set(go.AddComponent<ZalviZo.UIScreenManager>(), "m_uiRootLink", Link("UIScreenRoot"));
 			BoardServices.Add(go);
 			GameFlowManager flow = go.AddComponent<GameFlowManager>();
 			Set(flow, "m_assetTable", Resources.Load<AssetSelectionTable>("Tables/PieceAssetTable"));
-			Set(flow, "m_boardControllerGameObject", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "BoardController"));
-			Set(flow, "m_gameScreenLink", Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + "GameScreen"));
+			Set(flow, "m_boardControllerGameObject", Link("BoardController"));
+			Set(flow, "m_gameScreenLink", Link("GameScreen"));
 			Set(flow, "m_potionPopMinigamePrefab", BoardPrefabs.BuildMiniGame());
 		});
 		SceneManager.LoadScene("BoardWorld");
@@ -54,6 +51,8 @@ public class BoardTests
 		Player.Run(2f);
 		return gfm;
 	}
+
+	static Utilities.RuntimeLinking.RuntimeLink Link(string name) { return Resources.Load<Utilities.RuntimeLinking.RuntimeLink>("Links/Link_" + name); }
 
 	static void Set(object o, string f, object v)
 	{
@@ -85,11 +84,18 @@ public class BoardTests
 				foreach (int[] d in new[] { new[] { 1, 0 }, new[] { 0, 1 } })
 				{
 					int x2 = x + d[0], y2 = y + d[1];
-					if (T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2)) continue;
+					if (T(b, x, y) == null || T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2) || !b.Get(x, y).GetActivePiece().IsSwappable() || !b.Get(x2, y2).GetActivePiece().IsSwappable()) continue;
 					System.Func<int, int, PieceType> at = (i, j) => i == x && j == y ? T(b, x2, y2) : i == x2 && j == y2 ? T(b, x, y) : T(b, i, j);
 					if ((Line(b, x, y, at) || Line(b, x2, y2, at)) == want) return new[] { x, y, x2, y2 };
 				}
 		return null;
+	}
+
+	// Runs frames until the board takes input again (the move, its cascades and refills are over).
+	static void Settle(GameFlowManager gfm)
+	{
+		for (int i = 0; i < 1800 && !gfm.Board.IsInteractive(); i++) Player.Step();
+		Player.Run(0.5f);
 	}
 
 	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
@@ -100,7 +106,7 @@ public class BoardTests
 		GameFlowManager gfm = Play("Level01");
 		int[] m = FindSwap(gfm.Board, true);
 		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
-		Player.Run(3f);
+		Settle(gfm);
 		Assert.Equal(1, Session.GetMoveCount());
 		Assert.True(Session.GetScore() > 0);
 		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
@@ -113,9 +119,69 @@ public class BoardTests
 		List<string> before = BoardInput.Lines();
 		int[] m = FindSwap(gfm.Board, false);
 		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
-		Player.Run(2f);
+		Settle(gfm);
 		Assert.Equal(before, BoardInput.Lines());
 		Assert.Equal(0, Session.GetMoveCount());
 		Assert.True(gfm.Board.IsInteractive());
 	}
+
+	static void Purple(GameBoard b, int x, int y) { b.Get(x, y).GetActivePiece().ChangeType(Resources.Load<PieceType>("Pieces/PurplePiece")); }
+
+	[Fact]
+	public void FourInLineMakesAStripeThatClearsItsLineWhenMatched()
+	{
+		GameFlowManager gfm = Play("Level01");
+		GameBoard b = gfm.Board;
+		foreach (int[] c in new[] { new[] { 0, 0 }, new[] { 1, 0 }, new[] { 3, 0 }, new[] { 2, 1 } })
+			Purple(b, c[0], c[1]);
+		BoardInput.Swap(2, 1, 2, 0);
+		Settle(gfm);
+		GameBoardSpace stripe = null;
+		foreach (GameBoardSpace s in b.GetSpaces())
+			if (s.GetPieceModification() != null && s.GetPieceType().name == "PurplePiece") stripe = s;
+		Assert.StartsWith("Stripe", stripe.GetPieceModification().name);
+		int sx = stripe.GetX(), sy = stripe.GetY(), dx = sx <= 4 ? 1 : -1, dy = sy < 7 ? 1 : -1;
+		Purple(b, sx + dx, sy + dy);
+		Purple(b, sx + 2 * dx, sy);
+		int cleared = Session.GetTotalPiecesClearedDuringLevel();
+		BoardInput.Swap(sx + dx, sy + dy, sx + dx, sy);
+		Settle(gfm);
+		Assert.True(Session.GetTotalPiecesClearedDuringLevel() - cleared >= 8);
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("PurplePiece+Stripe"));
+	}
+
+	static void PlayOut(GameFlowManager gfm)
+	{
+		for (int i = 0; i < 40 && gfm.IsRunning; i++)
+		{
+			int[] m = FindSwap(gfm.Board, true);
+			BoardInput.Swap(m[0], m[1], m[2], m[3]);
+			Settle(gfm);
+		}
+	}
+
+	[Fact]
+	public void ReachingTheTargetWinsAndTheLastHurrahSpendsTheMovesLeft()
+	{
+		GameFlowManager gfm = Play("Level01");
+		PlayOut(gfm);
+		Assert.True(gfm.HasWon);
+		int moves = Session.GetMoveCount(), score = Session.GetScore();
+		Assert.True(moves < 15);
+		gfm.StartCoroutine(gfm.DoLastHurrah());
+		Player.Run(30f);
+		Assert.Equal(15, Session.GetMoveCount());
+		Assert.True(Session.GetScore() > score);
+		Assert.True(gfm.Board.IsInteractive());
+	}
+
+	[Fact]
+	public void RunningOutOfMovesLoses()
+	{
+		GameFlowManager gfm = Play("Level03");
+		PlayOut(gfm);
+		Assert.True(gfm.HasLost);
+		Assert.Equal(25, Session.GetMoveCount());
+	}
 }
+
