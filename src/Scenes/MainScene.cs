@@ -33,6 +33,12 @@ namespace GameScenes
 			Canvas overlayCanvas = Service<Canvas>("OverlayCanvas");
 			overlayCanvas.renderMode = RenderMode.ScreenSpaceOverlay;
 
+			// Board-side services first: the board's own objects look them up as they wake.
+			Service<PoolManager>();
+			Service<InputLayerInterface>();
+			Service<HighlightableUI>();
+			BoardServices.Add(new GameObject("BoardServices"));
+
 			GameFlowManager flow = Service<GameFlowManager>();
 			flow.Set("m_assetTable", Kit.Load<AssetSelectionTable>("Tables/PieceAssetTable")).Set("m_debugMapTemplate", Kit.Load<MapTemplate>("Levels/LevelMap"))
 				.Set("m_boardControllerGameObject", Kit.Link("Link_BoardController")).Set("m_gameScreenLink", Kit.Link("Link_GameScreen"))
@@ -65,17 +71,6 @@ namespace GameScenes
 				Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_FirstStar"), Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_Cauldron"),
 				Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_AllDone") });
 			Service<UIScreenManager>().Set("m_uiRootLink", Kit.Link("Link_GameScreen"));
-
-			// Board-side services: their links are the board's.
-			Service<GUIGameInterface>();
-			Service<SessionData>();
-			Service<BoardTutorialRunner>();
-			Service<PoolManager>();
-			Service<InputLayerInterface>();
-			Service<EffectHelper>();
-			Service<BoardEffects>().Set("m_effectPrefabs", new BoardEffects.EffectPrefab[0]);
-			Service<BoardStats>();
-			Service<HighlightableUI>();
 
 			Service<LevelEventManager>().Set("m_uiCoordinator", ui).Set("m_gameFlowManager", flow).Set("m_currencyManager", currency)
 				.Set("m_levelListPrefab", UIPrefabs.LevelList()).Set("m_preGamePopupPrefab", UIPrefabs.Pregame())

@@ -74,6 +74,10 @@ namespace UnityEngine
 		internal static void Log(string condition, string stackTrace, LogType type)
 		{
 			Console.WriteLine(type == LogType.Log ? condition : type + ": " + condition);
+			if (type == LogType.Exception)
+			{
+				Console.WriteLine(stackTrace.Split('\n')[0]);
+			}
 			if (logMessageReceived != null)
 			{
 				logMessageReceived(condition, stackTrace, type);
