@@ -14,7 +14,7 @@ public class BoardTests
 	static GameFlowManager Play(string level)
 	{
 		TestGame.Fresh();
-		Random.InitState(9);
+		Random.InitState(7);
 		Tk2dInput.Install();
 		Scenes.Register("AudioScene_Mobile", () => { });
 		Scenes.Register("Castle", () => { });
@@ -77,7 +77,7 @@ public class BoardTests
 	}
 
 	// The first neighbour swap that makes (or, with want=false, does not make) a line.
-	static int[] FindSwap(GameBoard b, bool want)
+	static int[] FindSwap(GameBoard b, bool want, string avoid = "-")
 	{
 		for (int x = 0; x < b.GetWidth(); x++)
 			for (int y = 0; y < b.GetHeight(); y++)
@@ -86,7 +86,8 @@ public class BoardTests
 					int x2 = x + d[0], y2 = y + d[1];
 					if (T(b, x, y) == null || T(b, x2, y2) == null || T(b, x, y) == T(b, x2, y2) || !b.Get(x, y).GetActivePiece().IsSwappable() || !b.Get(x2, y2).GetActivePiece().IsSwappable()) continue;
 					System.Func<int, int, PieceType> at = (i, j) => i == x && j == y ? T(b, x2, y2) : i == x2 && j == y2 ? T(b, x, y) : T(b, i, j);
-					if ((Line(b, x, y, at) || Line(b, x2, y2, at)) == want) return new[] { x, y, x2, y2 };
+					bool a = Line(b, x, y, at) && !avoid.Contains(at(x, y).name), c = Line(b, x2, y2, at) && !avoid.Contains(at(x2, y2).name);
+					if ((a || c) == want) return new[] { x, y, x2, y2 };
 				}
 		return null;
 	}
@@ -150,11 +151,11 @@ public class BoardTests
 		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("PurplePiece+Stripe"));
 	}
 
-	static void PlayOut(GameFlowManager gfm)
+	static void PlayOut(GameFlowManager gfm, string avoid = "-")
 	{
 		for (int i = 0; i < 40 && gfm.IsRunning; i++)
 		{
-			int[] m = FindSwap(gfm.Board, true);
+			int[] m = FindSwap(gfm.Board, true, avoid) ?? FindSwap(gfm.Board, true);
 			BoardInput.Swap(m[0], m[1], m[2], m[3]);
 			Settle(gfm);
 		}
@@ -178,10 +179,10 @@ public class BoardTests
 	[Fact]
 	public void RunningOutOfMovesLoses()
 	{
-		GameFlowManager gfm = Play("Level03");
-		PlayOut(gfm);
+		GameFlowManager gfm = Play("Level02");
+		PlayOut(gfm, "RedPiece GreenPiece");
 		Assert.True(gfm.HasLost);
-		Assert.Equal(25, Session.GetMoveCount());
+		Assert.Equal(15, Session.GetMoveCount());
 	}
 }
 
