@@ -70,7 +70,7 @@ namespace GameScenes
 			Service<GameUI.SpeechBubbles.SpeechBubbleContentResolver>().Set("m_allSpeechBubbles", new List<SpeechBubbleItem> {
 				Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_FirstStar"), Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_Cauldron"),
 				Kit.Load<SpeechBubbleItem>("SpeechBubbles/Bubble_AllDone") });
-			Service<UIScreenManager>().Set("m_uiRootLink", Kit.Link("Link_GameScreen"));
+			Service<UIScreenManager>().Set("m_uiRootLink", Kit.Link("Link_UIScreenRoot"));
 
 			Service<LevelEventManager>().Set("m_uiCoordinator", ui).Set("m_gameFlowManager", flow).Set("m_currencyManager", currency)
 				.Set("m_levelListPrefab", UIPrefabs.LevelList()).Set("m_preGamePopupPrefab", UIPrefabs.Pregame())
