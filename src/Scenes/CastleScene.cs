@@ -4,6 +4,8 @@
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 
 namespace GameScenes
 {
@@ -19,6 +21,18 @@ namespace GameScenes
 			Wizard wizard = Kit.Add<Wizard>("Wizard", room.transform, false);
 			wizard.gameObject.AddComponent<BoxCollider>();
 			wizard.Set("m_speechBubbleNode", Kit.Go("SpeechBubbleNode", wizard.transform, false).transform);
+
+			// The repair task's cut-scene: the wizard walks over to the mended table.
+			TimelineAsset walk = ScriptableObject.CreateInstance<TimelineAsset>();
+			LerpMoveObjectAsset move = (LerpMoveObjectAsset)walk.CreateTrack<PlayableTrack>("Walk").CreateClip<LerpMoveObjectAsset>().asset;
+			move.ObjectToMove.exposedName = "wizard";
+			move.LerpMoveTo.exposedName = "spot";
+			PlayableDirector director = Kit.Add<PlayableDirector>("WizardWalk", room.transform, false);
+			director.playOnAwake = false;
+			director.playableAsset = walk;
+			director.SetReferenceValue("wizard", wizard.gameObject);
+			director.SetReferenceValue("spot", room.transform.Find("Table/WizardSpot"));
+			director.gameObject.Claim("Link_WizardWalk");
 
 			GameObject target = Kit.Go("CameraTarget", null, false);
 			target.AddComponent<CameraTarget>();
@@ -37,6 +51,7 @@ namespace GameScenes
 			Kit.Go("TaskView", item.transform, false).transform.localPosition = new Vector3(0, 2, -6);
 			Kit.Go("UpgradeUIView", item.transform, false).transform.localPosition = new Vector3(0, 2, -5);
 			Kit.Go("UpgradeFX", item.transform, false);
+			Kit.Go("WizardSpot", item.transform, false).transform.localPosition = new Vector3(1.5f, 0, 0);
 			Kit.Add<MeshRenderer>(name + "Default", item.transform, false).gameObject.Claim("Link_" + name + "Default");
 			for (int i = 1; i <= 2; i++)
 			{

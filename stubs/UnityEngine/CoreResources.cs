@@ -169,6 +169,11 @@ namespace UnityEngine
 				if (jo.TryGetValue(f.Name, out JToken tok))
 					f.SetValue(target, Read(tok, f.FieldType, depth));
 			}
+			// The engine's own types (AnimationCurve, Keyframe...) are written with their public API names.
+			if (target.GetType().Assembly == typeof(Object).Assembly)
+				foreach (PropertyInfo p in target.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+					if (p.CanWrite && p.GetIndexParameters().Length == 0 && jo.TryGetValue(p.Name, out JToken pt))
+						p.SetValue(target, Read(pt, p.PropertyType, depth));
 			if (!named && target is Object o && jo["name"] != null)
 				o.name = (string)jo["name"];
 			Serial.FillEmpty(target, depth);
