@@ -24,7 +24,11 @@ namespace GameScenes
 			GameBoardSpace a = Cell(x1, y1), b = Cell(x2, y2);
 			if (a == null || b == null)
 				return false;
-			Tk2dInput.Press(a.GetComponent<tk2dUIItem>(), Tk2dInput.ScreenPoint(a.gameObject));
+			// A finger pointer prompting a move lies in front of its cell and takes the touch there.
+			FingerPointer finger = BoardPrefabs.Link("BoardFingerPointer").ResolveAs<FingerPointer>();
+			bool prompt = finger != null && finger.gameObject.activeInHierarchy && finger.GetComponent<Collider>().enabled
+				&& (Vector2)finger.transform.position == (Vector2)a.transform.position;
+			Tk2dInput.Press((prompt ? (Component)finger : a).GetComponent<tk2dUIItem>(), Tk2dInput.ScreenPoint(a.gameObject));
 			Tk2dInput.MoveTo(Tk2dInput.ScreenPoint(b.gameObject));
 			Tk2dInput.Release();
 			return true;

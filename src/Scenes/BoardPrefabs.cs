@@ -156,6 +156,7 @@ namespace GameScenes
 			Claim(fx, "FXGame");
 			Claim(uiFx, "FXUI");
 			Claim(uiFront, "FXUIFront");
+			TutorialPrefabs.Build(root, display, cam);
 			return game;
 		}
 
