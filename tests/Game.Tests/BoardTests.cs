@@ -77,7 +77,7 @@ public class BoardTests
 	}
 
 	// The first neighbour swap that makes (or, with want=false, does not make) a line.
-	static int[] FindSwap(GameBoard b, bool want, string avoid = "-")
+	internal static int[] FindSwap(GameBoard b, bool want, string avoid = "-")
 	{
 		for (int x = 0; x < b.GetWidth(); x++)
 			for (int y = 0; y < b.GetHeight(); y++)
@@ -93,7 +93,7 @@ public class BoardTests
 	}
 
 	// Runs frames until the board takes input again (the move, its cascades and refills are over).
-	static void Settle(GameFlowManager gfm)
+	internal static void Settle(GameFlowManager gfm)
 	{
 		for (int i = 0; i < 1800 && !gfm.Board.IsInteractive(); i++) Player.Step();
 		Player.Run(0.5f);

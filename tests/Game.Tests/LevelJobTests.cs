@@ -1,0 +1,148 @@
+using System;
+using GameScenes;
+using GameUI;
+using GameUI.GameHub;
+using GameUI.InfoPopups;
+using Levels;
+using Main;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Utilities.SingletonPattern;
+using Xunit;
+
+// The level jobs through the built scenes, as the host plays them: hub, level list, pregame popup, board, popups.
+public class LevelJobTests : IDisposable
+{
+	public LevelJobTests()
+	{
+		TestGame.Fresh();
+		BradenexGameObject.ServerUrl = GameServer.Start(0);
+	}
+
+	public void Dispose()
+	{
+		GameServer.Stop();
+		BradenexGameObject.ServerUrl = null;
+	}
+
+	static UICoordinator UI { get { return SingletonManager.Get<UICoordinator>(); } }
+	static GameFlowManager Flow { get { return SingletonManager.Get<GameFlowManager>(); } }
+	static Currencies.CurrencyManager Wallet { get { return SingletonManager.Get<Currencies.CurrencyManager>(); } }
+	static LevelReference Level(int i) { return SingletonManager.Get<LevelManager>().CurrentRoom.Levels[i]; }
+	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
+	static bool Shows(string text) { return ScreenDump.Lines().Exists(l => l.Contains(text)); }
+
+	static void Click(string name)
+	{
+		Assert.True(UserInput.Click(name), name);
+		Player.Run(1f);
+	}
+
+	const string Won1 = "\"m_levelProgressPerRoom\":{\"0\":{\"HasWonLevel\":true},\"1\":{}}";
+
+	// From a save, through the hub, the level list and Play to the running board of a level (level 2 by default).
+	static void PlayLevel(string save = Won1, string level = "Level2")
+	{
+		PlayerPrefs.SetString("SaveGame", "{" + save + "}");
+		UnityEngine.Random.InitState(7);
+		GameStart.Boot();
+		Player.Run(2f);
+		Click("PlayButton");
+		Player.Run(3f);
+		for (int i = 0; i < 6 && UI.IsOpen<DialogueUI>(); i++)
+		{
+			Click("ContinueButton");
+			Player.Run(3f);
+		}
+		Click("LevelsButton");
+		Click(level);
+		Click("PlayButton");
+		Player.Run(4f);
+		Assert.True(Flow.IsRunning);
+	}
+
+	// Plays found swaps (of pieces not in avoid, when there is one) until the round ends.
+	static void PlayOut(string avoid)
+	{
+		for (int i = 0; i < 40 && Flow.IsRunning; i++)
+		{
+			int[] m = BoardTests.FindSwap(Flow.Board, true, avoid) ?? BoardTests.FindSwap(Flow.Board, true);
+			BoardInput.Swap(m[0], m[1], m[2], m[3]);
+			BoardTests.Settle(Flow);
+		}
+	}
+
+	[Fact]
+	public void PlaySetsUpTheBoardAndSwapsClearOrSwapBack()
+	{
+		PlayLevel();
+		Assert.True(UI.IsOpen<PotionPopMinigame>());
+		int[] m = BoardTests.FindSwap(Flow.Board, true);
+		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
+		BoardTests.Settle(Flow);
+		Assert.Equal(1, Session.GetMoveCount());
+		Assert.True(Session.GetScore() > 0);
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
+		var before = BoardInput.Lines();
+		m = BoardTests.FindSwap(Flow.Board, false);
+		BoardInput.Swap(m[0], m[1], m[2], m[3]);
+		BoardTests.Settle(Flow);
+		Assert.Equal(before, BoardInput.Lines());
+		Assert.Equal(1, Session.GetMoveCount());
+	}
+
+	[Fact]
+	public void WinningGivesAStarAndMagicAndUnlocksTheNextLevel()
+	{
+		PlayLevel("\"m_potionPopCompletedTutorials\":{\"tutorial_level01\":true}", "Level1");
+		Assert.True(Level(1).IsLocked);
+		PlayOut("-");
+		Assert.True(Flow.HasWon);
+		Player.Run(30f);
+		Assert.Equal(15, Session.GetMoveCount());
+		Assert.True(UI.IsOpen<WinLevelPopupUI>());
+		Click("ContinueButton");
+		Player.Run(3f);
+		// The star is spent at once by the table task that waits for it (Table_SpendStar).
+		Assert.Equal(0, Wallet.StarBalance);
+		Assert.Equal(1, Resources.Load<Main.Rooms.Tasks.RoomTask>("Tasks/Task_RepairTable").TaskActionIndex);
+		Assert.True(Wallet.MagicBalance > 0 && Shows("Magic: " + Wallet.MagicBalance));
+		Assert.True(Level(0).WasLevelWon);
+		Assert.False(Level(1).IsLocked);
+		Assert.False(UI.IsOpen<PotionPopMinigame>());
+	}
+
+	[Fact]
+	public void LosingOpensOutOfMovesAndLeavingCostsAnEnergyAndOffersARetry()
+	{
+		PlayLevel();
+		PlayOut("RedPiece GreenPiece");
+		Assert.True(Flow.HasLost);
+		Player.Run(2f);
+		Assert.True(UI.IsOpen<OutOfMovesPopupUI>());
+		Click("CloseButton");
+		Assert.True(UI.IsOpen<PregamePopupUI>());
+		Click("PlayButton");
+		Player.Run(4f);
+		Assert.Equal(4, Wallet.Energy);
+		Assert.True(Flow.IsRunning);
+		Assert.Equal(0, Session.GetMoveCount());
+	}
+
+	[Fact]
+	public void SettingsOpensTheQuitPopupThatResumesOrQuitsForAnEnergy()
+	{
+		PlayLevel();
+		Click("SettingsButton");
+		Assert.True(UI.IsOpen<QuitLevelPopupUI>());
+		Click("CloseButton");
+		Assert.False(UI.IsOpen<QuitLevelPopupUI>());
+		Assert.True(Flow.IsRunning);
+		Click("SettingsButton");
+		Click("QuitButton");
+		Click("CloseButton");
+		Player.Run(3f);
+		Assert.Equal(4, Wallet.Energy);
+		Assert.False(UI.IsOpen<PotionPopMinigame>());
+	}
+}
