@@ -65,6 +65,7 @@ namespace Telemetry
 					logger.AddEventInfo("CollectedMana", analyticData.ManaCollectedThisPlay);
 					logger.AddEventInfo("MovesRemaining", analyticData.MovesRemaining);
 
+					if(analyticData.HarvestLeft != null)
 					foreach(KeyValuePair<string, int> kvp in analyticData.HarvestLeft)
 					{
 						// Each remaining harvest entry becomes its own attribute; for example, key

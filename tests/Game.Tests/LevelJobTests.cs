@@ -38,6 +38,7 @@ public class LevelJobTests : IDisposable
 		Player.Run(1f);
 	}
 
+	const string Level1 = "\"m_potionPopCompletedTutorials\":{\"tutorial_level01\":true}";
 	const string Won1 = "\"m_levelProgressPerRoom\":{\"0\":{\"HasWonLevel\":true},\"1\":{}}";
 
 	// From a save, through the hub, the level list and Play to the running board of a level (level 2 by default).
@@ -94,13 +95,13 @@ public class LevelJobTests : IDisposable
 	[Fact]
 	public void WinningGivesAStarAndMagicAndUnlocksTheNextLevel()
 	{
-		PlayLevel("\"m_potionPopCompletedTutorials\":{\"tutorial_level01\":true}", "Level1");
+		PlayLevel(Level1, "Level1");
 		Assert.True(Level(1).IsLocked);
 		PlayOut("-");
 		Assert.True(Flow.HasWon);
 		Player.Run(30f);
 		Assert.Equal(15, Session.GetMoveCount());
-		Assert.True(UI.IsOpen<WinLevelPopupUI>());
+		Assert.True(UI.IsOpen<WinLevelPopupUI>() && Shows("Star/Text: You earned a star"));
 		Click("ContinueButton");
 		Player.Run(3f);
 		// The star is spent at once by the table task that waits for it (Table_SpendStar).
@@ -119,7 +120,7 @@ public class LevelJobTests : IDisposable
 		PlayOut("RedPiece GreenPiece");
 		Assert.True(Flow.HasLost);
 		Player.Run(2f);
-		Assert.True(UI.IsOpen<OutOfMovesPopupUI>());
+		Assert.True(UI.IsOpen<OutOfMovesPopupUI>() && Shows("Title: Out of Moves"));
 		Click("CloseButton");
 		Assert.True(UI.IsOpen<PregamePopupUI>());
 		Click("PlayButton");
@@ -132,17 +133,19 @@ public class LevelJobTests : IDisposable
 	[Fact]
 	public void SettingsOpensTheQuitPopupThatResumesOrQuitsForAnEnergy()
 	{
-		PlayLevel();
+		// Level 1 has no harvest targets: the lost level's telemetry must not stop on them.
+		PlayLevel(Level1, "Level1");
 		Click("SettingsButton");
-		Assert.True(UI.IsOpen<QuitLevelPopupUI>());
+		Assert.True(UI.IsOpen<QuitLevelPopupUI>() && Shows("QuitLevelPopupUI(Clone)/Title: Level 1"));
 		Click("CloseButton");
 		Assert.False(UI.IsOpen<QuitLevelPopupUI>());
 		Assert.True(Flow.IsRunning);
 		Click("SettingsButton");
 		Click("QuitButton");
+		Assert.True(Shows("LostLife/Text: -1 energy"));
 		Click("CloseButton");
 		Player.Run(3f);
 		Assert.Equal(4, Wallet.Energy);
-		Assert.False(UI.IsOpen<PotionPopMinigame>());
+		Assert.False(UI.IsOpen<PotionPopMinigame>() || UI.IsOpen<QuitLevelPopupUI>());
 	}
 }
