@@ -90,6 +90,7 @@ public class LevelJobTests : IDisposable
 		BoardTests.Settle(Flow);
 		Assert.Equal(before, BoardInput.Lines());
 		Assert.Equal(1, Session.GetMoveCount());
+		Assert.True(Shows("Moves: Moves 14"));
 	}
 
 	[Fact]
@@ -122,7 +123,7 @@ public class LevelJobTests : IDisposable
 		Player.Run(2f);
 		Assert.True(UI.IsOpen<OutOfMovesPopupUI>() && Shows("Title: Out of Moves"));
 		Click("CloseButton");
-		Assert.True(UI.IsOpen<PregamePopupUI>());
+		Assert.True(UI.IsOpen<PregamePopupUI>() && Shows("PlayButton/Label: Retry"));
 		Click("PlayButton");
 		Player.Run(4f);
 		Assert.Equal(4, Wallet.Energy);
