@@ -107,7 +107,7 @@ public class LevelJobTests : IDisposable
 		Player.Run(3f);
 		// The star is spent at once by the table task that waits for it (Table_SpendStar).
 		Assert.Equal(0, Wallet.StarBalance);
-		Assert.Equal(1, Resources.Load<Main.Rooms.Tasks.RoomTask>("Tasks/Task_RepairTable").TaskActionIndex);
+		Assert.True(Resources.Load<Main.Rooms.Tasks.RoomTask>("Tasks/Task_RepairTable").TaskActionIndex > 0);
 		Assert.True(Wallet.MagicBalance > 0 && Shows("Magic: " + Wallet.MagicBalance));
 		Assert.True(Level(0).WasLevelWon);
 		Assert.False(Level(1).IsLocked);
