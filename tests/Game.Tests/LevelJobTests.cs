@@ -11,32 +11,12 @@ using Utilities.SingletonPattern;
 using Xunit;
 
 // The level jobs through the built scenes, as the host plays them: hub, level list, pregame popup, board, popups.
-public class LevelJobTests : IDisposable
+public class LevelJobTests : GameJobTest
 {
-	public LevelJobTests()
-	{
-		TestGame.Fresh();
-		BradenexGameObject.ServerUrl = GameServer.Start(0);
-	}
-
-	public void Dispose()
-	{
-		GameServer.Stop();
-		BradenexGameObject.ServerUrl = null;
-	}
-
-	static UICoordinator UI { get { return SingletonManager.Get<UICoordinator>(); } }
 	static GameFlowManager Flow { get { return SingletonManager.Get<GameFlowManager>(); } }
 	static Currencies.CurrencyManager Wallet { get { return SingletonManager.Get<Currencies.CurrencyManager>(); } }
 	static LevelReference Level(int i) { return SingletonManager.Get<LevelManager>().CurrentRoom.Levels[i]; }
 	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
-	static bool Shows(string text) { return ScreenDump.Lines().Exists(l => l.Contains(text)); }
-
-	static void Click(string name)
-	{
-		Assert.True(UserInput.Click(name), name);
-		Player.Run(1f);
-	}
 
 	const string Level1 = "\"m_potionPopCompletedTutorials\":{\"tutorial_level01\":true}";
 	const string Won1 = "\"m_levelProgressPerRoom\":{\"0\":{\"HasWonLevel\":true},\"1\":{}}";
@@ -46,15 +26,7 @@ public class LevelJobTests : IDisposable
 	{
 		PlayerPrefs.SetString("SaveGame", "{" + save + "}");
 		UnityEngine.Random.InitState(7);
-		GameStart.Boot();
-		Player.Run(2f);
-		Click("PlayButton");
-		Player.Run(3f);
-		for (int i = 0; i < 6 && UI.IsOpen<DialogueUI>(); i++)
-		{
-			Click("ContinueButton");
-			Player.Run(3f);
-		}
+		Start();
 		Click("LevelsButton");
 		Click(level);
 		Click("PlayButton");

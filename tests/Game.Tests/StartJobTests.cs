@@ -12,45 +12,8 @@ using Utilities.SingletonPattern;
 using Xunit;
 
 // The start jobs through the built scenes, as the host plays them: a fresh game on a server stand-in.
-public class StartJobTests : IDisposable
+public class StartJobTests : GameJobTest
 {
-	public StartJobTests()
-	{
-		TestGame.Fresh();
-		BradenexGameObject.ServerUrl = GameServer.Start(0);
-	}
-
-	public void Dispose()
-	{
-		GameServer.Stop();
-		BradenexGameObject.ServerUrl = null;
-	}
-
-	static UICoordinator UI { get { return SingletonManager.Get<UICoordinator>(); } }
-
-	static bool Shows(string text) { return ScreenDump.Lines().Exists(l => l.Contains(text)); }
-
-	static void Click(string name)
-	{
-		Assert.True(UserInput.Click(name), name);
-		Player.Run(1f);
-	}
-
-	// Boots, presses Play and reads the intro's dialogue to its end.
-	static void Start()
-	{
-		GameStart.Boot();
-		Player.Run(2f);
-		Click("PlayButton");
-		Player.Run(3f);
-		Assert.True(UI.IsOpen<DialogueUI>());
-		for (int i = 0; i < 6 && UI.IsOpen<DialogueUI>(); i++)
-		{
-			Click("ContinueButton");
-			Player.Run(3f);
-		}
-	}
-
 	[Fact]
 	public void PlayOpensTheHubAndTheIntroUnlocksItsButtons()
 	{

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using GameScenes;
+using Main;
 using Main.CustomEvents;
 using UnityEngine.StandIn;
 using Utilities.SingletonPattern;
@@ -30,5 +32,43 @@ public static class TestGame
 		}
 		typeof(LoadAudioScene).GetField("m_audioSceneLoaded", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		return dir;
+	}
+}
+
+// A test of the whole game as the host plays it: a fresh game on its own server stand-in.
+public abstract class GameJobTest : IDisposable
+{
+	protected GameJobTest()
+	{
+		TestGame.Fresh();
+		BradenexGameObject.ServerUrl = GameServer.Start(0);
+	}
+
+	public void Dispose()
+	{
+		GameServer.Stop();
+		BradenexGameObject.ServerUrl = null;
+	}
+
+	protected static UICoordinator UI { get { return SingletonManager.Get<UICoordinator>(); } }
+
+	protected static bool Shows(string text) { return ScreenDump.Lines().Exists(l => l.Contains(text)); }
+
+	protected static void Click(string name, float seconds = 1f)
+	{
+		Xunit.Assert.True(UserInput.Click(name), name);
+		Player.Run(seconds);
+	}
+
+	// Boots, presses Play on the title screen and reads the intro's dialogue to its end.
+	protected static void Start()
+	{
+		GameStart.Boot();
+		Player.Run(2f);
+		Click("PlayButton");
+		Player.Run(3f);
+		Xunit.Assert.True(UI.IsOpen<GameUI.GameHub.DialogueUI>());
+		for (int i = 0; i < 6 && UI.IsOpen<GameUI.GameHub.DialogueUI>(); i++)
+			Click("ContinueButton", 4f);
 	}
 }
