@@ -25,7 +25,7 @@ namespace GameScenes
 			if (a == null || b == null)
 				return false;
 			// A finger pointer prompting a move lies in front of its cell and takes the touch there.
-			FingerPointer finger = BoardPrefabs.Link("BoardFingerPointer").ResolveAs<FingerPointer>();
+			FingerPointer finger = Kit.Link("Link_BoardFingerPointer").ResolveAs<FingerPointer>();
 			bool prompt = finger != null && finger.gameObject.activeInHierarchy && finger.GetComponent<Collider>().enabled
 				&& (Vector2)finger.transform.position == (Vector2)a.transform.position;
 			Tk2dInput.Press((prompt ? (Component)finger : a).GetComponent<tk2dUIItem>(), Tk2dInput.ScreenPoint(a.gameObject));

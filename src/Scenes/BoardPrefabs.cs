@@ -27,13 +27,13 @@ namespace GameScenes
 			GameObject cam = Node(display, "BoardCamera"), uiFx = Node(root, "FXUI"), uiFront = Node(root, "FXUIFront");
 			GameObject reactions = Node(board, "ComboReactions"), scoreLabel = Node(screen, "Score"), movesTarget = Node(screen, "MovesTarget");
 
-			Claim(root, "UIScreenRoot");
+			Kit.Claim(root, "Link_UIScreenRoot");
 			settings.AddComponent<tk2dUIItem>();
 			settings.AddComponent<BoxCollider>();
 			Main.PotionPopMinigame game = root.AddComponent<Main.PotionPopMinigame>();
-			Set(game, "m_settingsButton", settings.GetComponent<tk2dUIItem>());
-			Set(game, "m_manaProgress", mana.AddComponent<tk2dUIProgressBar>());
-			Set(game, "m_disableTheseWhenNoManaToCollect", new[] { mana });
+			Kit.Set(game, "m_settingsButton", settings.GetComponent<tk2dUIItem>());
+			Kit.Set(game, "m_manaProgress", mana.AddComponent<tk2dUIProgressBar>());
+			Kit.Set(game, "m_disableTheseWhenNoManaToCollect", new[] { mana });
 
 			GameBoard gb = board.AddComponent<GameBoard>();
 			LastHurrah hurrah = board.AddComponent<LastHurrah>();
@@ -47,89 +47,89 @@ namespace GameScenes
 			BoardSpeechTriggers speech = board.AddComponent<BoardSpeechTriggers>();
 			GameRuleSelection selection = rules.AddComponent<GameRuleSelection>();
 			BoardDim boardDim = dim.AddComponent<BoardDim>();
-			Claim(board, "BoardController");
+			Kit.Claim(board, "Link_BoardController");
 
 			ScoringData scoring = Resources.Load<ScoringData>("Scoring/DefaultScoring");
-			Set(gb, "m_spacePrefab", s_space);
-			Set(gb, "m_borderPrefab", s_border);
+			Kit.Set(gb, "m_spacePrefab", s_space);
+			Kit.Set(gb, "m_borderPrefab", s_border);
 			// Cells of 92 units on nodes scaled so the board spans about 2 world units: pieces that fall below
 			// ActivePiece.m_offScreenY (-1.1) re-enter at the top.
-			Set(gb, "m_tileWidth", 92);
-			Set(gb, "m_tileHeight", 92);
+			Kit.Set(gb, "m_tileWidth", 92);
+			Kit.Set(gb, "m_tileHeight", 92);
 			grid.transform.localScale = pieces.transform.localScale = Vector3.one * 0.0025f;
-			Set(gb, "m_scoringData", scoring);
-			Set(gb, "m_gridLocationNode", grid.transform);
-			Set(gb, "m_shuffler", shuffler);
-			Set(gb, "m_matchableIsland", Islands());
-			Set(gb, "m_ruleSelections", selection);
-			Set(gb, "m_pieceCreator", creator);
-			Set(gb, "m_damagePatterns", damage);
-			Set(gb, "m_comboTracker", combos);
-			Set(gb, "m_combinationData", Array.ConvertAll(new[] { "StripeStripe", "StripeBomb", "StripeRainbow", "BombBomb", "BombRainbow", "RainbowRainbow", "RainbowPlain" },
+			Kit.Set(gb, "m_scoringData", scoring);
+			Kit.Set(gb, "m_gridLocationNode", grid.transform);
+			Kit.Set(gb, "m_shuffler", shuffler);
+			Kit.Set(gb, "m_matchableIsland", Islands());
+			Kit.Set(gb, "m_ruleSelections", selection);
+			Kit.Set(gb, "m_pieceCreator", creator);
+			Kit.Set(gb, "m_damagePatterns", damage);
+			Kit.Set(gb, "m_comboTracker", combos);
+			Kit.Set(gb, "m_combinationData", Array.ConvertAll(new[] { "StripeStripe", "StripeBomb", "StripeRainbow", "BombBomb", "BombRainbow", "RainbowRainbow", "RainbowPlain" },
 				n => Resources.Load<SpecialCombination>("Combinations/Combo_" + n)));
-			Set(gb, "m_matchConsequences", Array.ConvertAll(new[] { "Match5Line", "Match5Shape", "Match4Line", "Match3" }, n => Resources.Load<MatchConsequence>("MatchConsequences/" + n)));
-			Set(gb, "m_searchTools", search);
-			Set(gb, "m_scoreCalculator", scorer);
-			Set(gb, "m_gameScreen", screen.AddComponent<GameScreen>());
-			Set(gb, "m_digger", digger);
-			Set(gb, "m_boardSpeechTriggers", speech);
-			Set(gb, "m_avoidOffsets", new[] { new GameBoard.Offset(-1, 0), new GameBoard.Offset(1, 0), new GameBoard.Offset(0, -1), new GameBoard.Offset(0, 1) });
-			Set(shuffler, "m_board", gb);
-			Set(search, "m_gameBoard", gb);
-			Set(creator, "m_board", gb);
-			Set(creator, "m_tilePrefab", s_piece);
-			Set(creator, "m_pieceLocationNode", pieces.transform);
-			Set(creator, "m_searchTools", search);
-			Set(creator, "m_temporaryPieceScale", Vector3.one);
-			Set(scorer, "m_scoreData", scoring);
-			Set(hurrah, "m_board", gb);
-			Set(hurrah, "m_searchTools", search);
-			Set(hurrah, "m_modifications", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod") });
-			Set(hurrah, "m_effectTypes", new[] { BoardEffects.EffectType.CreateStripeHorizontal, BoardEffects.EffectType.CreateSpriteVertical });
-			Set(hurrah, "m_maxAtOnce", 3);
-			Set(hurrah, "m_showHierarchy", show);
-			Set(hurrah, "m_scoringSystem", scorer);
+			Kit.Set(gb, "m_matchConsequences", Array.ConvertAll(new[] { "Match5Line", "Match5Shape", "Match4Line", "Match3" }, n => Resources.Load<MatchConsequence>("MatchConsequences/" + n)));
+			Kit.Set(gb, "m_searchTools", search);
+			Kit.Set(gb, "m_scoreCalculator", scorer);
+			Kit.Set(gb, "m_gameScreen", screen.AddComponent<GameScreen>());
+			Kit.Set(gb, "m_digger", digger);
+			Kit.Set(gb, "m_boardSpeechTriggers", speech);
+			Kit.Set(gb, "m_avoidOffsets", new[] { new GameBoard.Offset(-1, 0), new GameBoard.Offset(1, 0), new GameBoard.Offset(0, -1), new GameBoard.Offset(0, 1) });
+			Kit.Set(shuffler, "m_board", gb);
+			Kit.Set(search, "m_gameBoard", gb);
+			Kit.Set(creator, "m_board", gb);
+			Kit.Set(creator, "m_tilePrefab", s_piece);
+			Kit.Set(creator, "m_pieceLocationNode", pieces.transform);
+			Kit.Set(creator, "m_searchTools", search);
+			Kit.Set(creator, "m_temporaryPieceScale", Vector3.one);
+			Kit.Set(scorer, "m_scoreData", scoring);
+			Kit.Set(hurrah, "m_board", gb);
+			Kit.Set(hurrah, "m_searchTools", search);
+			Kit.Set(hurrah, "m_modifications", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod") });
+			Kit.Set(hurrah, "m_effectTypes", new[] { BoardEffects.EffectType.CreateStripeHorizontal, BoardEffects.EffectType.CreateSpriteVertical });
+			Kit.Set(hurrah, "m_maxAtOnce", 3);
+			Kit.Set(hurrah, "m_showHierarchy", show);
+			Kit.Set(hurrah, "m_scoringSystem", scorer);
 			show.SetActive(false);
-			Set(digger, "m_digPieceTypeREF", new PieceTypeReference(Resources.Load<PieceType>("Pieces/SoilPiece")));
-			Set(damage, "m_verticalPieceModREF", Mod("StripeVerticalMod"));
-			Set(damage, "m_horizontalPieceModREF", Mod("StripeHorizontalMod"));
-			Set(damage, "m_glowingPieceModREF", Mod("BombMod"));
-			Set(damage, "m_boardDim", boardDim);
-			Set(speech, "m_thresholds", new BoardSpeechTriggers.SpeechTriggerThreshold[0]);
-			Set(boardDim, "m_dimActivateObject", dim);
-			Set(boardDim, "m_minimumDimDisplay", 0.5f);
-			Set(boardDim, "m_showDim", true);
-			Clips(dim.AddComponent<Animation>(), 0.3f, "BoardDimUp", "BoardDimDown");
+			Kit.Set(digger, "m_digPieceTypeREF", new PieceTypeReference(Resources.Load<PieceType>("Pieces/SoilPiece")));
+			Kit.Set(damage, "m_verticalPieceModREF", Mod("StripeVerticalMod"));
+			Kit.Set(damage, "m_horizontalPieceModREF", Mod("StripeHorizontalMod"));
+			Kit.Set(damage, "m_glowingPieceModREF", Mod("BombMod"));
+			Kit.Set(damage, "m_boardDim", boardDim);
+			Kit.Set(speech, "m_thresholds", new BoardSpeechTriggers.SpeechTriggerThreshold[0]);
+			Kit.Set(boardDim, "m_dimActivateObject", dim);
+			Kit.Set(boardDim, "m_minimumDimDisplay", 0.5f);
+			Kit.Set(boardDim, "m_showDim", true);
+			Kit.Clips(dim, 0.3f, "BoardDimUp", "BoardDimDown");
 
 			foreach (GameRules.RuleSelection r in Enum.GetValues(typeof(GameRules.RuleSelection)))
 			{
 				GameObject node = Node(rules, r.ToString());
 				GameRules rule = (GameRules)node.AddComponent(typeof(GameRules).Assembly.GetType(r == GameRules.RuleSelection.OrderedSpecifiedMatches ? "GameRuleOrderedExactHarvest" : "GameRule" + r, true));
-				Set(rule, "m_activeForRuleType", r);
+				Kit.Set(rule, "m_activeForRuleType", r);
 				if (rule is GameRuleDig)
-					Set(rule, "m_digger", digger);
+					Kit.Set(rule, "m_digger", digger);
 				if (rule is GameRuleMultiPlayGather)
-					Set(rule, "m_gatherDetails", Gather(screen));
+					Kit.Set(rule, "m_gatherDetails", Gather(screen));
 				// The labels reading the board's rule data sit in the rule's GameModeUI panel, shown once a board is set up.
 				if (r != GameRules.RuleSelection.Endless)
 				{
 					GameObject mode = Node(screen, r + "Mode");
-					Set(mode.AddComponent<GameModeUI>(), "m_ruleSet", r);
+					Kit.Set(mode.AddComponent<GameModeUI>(), "m_ruleSet", r);
 					Label(Node(mode, "Moves"), GameGUIValue.ValueToDisplay.NumberOfMovesRemaining, "Moves {0}").SetActive(false);
 					if (r == GameRules.RuleSelection.ScoreMoveLimit)
 						Label(Node(mode, "Target"), GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}").SetActive(false);
 				}
 				if (r == GameRules.RuleSelection.Harvest || r == GameRules.RuleSelection.Clear)
-					Claim(node, r + "Rule");
+					Kit.Claim(node, "Link_" + r + "Rule");
 				if (r == GameRules.RuleSelection.OrderedSpecifiedMatches)
-					Claim(node, "OrderedRule");
+					Kit.Claim(node, "Link_OrderedRule");
 			}
 
-			Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple" },
+			Kit.Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple" },
 				c => new ComboHarvestableReference(Resources.Load<ComboHarvestable>("Combos/" + c + "Combo"))));
-			Set(combos, "m_ruleSelection", selection);
-			Set(combos, "m_comboCauldron", Cauldron(Node(root, "Cauldron")));
-			Set(combos, "m_reactionTypes", new ComboReaction[]
+			Kit.Set(combos, "m_ruleSelection", selection);
+			Kit.Set(combos, "m_comboCauldron", Cauldron(Node(root, "Cauldron")));
+			Kit.Set(combos, "m_reactionTypes", new ComboReaction[]
 			{
 				Reaction<AddMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddMoves, gb, "m_movesTarget", movesTarget.transform),
 				Reaction<AddExtremeMovesComboReaction>(reactions, ComboHarvestable.ComboResultType.AddExtremeMoves, gb, "m_movesTarget", movesTarget.transform),
@@ -141,9 +141,9 @@ namespace GameScenes
 			});
 
 			screen.AddComponent<UIScreen>();
-			Set(screen.GetComponent<GameScreen>(), "m_boardDisplay", display);
-			Set(screen.GetComponent<GameScreen>(), "m_gameBoard", gb);
-			Claim(screen, "GameScreen");
+			Kit.Set(screen.GetComponent<GameScreen>(), "m_boardDisplay", display);
+			Kit.Set(screen.GetComponent<GameScreen>(), "m_gameBoard", gb);
+			Kit.Claim(screen, "Link_GameScreen");
 			Label(scoreLabel, GameGUIValue.ValueToDisplay.PlayerCurrentScore, "Score {0}");
 
 			Camera camera = cam.AddComponent<Camera>();
@@ -151,11 +151,11 @@ namespace GameScenes
 			camera.orthographicSize = 2f;
 			cam.tag = "MainCamera";
 			cam.transform.localPosition = new Vector3(0f, 0f, -10f);
-			Claim(cam, "GameCamera");
-			Claim(cam, "UICamera");
-			Claim(fx, "FXGame");
-			Claim(uiFx, "FXUI");
-			Claim(uiFront, "FXUIFront");
+			Kit.Claim(cam, "Link_GameCamera");
+			Kit.Claim(cam, "Link_UICamera");
+			Kit.Claim(fx, "Link_FXGame");
+			Kit.Claim(uiFx, "Link_FXUI");
+			Kit.Claim(uiFront, "Link_FXUIFront");
 			TutorialPrefabs.Build(root, display, cam);
 			return game;
 		}
@@ -170,15 +170,15 @@ namespace GameScenes
 			s_piece = Prefabs.Create("Piece");
 			GameObject[] parts = { Node(s_piece, "Sprite"), Node(s_piece, "Special"), Node(s_piece, "Behaviour"), Node(s_piece, "BehaviourBehind"), Node(s_piece, "Boost"), Node(s_piece, "Model") };
 			ActivePiece piece = s_piece.AddComponent<ActivePiece>();
-			Clips(s_piece.AddComponent<Animation>(), 0.2f, "Standard", "PieceDropping", "PieceLand", "PieceDestroy", "PieceBump");
+			Kit.Clips(s_piece, 0.2f, "Standard", "PieceDropping", "PieceLand", "PieceDestroy", "PieceBump");
 			string[] sprites = { "m_texture", "m_additionalTexture", "m_behModTexture", "m_behModBehindTexture" };
 			for (int i = 0; i < 4; i++)
-				Set(piece, sprites[i], Sprite(parts[i]));
-			Set(piece, "m_boostIndicatorRenderer", parts[4].AddComponent<MeshRenderer>());
-			Set(piece, "m_3dHierarchyRoot", parts[5].transform);
-			Set(piece, "m_destroyDuration", 0.2f);
+				Kit.Set(piece, sprites[i], Sprite(parts[i]));
+			Kit.Set(piece, "m_boostIndicatorRenderer", parts[4].AddComponent<MeshRenderer>());
+			Kit.Set(piece, "m_3dHierarchyRoot", parts[5].transform);
+			Kit.Set(piece, "m_destroyDuration", 0.2f);
 			foreach (string f in new[] { "m_dropCurve", "m_standardMovementCurve", "m_accelerationMultiplier" })
-				Set(piece, f, new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
+				Kit.Set(piece, f, new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
 
 			s_space = Prefabs.Create("Space");
 			GameObject spaceSprite = Node(s_space, "Sprite");
@@ -186,24 +186,24 @@ namespace GameScenes
 			tk2dUIItem item = s_space.AddComponent<tk2dUIItem>();
 			DragCalculator drag = s_space.AddComponent<DragCalculator>();
 			s_space.AddComponent<BoxCollider>();
-			Set(drag, "m_uiItem", item);
-			Set(space, "m_texture", Sprite(spaceSprite));
-			Set(space, "m_minDragDist", 0.1f);
-			Set(space, "m_uiItem", item);
-			Set(space, "m_dragCalculator", drag);
+			Kit.Set(drag, "m_uiItem", item);
+			Kit.Set(space, "m_texture", Sprite(spaceSprite));
+			Kit.Set(space, "m_minDragDist", 0.1f);
+			Kit.Set(space, "m_uiItem", item);
+			Kit.Set(space, "m_dragCalculator", drag);
 
 			s_border = Prefabs.Create("Border");
 			GameObject edge = Node(s_border, "Edge"), corner = Node(s_border, "Corner");
 			BorderRenderer border = s_border.AddComponent<BorderRenderer>();
-			Set(border, "m_borderSpriteFormat", "Border{0}");
-			Set(border, "m_cornerSpriteFormat", "Corner{0}");
-			Set(border, "m_borderSprite", new tk2dSprite[] { Sprite(edge), Sprite(corner) });
-			Set(border, "m_borderRenderer", new Renderer[] { edge.GetComponent<Renderer>(), corner.GetComponent<Renderer>() });
+			Kit.Set(border, "m_borderSpriteFormat", "Border{0}");
+			Kit.Set(border, "m_cornerSpriteFormat", "Corner{0}");
+			Kit.Set(border, "m_borderSprite", new tk2dSprite[] { Sprite(edge), Sprite(corner) });
+			Kit.Set(border, "m_borderRenderer", new Renderer[] { edge.GetComponent<Renderer>(), corner.GetComponent<Renderer>() });
 			bool[] shown = new bool[16];
 			for (int i = 1; i < 16; i++)
 				shown[i] = true;
-			Set(border, "m_primaryEnabledValues", shown);
-			Set(border, "m_secondaryEnabledValues", shown.Clone());
+			Kit.Set(border, "m_primaryEnabledValues", shown);
+			Kit.Set(border, "m_secondaryEnabledValues", shown.Clone());
 		}
 
 		// Moves that complete a line: the two matching cells around a piece that moves one step (GameBoard.cs:1967-2030).
@@ -221,23 +221,23 @@ namespace GameScenes
 		static T Reaction<T>(GameObject parent, ComboHarvestable.ComboResultType type, GameBoard gb, string target, Transform to) where T : ComboReaction
 		{
 			T r = Node(parent, typeof(T).Name).AddComponent<T>();
-			Set(r, "m_resultType", type);
+			Kit.Set(r, "m_resultType", type);
 			if (gb != null)
-				Set(r, "m_gameBoard", gb);
-			FieldInfo fx = Field(typeof(T), "m_fxPrefab") ?? Field(typeof(T), "m_effectPrefab");
+				Kit.Set(r, "m_gameBoard", gb);
+			FieldInfo fx = Kit.Field(typeof(T), "m_fxPrefab") ?? Kit.Field(typeof(T), "m_effectPrefab");
 			if (fx != null)
 				fx.SetValue(r, s_fx);
 			if (target != null)
-				Set(r, target, to);
+				Kit.Set(r, target, to);
 			if (r is DestroyBlockerComboReaction)
 			{
-				Set(r, "m_blockersToDestroyREF", new[] { new BehaviourModificationReference(Resources.Load<BehaviourModification>("Behaviours/WebBlocker")) });
-				Set(r, "m_piecesToDestroyREF", new[] { new PieceTypeReference(Resources.Load<PieceType>("Pieces/RockPiece")) });
+				Kit.Set(r, "m_blockersToDestroyREF", new[] { new BehaviourModificationReference(Resources.Load<BehaviourModification>("Behaviours/WebBlocker")) });
+				Kit.Set(r, "m_piecesToDestroyREF", new[] { new PieceTypeReference(Resources.Load<PieceType>("Pieces/RockPiece")) });
 			}
 			if (r is SpawnSpecialComboReaction)
-				Set(r, "m_specialsREF", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod"), Mod("BombMod") });
+				Kit.Set(r, "m_specialsREF", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod"), Mod("BombMod") });
 			if (r is WinterSpecialComboReaction)
-				Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece")));
+				Kit.Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece")));
 			return r;
 		}
 
@@ -301,35 +301,35 @@ namespace GameScenes
 		{
 			GameObject panel = Node(screen, "Gather"), bar = Node(panel, "Progress"), items = Node(panel, "Targets"), rewards = Node(panel, "Rewards");
 			GameObject item = Prefabs.Create("GatherItem"), reward = Prefabs.Create("RewardItem"), earnt = Node(reward, "Earnt");
-			Set(item.AddComponent<GatherDetailsItem>(), "m_typeSprite", Sprite(Node(item, "Icon")));
-			Set(reward.AddComponent<DailyChallengeRewardItem>(), "m_earntHierarchy", earnt);
-			Set(items.AddComponent<FixedLayout>(), "m_numberOfColumns", 4);
+			Kit.Set(item.AddComponent<GatherDetailsItem>(), "m_typeSprite", Sprite(Node(item, "Icon")));
+			Kit.Set(reward.AddComponent<DailyChallengeRewardItem>(), "m_earntHierarchy", earnt);
+			Kit.Set(items.AddComponent<FixedLayout>(), "m_numberOfColumns", 4);
 			GatherTypeDetails details = panel.AddComponent<GatherTypeDetails>();
-			Set(details, "m_progressBar", bar.AddComponent<tk2dUIProgressBar>());
-			Set(details, "m_rampTime", 0.5f);
-			Set(details, "m_gatherDetailItemPrefab", item);
-			Set(details, "m_gatherItemParentTransform", items.transform);
-			Set(details, "m_rewardItemPrefab", reward);
-			Set(details, "m_rewardItemParentTransform", rewards.transform);
+			Kit.Set(details, "m_progressBar", bar.AddComponent<tk2dUIProgressBar>());
+			Kit.Set(details, "m_rampTime", 0.5f);
+			Kit.Set(details, "m_gatherDetailItemPrefab", item);
+			Kit.Set(details, "m_gatherItemParentTransform", items.transform);
+			Kit.Set(details, "m_rewardItemPrefab", reward);
+			Kit.Set(details, "m_rewardItemParentTransform", rewards.transform);
 			return details;
 		}
 
 		static void Burst(FXBurst burst, bool pooled)
 		{
 			foreach (string f in new[] { "m_particlesChargeBurst", "m_particlesChargeLoop", "m_particlesBurst" })
-				Set(burst, f, new ParticleSystemHelper[0]);
-			Set(burst, "m_fxPropertySetters", new SetFXProperty[0]);
-			Set(burst, "m_animationsToPlay", new Animation[0]);
-			Set(burst, "m_returnToPoolDelay", 0.5f);
-			Set(burst, "m_usePooling", pooled);
+				Kit.Set(burst, f, new ParticleSystemHelper[0]);
+			Kit.Set(burst, "m_fxPropertySetters", new SetFXProperty[0]);
+			Kit.Set(burst, "m_animationsToPlay", new Animation[0]);
+			Kit.Set(burst, "m_returnToPoolDelay", 0.5f);
+			Kit.Set(burst, "m_usePooling", pooled);
 		}
 
 		static GameObject Label(GameObject go, GameGUIValue.ValueToDisplay value, string format)
 		{
 			GameGUIValue v = go.AddComponent<GameGUIValue>();
-			Set(v, "m_label", go.AddComponent<tk2dTextMesh>());
-			Set(v, "m_valueToDisplay", value);
-			Set(v, "m_format", format);
+			Kit.Set(v, "m_label", go.AddComponent<tk2dTextMesh>());
+			Kit.Set(v, "m_valueToDisplay", value);
+			Kit.Set(v, "m_format", format);
 			return go;
 		}
 
@@ -344,47 +344,11 @@ namespace GameScenes
 			return go.AddComponent<tk2dSprite>();
 		}
 
-		static void Clips(Animation anim, float length, params string[] names)
-		{
-			foreach (string n in names)
-				anim.AddClip(new AnimationClip { name = n, length = length }, n);
-		}
-
 		internal static GameObject Node(GameObject parent, string name)
 		{
 			GameObject go = Prefabs.Create(name);
 			go.transform.SetParent(parent.transform, false);
 			return go;
-		}
-
-		internal static void Claim(GameObject go, string link)
-		{
-			Set(go.AddComponent<ClaimRuntimeLink>(), "m_bindedTo", Link(link));
-		}
-
-		internal static RuntimeLink Link(string name)
-		{
-			return Resources.Load<RuntimeLink>("Links/Link_" + name);
-		}
-
-		// Sets a serialized field (private ones included, through the base classes), as the editor did.
-		internal static void Set(object target, string field, object value)
-		{
-			FieldInfo f = Field(target.GetType(), field);
-			if (f == null)
-				throw new MissingFieldException(target.GetType().Name, field);
-			f.SetValue(target, value);
-		}
-
-		static FieldInfo Field(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-				if (f != null)
-					return f;
-			}
-			return null;
 		}
 	}
 }

@@ -14,29 +14,29 @@ namespace GameScenes
 			BoardEffects.EffectPrefab[] table = new BoardEffects.EffectPrefab[types.Length - 1];
 			for (int i = 1; i < types.Length; i++)
 				table[i - 1] = new BoardEffects.EffectPrefab { m_effectType = (BoardEffects.EffectType)types.GetValue(i), m_effectPrefab = BoardPrefabs.FX, m_toPoolMax = 16 };
-			BoardPrefabs.Set(effects, "m_effectPrefabs", table);
+			Kit.Set(effects, "m_effectPrefabs", table);
 
 			EffectHelper helper = servicesRoot.AddComponent<EffectHelper>();
-			BoardPrefabs.Set(helper, "m_fxHierarchyGameLink", BoardPrefabs.Link("FXGame"));
-			BoardPrefabs.Set(helper, "m_fxHierarchyUILink", BoardPrefabs.Link("FXUI"));
-			BoardPrefabs.Set(helper, "m_fxHierarchyUIFrontLink", BoardPrefabs.Link("FXUIFront"));
-			BoardPrefabs.Set(helper, "m_gameCameraLink", BoardPrefabs.Link("GameCamera"));
-			BoardPrefabs.Set(helper, "m_uiCameraLink", BoardPrefabs.Link("UICamera"));
-			BoardPrefabs.Set(helper, "m_usePooling", true);
+			Kit.Set(helper, "m_fxHierarchyGameLink", Kit.Link("Link_FXGame"));
+			Kit.Set(helper, "m_fxHierarchyUILink", Kit.Link("Link_FXUI"));
+			Kit.Set(helper, "m_fxHierarchyUIFrontLink", Kit.Link("Link_FXUIFront"));
+			Kit.Set(helper, "m_gameCameraLink", Kit.Link("Link_GameCamera"));
+			Kit.Set(helper, "m_uiCameraLink", Kit.Link("Link_UICamera"));
+			Kit.Set(helper, "m_usePooling", true);
 
 			GUIGameInterface gui = servicesRoot.AddComponent<GUIGameInterface>();
-			BoardPrefabs.Set(gui, "m_gameBoardLink", BoardPrefabs.Link("BoardController"));
-			BoardPrefabs.Set(gui, "m_harvestGameModeLink", BoardPrefabs.Link("HarvestRule"));
-			BoardPrefabs.Set(gui, "m_clearGameModeLink", BoardPrefabs.Link("ClearRule"));
-			BoardPrefabs.Set(gui, "m_orderedHarvestLink", BoardPrefabs.Link("OrderedRule"));
+			Kit.Set(gui, "m_gameBoardLink", Kit.Link("Link_BoardController"));
+			Kit.Set(gui, "m_harvestGameModeLink", Kit.Link("Link_HarvestRule"));
+			Kit.Set(gui, "m_clearGameModeLink", Kit.Link("Link_ClearRule"));
+			Kit.Set(gui, "m_orderedHarvestLink", Kit.Link("Link_OrderedRule"));
 
 			BoardTutorialRunner tutorials = servicesRoot.AddComponent<BoardTutorialRunner>();
-			BoardPrefabs.Set(tutorials, "m_tutorialCharacterLink", BoardPrefabs.Link("TutorialCharacter"));
-			BoardPrefabs.Set(tutorials, "m_cameraSwitcherLink", BoardPrefabs.Link("CameraSwitcher"));
-			BoardPrefabs.Set(tutorials, "m_boardFingerPointerLink", BoardPrefabs.Link("BoardFingerPointer"));
-			BoardPrefabs.Set(tutorials, "m_uiFingerPointerLink", BoardPrefabs.Link("UIFingerPointer"));
-			BoardPrefabs.Set(tutorials, "m_continueButtonLink", BoardPrefabs.Link("TutorialContinue"));
-			BoardPrefabs.Set(tutorials, "m_tutorialsEnabledHierarchyLink", BoardPrefabs.Link("TutorialsEnabled"));
+			Kit.Set(tutorials, "m_tutorialCharacterLink", Kit.Link("Link_TutorialCharacter"));
+			Kit.Set(tutorials, "m_cameraSwitcherLink", Kit.Link("Link_CameraSwitcher"));
+			Kit.Set(tutorials, "m_boardFingerPointerLink", Kit.Link("Link_BoardFingerPointer"));
+			Kit.Set(tutorials, "m_uiFingerPointerLink", Kit.Link("Link_UIFingerPointer"));
+			Kit.Set(tutorials, "m_continueButtonLink", Kit.Link("Link_TutorialContinue"));
+			Kit.Set(tutorials, "m_tutorialsEnabledHierarchyLink", Kit.Link("Link_TutorialsEnabled"));
 
 			servicesRoot.AddComponent<BoardStats>();
 			servicesRoot.AddComponent<SessionData>();

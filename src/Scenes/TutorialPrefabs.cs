@@ -22,37 +22,37 @@ namespace GameScenes
 			GameObject rig = Node(display, "CameraRig");
 			cam.transform.SetParent(rig.transform, false);
 			CameraSwitcher switcher = cam.AddComponent<CameraSwitcher>();
-			Set(switcher, "m_2dCamera", cam.AddComponent<tk2dCamera>());
-			Set(switcher, "m_transformToMove", rig.transform);
-			Set(switcher, "m_zoomSettings", Array.CreateInstance(typeof(CameraSwitcher).GetNestedType("ZoomSetting", BindingFlags.NonPublic), 0));
-			Claim(cam, "CameraSwitcher");
+			Kit.Set(switcher, "m_2dCamera", cam.AddComponent<tk2dCamera>());
+			Kit.Set(switcher, "m_transformToMove", rig.transform);
+			Kit.Set(switcher, "m_zoomSettings", Array.CreateInstance(typeof(CameraSwitcher).GetNestedType("ZoomSetting", BindingFlags.NonPublic), 0));
+			Kit.Claim(cam, "Link_CameraSwitcher");
 
 			GameObject tutorials = Node(root, "Tutorials"), characters = Node(tutorials, "CharacterDisplay"), who = Node(characters, "Character");
 			GameObject figure = Node(who, "Wizard"), bubble = Node(who, "SpeechBubble"), back = Node(bubble, "Background"), text = Node(bubble, "TutorialText");
 			GameObject cont = Node(tutorials, "TutorialContinue"), masks = Node(tutorials, "MoveMask"), maskNode = Node(masks, "Mask");
-			Claim(tutorials, "TutorialsEnabled");
+			Kit.Claim(tutorials, "Link_TutorialsEnabled");
 			Character character = who.AddComponent<Character>();
-			Set(character, "m_position", CharacterPositions.PortraitBottom);
+			Kit.Set(character, "m_position", CharacterPositions.PortraitBottom);
 			text.AddComponent<MeshRenderer>();
-			Set(character, "m_label", text.AddComponent<tk2dTextMesh>());
+			Kit.Set(character, "m_label", text.AddComponent<tk2dTextMesh>());
 			back.AddComponent<MeshRenderer>();
-			Set(character, "m_textBackground", back.AddComponent<tk2dSlicedSprite>());
-			Set(character, "m_characterGameObjectInScene", figure);
-			Set(character, "m_speechBubbleGameObject", bubble);
-			Set(character, "m_locationNode", who.transform);
+			Kit.Set(character, "m_textBackground", back.AddComponent<tk2dSlicedSprite>());
+			Kit.Set(character, "m_characterGameObjectInScene", figure);
+			Kit.Set(character, "m_speechBubbleGameObject", bubble);
+			Kit.Set(character, "m_locationNode", who.transform);
 			cont.AddComponent<tk2dUIItem>();
 			cont.AddComponent<BoxCollider>();
-			Claim(cont, "TutorialContinue");
+			Kit.Claim(cont, "Link_TutorialContinue");
 			CharacterDisplayController controller = characters.AddComponent<CharacterDisplayController>();
-			Set(controller, "m_characters", new[] { character });
-			Set(controller, "m_continueButton", cont);
-			Claim(characters, "TutorialCharacter");
+			Kit.Set(controller, "m_characters", new[] { character });
+			Kit.Set(controller, "m_continueButton", cont);
+			Kit.Claim(characters, "Link_TutorialCharacter");
 
 			Finger(tutorials, "BoardFingerPointer");
 			Finger(tutorials, "UIFingerPointer");
 			PromptMoveMaskDisplay maskDisplay = masks.AddComponent<PromptMoveMaskDisplay>();
-			Set(maskDisplay, "m_maskTransform", maskNode.transform);
-			Set(maskDisplay, "m_fadeTime", 0.5f);
+			Kit.Set(maskDisplay, "m_maskTransform", maskNode.transform);
+			Kit.Set(maskDisplay, "m_fadeTime", 0.5f);
 		}
 
 		// A pointer in front of the board (z -1): while it prompts, its collider takes the touch and its drag
@@ -65,15 +65,15 @@ namespace GameScenes
 			tk2dUIItem item = go.AddComponent<tk2dUIItem>();
 			go.AddComponent<BoxCollider>();
 			DragCalculator drag = go.AddComponent<DragCalculator>();
-			Set(drag, "m_uiItem", item);
+			Kit.Set(drag, "m_uiItem", item);
 			FingerPointer finger = go.AddComponent<FingerPointer>();
 			string[] fields = { "m_fingerTipTransform_UP", "m_fingerTipTransform_DOWN", "m_fingerTipTransform_LEFT", "m_fingerTipTransform_RIGHT", "m_standardHighlightAnimationTransform" };
 			for (int i = 0; i < fields.Length; i++)
-				Set(finger, fields[i], tips[i]);
-			Set(finger, "m_dragCalculator", drag);
-			Set(finger, "m_uiItem", item);
-			Set(finger, "m_threshold", 0.1f);
-			Claim(go, name);
+				Kit.Set(finger, fields[i], tips[i]);
+			Kit.Set(finger, "m_dragCalculator", drag);
+			Kit.Set(finger, "m_uiItem", item);
+			Kit.Set(finger, "m_threshold", 0.1f);
+			Kit.Claim(go, "Link_" + name);
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace GameScenes
 		public static TransitionScreen Transition(string name, Transform parent)
 		{
 			GameObject go = parent == null ? Prefabs.CreateUI(name) : Kit.Go(name, parent);
-			Animation anim = Kit.Clips(go, "TransitionIn", "TransitionOut");
+			Animation anim = Kit.Clips(go, 0.3f, "TransitionIn", "TransitionOut");
 			go.SetActive(false);
 			return go.AddComponent<TransitionScreen>().Set("m_inClip", anim.GetClip("TransitionIn"))
 				.Set("m_outClip", anim.GetClip("TransitionOut")).Set("m_animationComponent", anim);
