@@ -37,6 +37,7 @@ namespace GameScenes
 			Service<PoolManager>();
 			Service<InputLayerInterface>();
 			Service<HighlightableUI>();
+			Service<tk2dUIManager>();
 			BoardServices.Add(new GameObject("BoardServices"));
 
 			GameFlowManager flow = Service<GameFlowManager>();

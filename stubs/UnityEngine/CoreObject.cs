@@ -217,6 +217,9 @@ namespace UnityEngine
 					c[e.Key] = CopyValue(e.Value, typeof(object), map, depth + 1, standIn);
 				return c;
 			}
+			// A clone gets its own event: listeners added at run time are not copied.
+			if (v is Events.UnityEventBase)
+				return NewInstance(t);
 			if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace != null && t.Namespace.StartsWith("System")))
 				return v;
 			object copy = NewInstance(t);

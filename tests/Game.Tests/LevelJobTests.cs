@@ -101,6 +101,16 @@ public class LevelJobTests : GameJobTest
 		Assert.Equal(4, Wallet.Energy);
 		Assert.True(Flow.IsRunning);
 		Assert.Equal(0, Session.GetMoveCount());
+		// The retried board takes a swap, and quitting it costs one more energy, once.
+		int[] m = BoardTests.FindSwap(Flow.Board, true);
+		BoardInput.Swap(m[0], m[1], m[2], m[3]);
+		BoardTests.Settle(Flow);
+		Assert.Equal(1, Session.GetMoveCount());
+		Click("SettingsButton");
+		Click("QuitButton");
+		Click("CloseButton", 3f);
+		Assert.Equal(3, Wallet.Energy);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<PotionPopMinigame>());
 	}
 
 	[Fact]
