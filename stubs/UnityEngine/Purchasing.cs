@@ -1,9 +1,8 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in with no real store behind it. It
 // initialises with the products it is given and answers every purchase unpaid through
-// IStoreListener.OnPurchaseFailed; only tests may set StandInStore.AnswerPaid.
+// IStoreListener.OnPurchaseFailed.
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -143,11 +142,6 @@ namespace UnityEngine.Purchasing
 	public partial class PurchaseEventArgs
 	{
 		public Product purchasedProduct { get; private set; }
-
-		internal PurchaseEventArgs(Product purchasedProduct)
-		{
-			this.purchasedProduct = purchasedProduct;
-		}
 	}
 
 	public partial class ConfigurationBuilder
@@ -186,20 +180,12 @@ namespace UnityEngine.Purchasing
 
 	/// <summary>
 	/// The store behind UnityPurchasing: every product it was given is available, and every purchase
-	/// is answered unpaid unless a test has set AnswerPaid.
+	/// is answered unpaid.
 	/// </summary>
 	public partial class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
 	{
-		/// <summary>
-		/// TEST-ONLY switch: when true, purchases are answered paid through ProcessPurchase with a
-		/// Google Play shaped receipt. The game never sets it.
-		/// </summary>
-		public static bool AnswerPaid;
-
 		private IStoreListener m_listener;
 		private ProductCollection m_products;
-		private List<Product> m_pending = new List<Product>();
-		private int m_transactions;
 
 		internal StandInStore(IStoreListener listener, List<ProductDefinition> definitions)
 		{
@@ -216,11 +202,6 @@ namespace UnityEngine.Purchasing
 
 		public ProductCollection products { get { return m_products; } }
 
-		/// <summary>
-		/// Purchases still waiting for ConfirmPendingPurchase.
-		/// </summary>
-		public List<Product> PendingPurchases { get { return m_pending; } }
-
 		public void InitiatePurchase(Product product)
 		{
 			if (product == null || !product.availableToPurchase)
@@ -228,26 +209,11 @@ namespace UnityEngine.Purchasing
 				m_listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
 				return;
 			}
-			if (!AnswerPaid)
-			{
-				m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-				return;
-			}
-			m_transactions++;
-			product.transactionID = "GPA.STANDIN-" + m_transactions;
-			string json = JsonSerializer.Serialize(new Dictionary<string, object> { { "orderId", product.transactionID }, { "productId", product.definition.storeSpecificId }, { "purchaseState", 0 }, { "purchaseToken", "standin-" + m_transactions } });
-			string payload = JsonSerializer.Serialize(new Dictionary<string, string> { { "json", json }, { "signature", string.Empty } });
-			product.receipt = JsonSerializer.Serialize(new Dictionary<string, string> { { "Store", "GooglePlay" }, { "TransactionID", product.transactionID }, { "Payload", payload } });
-			m_pending.Add(product);
-			if (m_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
-			{
-				m_pending.Remove(product);
-			}
+			m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 		}
 
 		public void ConfirmPendingPurchase(Product product)
 		{
-			m_pending.Remove(product);
 		}
 
 		public T GetExtension<T>() where T : IStoreExtension
