@@ -1,7 +1,7 @@
 /*
  * Drives one particle system for the FX scripts: Initialise turns continuous emission off,
  * EmitParticlesBurst emits the burst count at once, Start/Stop/DisableParticleEmission switch
- * continuous emission, and the particles' life time is read and set here.
+ * continuous emission, and the particle system's start life time is read and set here.
  */
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public class ParticleSystemHelper : MonoBehaviour
 {
 	[SerializeField] private ParticleSystem m_particleSystem;
 	[SerializeField] private int m_burstCount = 10;
-	[SerializeField] private float m_particlesLifeTime = 1f;
 
 	public void Initialise()
 	{
@@ -43,11 +42,11 @@ public class ParticleSystemHelper : MonoBehaviour
 
 	public float GetParticlesLifeTime()
 	{
-		return m_particlesLifeTime;
+		return m_particleSystem.startLifetime;
 	}
 
 	public void SetParticlesLifeTime(float lifeTime)
 	{
-		m_particlesLifeTime = lifeTime;
+		m_particleSystem.startLifetime = lifeTime;
 	}
 }
