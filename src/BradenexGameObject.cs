@@ -18,7 +18,7 @@ public class BradenexGameObject : MonoBehaviour {
 	public string applicationKey;
 
 	// Base address of the server to use instead of the inspector's one, e.g. a server on this
-	// machine; when not set, Awake takes it from the environment variable GAME_SERVER_URL.
+	// machine; the start sets it from the environment variable GAME_SERVER_URL.
 	public static string ServerUrl;
 
 	private static byte[] sharedKey = Encryption.StringToByteArray("0000000000000000000000000000000000000000000000000000000000000000");
@@ -116,9 +116,8 @@ public class BradenexGameObject : MonoBehaviour {
 					baseServerUrl = "https://game-server.example/api/";
 					break;
 			}
-			string localServerUrl = string.IsNullOrEmpty(ServerUrl) ? Environment.GetEnvironmentVariable("GAME_SERVER_URL") : ServerUrl;
-			if (!string.IsNullOrEmpty(localServerUrl)) {
-				baseServerUrl = localServerUrl;
+			if (!string.IsNullOrEmpty(ServerUrl)) {
+				baseServerUrl = ServerUrl;
 			}
 
 			// Create persistance location
