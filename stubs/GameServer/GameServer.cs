@@ -107,12 +107,12 @@ public static class GameServer
 			try
 			{
 				context = listener.GetContext();
+				Handle(context);
 			}
 			catch (Exception)
 			{
 				return;
 			}
-			Handle(context);
 		}
 	}
 
