@@ -66,11 +66,13 @@ namespace Telemetry
 					logger.AddEventInfo("MovesRemaining", analyticData.MovesRemaining);
 
 					if(analyticData.HarvestLeft != null)
-					foreach(KeyValuePair<string, int> kvp in analyticData.HarvestLeft)
 					{
-						// Each remaining harvest entry becomes its own attribute; for example, key
-						// Wheat with value 3 becomes HarvestLeft_Wheat = 3.
-						logger.AddEventInfo("HarvestLeft_" + kvp.Key, kvp.Value);
+						foreach(KeyValuePair<string, int> kvp in analyticData.HarvestLeft)
+						{
+							// Each remaining harvest entry becomes its own attribute; for example, key
+							// Wheat with value 3 becomes HarvestLeft_Wheat = 3.
+							logger.AddEventInfo("HarvestLeft_" + kvp.Key, kvp.Value);
+						}
 					}
 				}
 				else if(eventData.IsEventType(AnalyticEvent.eAnalyticEvent.LevelWon))
