@@ -107,11 +107,18 @@ public static class GameServer
 			try
 			{
 				context = listener.GetContext();
-				Handle(context);
 			}
 			catch (Exception)
 			{
 				return;
+			}
+			try
+			{
+				Handle(context);
+			}
+			catch (Exception)
+			{
+				// The answer was cut off: the client went away, or Stop closed the listener.
 			}
 		}
 	}
