@@ -1,6 +1,7 @@
 /*
- * The scene "Castle": the room binding, its two items with their default and upgrade hierarchies and camera
- * points, the wizard, and the map camera. And "AudioScene_Mobile": the Wingrove root.
+ * The scene "Castle": the room binding, its dusty and furnished looks, its two items with their default and upgrade
+ * hierarchies and camera points, the cauldron's fire, the wizard with his cheer, and the map camera (held in a canned
+ * sequence until the intro hands it over). And "AudioScene_Mobile": the Wingrove root.
  */
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,12 +15,15 @@ namespace GameScenes
 		public static void Build()
 		{
 			GameObject room = Kit.Go("CastleRoom", null, false).Claim("Link_CastleRoom");
+			Kit.Go("Dusty", room.transform, false).Claim("Link_CastleDusty");
 			Kit.Go("Furnished", room.transform, false).Claim("Link_CastleFurnished").SetActive(false);
 			Item(room.transform, "Table", new Vector3(-3, 0, 0));
 			Item(room.transform, "Cauldron", new Vector3(3, 0, 0));
+			Kit.Go("Fire", room.transform.Find("Cauldron"), false).Claim("Link_CauldronFire").SetActive(false);
 
 			Wizard wizard = Kit.Add<Wizard>("Wizard", room.transform, false);
 			wizard.gameObject.AddComponent<BoxCollider>();
+			Kit.Clips(wizard.gameObject.Claim("Link_Wizard"), 1f, "Cheer");
 			wizard.Set("m_speechBubbleNode", Kit.Go("SpeechBubbleNode", wizard.transform, false).transform);
 
 			// The repair task's cut-scene: the wizard walks over to the mended table.
@@ -41,7 +45,7 @@ namespace GameScenes
 			cam.gameObject.AddComponent<PhysicsRaycaster>();
 			CameraZoom zoom = cam.gameObject.AddComponent<CameraZoom>();
 			CameraFollowTarget follow = cam.gameObject.AddComponent<CameraFollowTarget>().Set("_zoom", zoom);
-			cam.gameObject.AddComponent<MapCamera>().Set("_camTarget", target.GetComponent<CameraTarget>()).Set("_zoom", zoom).Set("_followTarget", follow);
+			cam.gameObject.AddComponent<MapCamera>().Set("_camTarget", target.GetComponent<CameraTarget>()).Set("_zoom", zoom).Set("_followTarget", follow).IsPlayingCannedSequence = true;
 		}
 
 		static void Item(Transform room, string name, Vector3 position)

@@ -55,6 +55,7 @@ namespace GameScenes
 			object combos = Activator.CreateInstance(typeof(LevelManager).GetField("m_comboSetup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).FieldType);
 			combos.Set("UnlockLevelRedCombo", 2).Set("UnlockLevelGreenCombo", 3).Set("UnlockLevelBlueCombo", 4).Set("UnlockLevelYellowCombo", 5)
 				.Set("UnlockLevelOrangeCombo", 6).Set("UnlockLevelPurpleCombo", 7);
+			UIPrefabs.HandHold(); // before the room's tasks load
 			LevelManager levels = Service<LevelManager>();
 			levels.Set("m_comboSetup", combos).Set("m_roomData", Kit.Load<Room>("Rooms/CastleRoom")).Set("m_startScreenPopupPrefab", UIPrefabs.StartScreen());
 

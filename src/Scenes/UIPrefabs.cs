@@ -92,6 +92,15 @@ namespace GameScenes
 				.Set("m_showLevelListPrefab", levels).Set("m_showTaskListPrefab", tasks);
 		}
 
+		// The finger a hand-hold task action shows on the button it waits for; its asset name is what the action names.
+		public static void HandHold()
+		{
+			GameObject h = Prefabs.CreateUI("HandHold");
+			Kit.Add<Image>("Finger", h.transform);
+			Kit.Text("Hint", h.transform, "Tap here");
+			Assets.Register(h.name, h);
+		}
+
 		public static ProgressBarUI ProgressBar(string name, Transform parent)
 		{
 			ProgressBarUI bar = Kit.Add<ProgressBarUI>(name, parent);
