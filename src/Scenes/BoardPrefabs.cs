@@ -145,6 +145,8 @@ namespace GameScenes
 			Kit.Set(screen.GetComponent<GameScreen>(), "m_gameBoard", gb);
 			Kit.Claim(screen, "Link_GameScreen");
 			Label(scoreLabel, GameGUIValue.ValueToDisplay.PlayerCurrentScore, "Score {0}");
+			GameObject levelName = Node(screen, "LevelName"); // the level's name from its text format
+			Kit.Set(levelName.AddComponent<LevelLabel>(), "m_textMesh", levelName.AddComponent<tk2dTextMesh>()).Set("m_board", gb);
 
 			Camera camera = cam.AddComponent<Camera>();
 			camera.orthographic = true;

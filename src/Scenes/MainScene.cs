@@ -38,6 +38,7 @@ namespace GameScenes
 			Service<InputLayerInterface>();
 			Service<HighlightableUI>();
 			Service<tk2dUIManager>();
+			Service<LanguageProvider>();
 			BoardServices.Add(new GameObject("BoardServices"));
 
 			GameFlowManager flow = Service<GameFlowManager>();
@@ -66,7 +67,6 @@ namespace GameScenes
 			currency.Set("m_iapManager", iap).Set("m_xpPerLevel", new List<int> { 100, 200, 400, 800, 1600, 3200 });
 			Service<AudioManager>();
 			Service<LoadAudioScene>();
-			Service<LanguageProvider>();
 			Service<TextureResources>();
 			Service<AssetArbitrator>().Set("m_assetGroupBuiltIn", new[] { Kit.Load<AssetGroup>("AssetGroups/BoardAssets"), Kit.Load<AssetGroup>("AssetGroups/BoardPrefabs") });
 			Service<GameUI.SpeechBubbles.SpeechBubbleContentResolver>().Set("m_allSpeechBubbles", new List<SpeechBubbleItem> {

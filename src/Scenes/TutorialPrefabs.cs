@@ -1,7 +1,7 @@
 // Builds, from the game's own classes, the board tutorial's objects in the mini-game prefab, claimed by the links
 // BoardTutorialRunner waits on: the character display (a speech bubble whose tk2d text the tutorial lines go to),
-// the "TutorialContinue" button, the board and UI finger pointers, the camera switcher on a rig holding the board
-// camera, and the move mask display with the TutorialMoveMask prefab the tutorial data names.
+// the "TutorialContinue" button (its label a text by key), the board and UI finger pointers, the camera switcher on
+// a rig holding the board camera, and the move mask display with the TutorialMoveMask prefab the tutorial data names.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -42,7 +42,9 @@ namespace GameScenes
 			Kit.Set(character, "m_locationNode", who.transform);
 			cont.AddComponent<tk2dUIItem>();
 			cont.AddComponent<BoxCollider>();
+			Node(cont, "Label").AddComponent<tk2dTextMesh>().gameObject.AddComponent<tk2dLanguageText>().Set("m_key", "tutorial_continue");
 			Kit.Claim(cont, "Link_TutorialContinue");
+			cont.SetActive(false); // shown when a line waits for it
 			CharacterDisplayController controller = characters.AddComponent<CharacterDisplayController>();
 			Kit.Set(controller, "m_characters", new[] { character });
 			Kit.Set(controller, "m_continueButton", cont);
