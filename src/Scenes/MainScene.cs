@@ -38,6 +38,7 @@ namespace GameScenes
 			Service<InputLayerInterface>();
 			Service<HighlightableUI>();
 			Service<tk2dUIManager>();
+			Service<LanguageProvider>();
 			BoardServices.Add(new GameObject("BoardServices"));
 
 			GameFlowManager flow = Service<GameFlowManager>();
@@ -55,6 +56,7 @@ namespace GameScenes
 			object combos = Activator.CreateInstance(typeof(LevelManager).GetField("m_comboSetup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).FieldType);
 			combos.Set("UnlockLevelRedCombo", 2).Set("UnlockLevelGreenCombo", 3).Set("UnlockLevelBlueCombo", 4).Set("UnlockLevelYellowCombo", 5)
 				.Set("UnlockLevelOrangeCombo", 6).Set("UnlockLevelPurpleCombo", 7);
+			UIPrefabs.HandHold(); // before the room's tasks load
 			LevelManager levels = Service<LevelManager>();
 			levels.Set("m_comboSetup", combos).Set("m_roomData", Kit.Load<Room>("Rooms/CastleRoom")).Set("m_startScreenPopupPrefab", UIPrefabs.StartScreen());
 
@@ -65,7 +67,6 @@ namespace GameScenes
 			currency.Set("m_iapManager", iap).Set("m_xpPerLevel", new List<int> { 100, 200, 400, 800, 1600, 3200 });
 			Service<AudioManager>();
 			Service<LoadAudioScene>();
-			Service<LanguageProvider>();
 			Service<TextureResources>();
 			Service<AssetArbitrator>().Set("m_assetGroupBuiltIn", new[] { Kit.Load<AssetGroup>("AssetGroups/BoardAssets"), Kit.Load<AssetGroup>("AssetGroups/BoardPrefabs") });
 			Service<GameUI.SpeechBubbles.SpeechBubbleContentResolver>().Set("m_allSpeechBubbles", new List<SpeechBubbleItem> {
