@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using ZalviZo;
+using Xunit;
+
+public class ZalviZoTests
+{
+	[Fact]
+	public void AnimatedActivatorCallsBackWhenItsAnimatorHasShownOrHidden()
+	{
+		TestGame.Fresh();
+		GameObject panel = null;
+		BoxCollider button = null;
+		Build.Scene(() =>
+		{
+			panel = new GameObject("Panel");
+			panel.AddComponent<AnimatedActivator>().m_defaultDelay = 0.5f;
+			var controller = new RuntimeAnimatorController();
+			controller.states.Add(new AnimatorStateData { name = "Shown", tag = "Showing", conditions = new[] { "Show" } });
+			controller.states.Add(new AnimatorStateData { name = "Gone", tag = "Hidden" });
+			panel.GetComponent<Animator>().runtimeAnimatorController = controller;
+			button = new GameObject("Button").AddComponent<BoxCollider>();
+			button.transform.SetParent(panel.transform);
+			panel.SetActive(false);
+		});
+		var log = new List<string>();
+		panel.CustomActivate(true, null, () => log.Add("shown"));
+		Player.Run(0.3f);
+		Assert.Empty(log);
+		Player.Run(0.3f);
+		Assert.Equal(new[] { "shown" }, log);
+		Assert.True(panel.IsActivated() && button.enabled);
+
+		panel.CustomActivate(false, null, () => log.Add("hidden"));
+		Player.Run(0.1f);
+		Assert.Equal("hidden", log.Last());
+		Assert.False(panel.activeSelf || button.enabled);
+	}
+
+	static AnimationClip[] Clips(Animation anim, float length, params string[] names)
+	{
+		return names.Select(n => { var c = new AnimationClip { name = n, length = length }; anim.AddClip(c, n); return c; }).ToArray();
+	}
+
+	[Fact]
+	public void AnimationActivatorMultiCallsBackWhenEveryClipHasPlayed()
+	{
+		TestGame.Fresh();
+		GameObject prefab = Prefabs.Create("Chest");
+		Animation lid = Prefabs.Create("Lid").AddComponent<Animation>(), glow = Prefabs.Create("Glow").AddComponent<Animation>();
+		lid.transform.SetParent(prefab.transform);
+		glow.transform.SetParent(prefab.transform);
+		AnimationClip[] l = Clips(lid, 0.4f, "LidIn", "LidIdle", "LidOut"), g = Clips(glow, 0.8f, "GlowIn", "GlowIdle", "GlowOut");
+		l[1].wrapMode = WrapMode.Loop;
+		prefab.AddComponent<AnimationActivatorMulti>().Set("m_animation", new[] { lid, glow }).Set("m_animClipShow", new[] { l[0], g[0] })
+			.Set("m_animClipIdle", new[] { l[1], g[1] }).Set("m_animClipHide", new[] { l[2], g[2] });
+		GameObject chest = null;
+		Build.Scene(() => chest = Object.Instantiate(prefab));
+		Player.Step();
+		var log = new List<string>();
+		chest.CustomActivate(true, null, () => log.Add("shown"));
+		Player.Run(0.5f);
+		Assert.Empty(log);
+		Player.Run(0.4f);
+		Assert.Equal(new[] { "shown" }, log);
+		Assert.True(chest.IsActivated() && chest.transform.Find("Lid").GetComponent<Animation>().IsPlaying("LidIdle"));
+
+		chest.CustomActivate(false, null, () => log.Add("hidden"));
+		Player.Run(0.5f);
+		Assert.True(chest.activeSelf);
+		Player.Run(0.4f);
+		Assert.Equal("hidden", log.Last());
+		Assert.False(chest.activeSelf);
+	}
+
+	static EffectTrigger.ParticleEmissionSetting Burst(string name, int amount, float delay)
+	{
+		return new EffectTrigger.ParticleEmissionSetting { m_particleSystem = new GameObject(name).AddComponent<ParticleSystem>(), m_emissionAmount = amount, m_delay = delay };
+	}
+
+	[Fact]
+	public void EffectTriggerEmitsEachBurstOnceAfterItsDelay()
+	{
+		TestGame.Fresh();
+		EffectTrigger.ParticleEmissionSetting sparks = null, smoke = null;
+		EffectTrigger effect = null;
+		Build.Scene(() =>
+		{
+			sparks = Burst("Sparks", 10, 0f);
+			smoke = Burst("Smoke", 4, 0.5f);
+			effect = new GameObject("Effect").AddComponent<EffectTrigger>().Set("m_particleSystems", new[] { sparks, smoke });
+		});
+		Assert.False(sparks.m_particleSystem.enableEmission);
+		effect.Trigger();
+		Player.Run(0.2f);
+		Assert.Equal(10, sparks.m_particleSystem.particleCount);
+		Assert.Equal(0, smoke.m_particleSystem.particleCount);
+		Player.Run(1.5f);
+		Assert.Equal(4, smoke.m_particleSystem.particleCount);
+		effect.Trigger();
+		Player.Run(1.5f);
+		Assert.Equal(new[] { 20, 8 }, new[] { sparks.m_particleSystem.particleCount, smoke.m_particleSystem.particleCount });
+	}
+}
