@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Fenlera;
+using GameScenes;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -14,19 +15,7 @@ static class Build
 {
 	public static void Scene(Action build) { Scenes.Register("library", build); SceneManager.LoadScene("library"); }
 
-	public static T Set<T>(this T o, string field, object value) { Field(o, field).SetValue(o, value); return o; }
-
-	public static object Get(object o, string field) { return Field(o, field).GetValue(o); }
-
-	static FieldInfo Field(object o, string name)
-	{
-		for (Type t = o.GetType(); ; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-				return f;
-		}
-	}
+	public static object Get(object o, string field) { return Kit.Field(o.GetType(), field).GetValue(o); }
 }
 
 public class FenleraTests

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using GameScenes;
 using UnityEngine;
 using UnityEngine.StandIn;
 using ZalviZo;
