@@ -108,16 +108,16 @@ namespace GameScenes
 				Kit.Set(rule, "m_activeForRuleType", r);
 				if (rule is GameRuleDig)
 					Kit.Set(rule, "m_digger", digger);
-				if (rule is GameRuleMultiPlayGather)
-					Kit.Set(rule, "m_gatherDetails", Gather(screen));
-				// The labels reading the board's rule data sit in the rule's GameModeUI panel, shown once a board is set up.
+				GatherTypeDetails gather = rule is GameRuleMultiPlayGather ? Gather(root) : null;
+				if (gather != null)
+					Kit.Set(rule, "m_gatherDetails", gather);
+				// The displays reading the board's rule data sit in the rule's GameModeUI panel, shown once a board is set up.
 				if (r != GameRules.RuleSelection.Endless)
 				{
 					GameObject mode = Node(screen, r + "Mode");
 					Kit.Set(mode.AddComponent<GameModeUI>(), "m_ruleSet", r);
 					Label(Node(mode, "Moves"), GameGUIValue.ValueToDisplay.NumberOfMovesRemaining, "Moves {0}").SetActive(false);
-					if (r == GameRules.RuleSelection.ScoreMoveLimit)
-						Label(Node(mode, "Target"), GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}").SetActive(false);
+					ModeDisplays(mode, rule, gb, gather);
 				}
 				if (r == GameRules.RuleSelection.Harvest || r == GameRules.RuleSelection.Clear)
 					Kit.Claim(node, "Link_" + r + "Rule");
@@ -295,15 +295,73 @@ namespace GameScenes
 			return c;
 		}
 
-		// The gather-mode HUD panel (a progress bar, reward tier marks and target icons), awake from the start:
-		// a GameModeUI hides its children before they wake.
-		static GatherTypeDetails Gather(GameObject screen)
+		// Each mode's own displays, hidden until its board is set up: the score target, clear's uncleared spaces, dig's depth,
+		// ordered's progress and next targets, harvest's target rows, and the count gathered (the gather panel's counter).
+		static void ModeDisplays(GameObject mode, GameRules rule, GameBoard gb, GatherTypeDetails gather)
 		{
-			GameObject panel = Node(screen, "Gather"), bar = Node(panel, "Progress"), items = Node(panel, "Targets"), rewards = Node(panel, "Rewards");
+			GameObject node = null;
+			switch (rule.GetRuleType())
+			{
+				case GameRules.RuleSelection.ScoreMoveLimit:
+					node = Label(Node(mode, "Target"), GameGUIValue.ValueToDisplay.PlayerTargetScore, "Target {0}");
+					break;
+				case GameRules.RuleSelection.Clear:
+					node = Label(Node(mode, "Uncleared"), GameGUIValue.ValueToDisplay.NumberOfUnclearedPiecesRemaining, "Uncleared {0}");
+					break;
+				case GameRules.RuleSelection.Dig:
+					node = Label(Node(mode, "Depth"), GameGUIValue.ValueToDisplay.DigDepthTargetCurrentCombo, "Depth {0}/{1}");
+					break;
+				case GameRules.RuleSelection.OrderedSpecifiedMatches:
+					Label(Node(mode, "Orders"), GameGUIValue.ValueToDisplay.OrderTargetAndProgress, "Orders {0}/{1}").SetActive(false);
+					node = Node(mode, "Targets");
+					Kit.Set(node.AddComponent<ShowOrderedHarvestDetails>(), "m_harvestDetailsPrefab", HarvestRow(null)).Set("m_boardController", gb)
+						.Set("m_orderedHarvestController", rule).Set("m_layoutGrid", Grid(node, 3));
+					break;
+				case GameRules.RuleSelection.Harvest:
+					node = Node(mode, "Targets");
+					Kit.Set(node.AddComponent<ShowHarvestDetails>(), "m_harvestDetailsPrefab", HarvestRow("{0} left")).Set("m_layoutGrid", Grid(node, 4));
+					break;
+				case GameRules.RuleSelection.MultiPlayGather:
+					node = Node(mode, "Gathered");
+					Counter(node, "Gathered {0}", gather);
+					break;
+			}
+			if (node != null)
+				node.SetActive(false);
+		}
+
+		// A harvest target's row: its piece's icon, and (with a format) the count left, read from the row's counter.
+		static GameObject HarvestRow(string format)
+		{
+			GameObject row = Prefabs.Create("TargetRow"), count = Node(row, "Count");
+			HarvestTypeDetails details = row.AddComponent<HarvestTypeDetails>();
+			Kit.Set(details, "m_detailsLabel", count.AddComponent<tk2dTextMesh>()).Set("m_nameLabel", Node(row, "Name").AddComponent<tk2dTextMesh>())
+				.Set("m_typeSprite", Sprite(Node(row, "Icon"))).Set("m_tickSprite", Node(row, "Tick")).Set("m_detailsBackground", Node(row, "Background"));
+			if (format != null)
+				Counter(count, format, details);
+			return row;
+		}
+
+		static void Counter(GameObject go, string format, SmartCounterFetch counter)
+		{
+			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>() ?? go.AddComponent<tk2dTextMesh>();
+			Kit.Set(go.AddComponent<SmartCounterDisplay>(), "m_textMesh", text).Set("m_format", format).Set("m_rampToTime", 0.3f).Set("m_smartCounter", counter);
+		}
+
+		static LayoutGrid Grid(GameObject go, int columns)
+		{
+			return Kit.Set(go.AddComponent<LayoutGrid>(), "m_numberOfColumns", columns).Set("m_cellDimensions", new Vector2(100f, 100f));
+		}
+
+		// The gather-mode HUD panel (a progress bar, reward tier marks and target icons) on the mini-game itself, beside
+		// the cauldron and mana bar: awake when the board sets it up, before the game screen is shown.
+		static GatherTypeDetails Gather(GameObject root)
+		{
+			GameObject panel = Node(root, "Gather"), bar = Node(panel, "Progress"), items = Node(panel, "Targets"), rewards = Node(panel, "Rewards");
 			GameObject item = Prefabs.Create("GatherItem"), reward = Prefabs.Create("RewardItem"), earnt = Node(reward, "Earnt");
 			Kit.Set(item.AddComponent<GatherDetailsItem>(), "m_typeSprite", Sprite(Node(item, "Icon")));
 			Kit.Set(reward.AddComponent<DailyChallengeRewardItem>(), "m_earntHierarchy", earnt);
-			Kit.Set(items.AddComponent<FixedLayout>(), "m_numberOfColumns", 4);
+			Kit.Set(items.AddComponent<FixedLayout>(), "m_numberOfColumns", 4).Set("m_cellDimensions", new Vector2(100f, 100f));
 			GatherTypeDetails details = panel.AddComponent<GatherTypeDetails>();
 			Kit.Set(details, "m_progressBar", bar.AddComponent<tk2dUIProgressBar>());
 			Kit.Set(details, "m_rampTime", 0.5f);

@@ -211,11 +211,11 @@ namespace UnityEngine.StandIn
 
 		static string ReadText(Component c)
 		{
-			// With inline styling on, the colour codes (^cRGBA, ^CRRGGBBAA, ^g.., ^G..) are not shown.
+			// An empty text shows nothing; with inline styling on, the colour codes (^cRGBA, ^CRRGGBBAA, ^g.., ^G..) are not shown.
 			tk2dTextMesh mesh = c as tk2dTextMesh;
-			if (mesh == null || !mesh.inlineStyling || mesh.text == null)
+			if (mesh == null || !mesh.inlineStyling || string.IsNullOrEmpty(mesh.text))
 			{
-				return mesh != null ? mesh.text : null;
+				return mesh != null && !string.IsNullOrEmpty(mesh.text) ? mesh.text : null;
 			}
 			return Regex.Replace(mesh.text, @"\^(c[0-9A-Fa-f]{4}|C[0-9A-Fa-f]{8}|g[0-9A-Fa-f]{8}|G[0-9A-Fa-f]{16})", "");
 		}
