@@ -195,6 +195,7 @@ public class GameFlowManager : SingletonBehaviour
 		HasWon = false;
 
 		m_gameBoard.SetInteractive(true);
+		m_gameBoard.ShowHints();
 		SingletonManager.Get<BoardTutorialRunner>().StartBoard(m_currentLevelReference.GetBoard(), m_gameBoard);
 	}
 
