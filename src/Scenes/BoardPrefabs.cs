@@ -125,7 +125,7 @@ namespace GameScenes
 					Kit.Claim(node, "Link_OrderedRule");
 			}
 
-			Kit.Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple" },
+			Kit.Set(combos, "m_validCombosREF", Array.ConvertAll(new[] { "Red", "Green", "Blue", "Yellow", "Orange", "Purple", "White" },
 				c => new ComboHarvestableReference(Resources.Load<ComboHarvestable>("Combos/" + c + "Combo"))));
 			Kit.Set(combos, "m_ruleSelection", selection);
 			Kit.Set(combos, "m_comboCauldron", Cauldron(Node(root, "Cauldron")));
@@ -237,8 +237,20 @@ namespace GameScenes
 			if (r is SpawnSpecialComboReaction)
 				Kit.Set(r, "m_specialsREF", new PieceModificationReference[] { Mod("StripeHorizontalMod"), Mod("StripeVerticalMod"), Mod("BombMod") });
 			if (r is WinterSpecialComboReaction)
-				Kit.Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece")));
+				Kit.Set(r, "m_rainbowPiece", new PieceTypeReference(Resources.Load<PieceType>("Pieces/RainbowPiece"))).Set("m_trickOrTreatSpinner", Spinner())
+					.Set("m_chanceSetUp", new[] { new WinterSpecialComboReaction.ChanceSetUp { m_result = WinterSpecialComboReaction.ChanceResult.Rainbows, m_numberGiven = 2, m_chanceAmt = 1, m_spinnerAngles = new float[0] } });
 			return r;
+		}
+
+		// The winter special's spinner: its wheel turns between its on and off clips, then it goes.
+		static GameObject Spinner()
+		{
+			GameObject go = Prefabs.Create("Spinner");
+			Animation anim = Kit.Clips(go, 0.3f, "SpinnerOn", "SpinnerOff");
+			Kit.Set(go.AddComponent<SpecialComboSpinner>(), "m_spinTimeMinimum", 1f).Set("m_spinTimeMaximum", 1.5f).Set("m_completeBeforeEndTime", 0.3f)
+				.Set("m_transformToRotate", Node(go, "Wheel").transform).Set("m_rotationCompletionCurve", Kit.Curve(1f))
+				.Set("m_onAnim", anim.GetClip("SpinnerOn")).Set("m_offAnim", anim.GetClip("SpinnerOff")).Set("m_onAnimDelay", 0.3f).Set("m_offAnimDelay", 0.3f);
+			return go;
 		}
 
 		// The cauldron HUD character: every serialized part gets a placeholder child (sprites, renderers, particles,
