@@ -18,10 +18,7 @@ public class SpawnSpecialComboReaction : ComboReaction
 			int selectedIndex = Random.Range(0, potentials.Count);
 			GameBoardSpace selected = potentials[selectedIndex];
 
-			if (m_fxPrefab != null)
-			{
-				Utilities.SingletonPattern.SingletonManager.Get<EffectHelper>().SpawnFX(m_fxPrefab, vfxSource, selected.transform, comboType.GetEffectColor());
-			}
+			Utilities.SingletonPattern.SingletonManager.Get<EffectHelper>().SpawnFX(m_fxPrefab, vfxSource, selected.transform, comboType.GetEffectColor());
 
 			yield return new WaitForSeconds(0.2f);
 			selected.GetActivePiece().SetModification(m_specialsREF[Random.Range(0, m_specialsREF.Length)].Get());
