@@ -13,53 +13,27 @@ using Xunit;
 // The level jobs through the built scenes, as the host plays them: hub, level list, pregame popup, board, popups.
 public class LevelJobTests : GameJobTest
 {
-	static GameFlowManager Flow { get { return SingletonManager.Get<GameFlowManager>(); } }
 	static Currencies.CurrencyManager Wallet { get { return SingletonManager.Get<Currencies.CurrencyManager>(); } }
 	static LevelReference Level(int i) { return SingletonManager.Get<LevelManager>().CurrentRoom.Levels[i]; }
-	static LevelSessionData Session { get { return SingletonManager.Get<SessionData>().GetCurrentLevelSessionData(); } }
-
-	const string Level1 = "\"m_potionPopCompletedTutorials\":{\"tutorial_level01\":true}";
-	const string Won1 = "\"m_levelProgressPerRoom\":{\"0\":{\"HasWonLevel\":true},\"1\":{}}";
-
-	// From a save, through the hub, the level list and Play to the running board of a level (level 2 by default).
-	static void PlayLevel(string save = Won1, string level = "Level2")
-	{
-		PlayerPrefs.SetString("SaveGame", "{" + save + "}");
-		UnityEngine.Random.InitState(7);
-		Start();
-		Click("LevelsButton");
-		Click(level);
-		Click("PlayButton");
-		Player.Run(4f);
-		Assert.True(Flow.IsRunning);
-	}
-
-	// Plays found swaps (of pieces not in avoid, when there is one) until the round ends.
-	static void PlayOut(string avoid)
-	{
-		for (int i = 0; i < 40 && Flow.IsRunning; i++)
-		{
-			int[] m = BoardTests.FindSwap(Flow.Board, true, avoid) ?? BoardTests.FindSwap(Flow.Board, true);
-			BoardInput.Swap(m[0], m[1], m[2], m[3]);
-			BoardTests.Settle(Flow);
-		}
-	}
 
 	[Fact]
 	public void PlaySetsUpTheBoardAndSwapsClearOrSwapBack()
 	{
 		PlayLevel();
 		Assert.True(UI.IsOpen<PotionPopMinigame>());
-		int[] m = BoardTests.FindSwap(Flow.Board, true);
+		int[] m = FindSwap(Flow.Board, true);
 		Assert.True(BoardInput.Swap(m[0], m[1], m[2], m[3]));
-		BoardTests.Settle(Flow);
+		Settle();
 		Assert.Equal(1, Session.GetMoveCount());
 		Assert.True(Session.GetScore() > 0);
 		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
+		// The harvest panel's rows show what is left of each target.
+		foreach (string piece in new[] { "RedPiece", "GreenPiece" })
+			Assert.True(Shows("HarvestMode/Targets/TargetRow(Clone)/Count: " + SingletonManager.Get<GUIGameInterface>().GetTrackerForHarvestable(Resources.Load<PieceType>("Pieces/" + piece)).GetRemaining() + " left"));
 		var before = BoardInput.Lines();
-		m = BoardTests.FindSwap(Flow.Board, false);
+		m = FindSwap(Flow.Board, false);
 		BoardInput.Swap(m[0], m[1], m[2], m[3]);
-		BoardTests.Settle(Flow);
+		Settle();
 		Assert.Equal(before, BoardInput.Lines());
 		Assert.Equal(1, Session.GetMoveCount());
 		Assert.True(Shows("Moves: Moves 14"));
@@ -102,9 +76,9 @@ public class LevelJobTests : GameJobTest
 		Assert.True(Flow.IsRunning);
 		Assert.Equal(0, Session.GetMoveCount());
 		// The retried board takes a swap, and quitting it costs one more energy, once.
-		int[] m = BoardTests.FindSwap(Flow.Board, true);
+		int[] m = FindSwap(Flow.Board, true);
 		BoardInput.Swap(m[0], m[1], m[2], m[3]);
-		BoardTests.Settle(Flow);
+		Settle();
 		Assert.Equal(1, Session.GetMoveCount());
 		Click("SettingsButton");
 		Click("QuitButton");
