@@ -10,7 +10,7 @@ namespace Holoville.HOTween
 {
 	public enum EaseType
 	{
-		Linear, EaseInQuad, EaseOutQuad, EaseInOutQuad, EaseInCubic, EaseOutCubic, EaseInOutCubic
+		EaseInQuad = 1, EaseOutQuad, EaseInOutQuad, EaseInCubic, EaseOutCubic, EaseInOutCubic
 	}
 
 	public enum LoopType

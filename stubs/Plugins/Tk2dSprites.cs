@@ -62,7 +62,6 @@ public partial class tk2dSpriteAnimationFrame
 [System.Serializable]
 public partial class tk2dSpriteAnimationClip
 {
-	public string name;
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
 }
 

@@ -8,28 +8,20 @@ namespace UnityEngine.Purchasing
 {
 	public enum ProductType
 	{
-		Consumable,
-		NonConsumable,
-		Subscription
+		Consumable
 	}
 
 	public enum InitializationFailureReason
 	{
-		PurchasingUnavailable,
-		NoProductsAvailable,
-		AppNotKnown
+		NoProductsAvailable = 1
 	}
 
 	public enum PurchaseFailureReason
 	{
 		PurchasingUnavailable,
-		ExistingPurchasePending,
-		ProductUnavailable,
+		ProductUnavailable = 2,
 		SignatureInvalid,
-		UserCancelled,
-		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		PaymentDeclined = 5
 	}
 
 	public enum PurchaseProcessingResult
@@ -42,7 +34,6 @@ namespace UnityEngine.Purchasing
 	{
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
 		void OnInitializeFailed(InitializationFailureReason error);
-		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason);
 	}
 

@@ -6,7 +6,7 @@ using UnityEngine.Playables;
 namespace UnityEngine.Timeline
 {
 	[Flags]
-	public enum ClipCaps { None = 0, Looping = 1, Extrapolation = 2, ClipIn = 4, SpeedMultiplier = 8, Blending = 16, All = 31 }
+	public enum ClipCaps { Blending = 16 }
 
 	public partial interface ITimelineClipAsset
 	{
@@ -45,7 +45,7 @@ namespace UnityEngine.Timeline
 
 	public partial class TimelineAsset : PlayableAsset
 	{
-		public enum MediaType { Animation, Audio, Texture, Video, Script, Hybrid, Group }
+		public enum MediaType { Video = 3 }
 
 		[SerializeField] List<TrackAsset> m_Tracks = new List<TrackAsset>();
 
@@ -62,8 +62,6 @@ namespace UnityEngine.Timeline
 			}
 		}
 
-		public int outputTrackCount { get { return m_Tracks.Count; } }
-		public TrackAsset GetOutputTrack(int index) { return m_Tracks[index]; }
 		public IEnumerable<TrackAsset> GetOutputTracks() { return m_Tracks; }
 
 		public T CreateTrack<T>(string trackName) where T : TrackAsset
@@ -87,11 +85,8 @@ namespace UnityEngine.Timeline
 	{
 		[SerializeField] List<TimelineClip> m_Clips = new List<TimelineClip>();
 		[SerializeField] bool m_Muted;
-		[SerializeField] bool m_Locked;
 
 		public bool muted { get { return m_Muted; } set { m_Muted = value; } }
-		public bool locked { get { return m_Locked; } set { m_Locked = value; } }
-		public bool hasClips { get { return m_Clips.Count > 0; } }
 		public IEnumerable<TimelineClip> GetClips() { return m_Clips; }
 
 		// A new clip of the asset type T, placed after the last clip (5 s long when the asset has no length).

@@ -25,25 +25,13 @@ namespace UnityEngine.Playables
 		ulong m_FrameId;
 
 		public event Action<PlayableDirector> played;
-		public event Action<PlayableDirector> paused;
 		public event Action<PlayableDirector> stopped;
 
 		public PlayableAsset playableAsset { get { return m_PlayableAsset; } set { m_PlayableAsset = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public DirectorWrapMode extrapolationMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public DirectorUpdateMode timeUpdateMode { get { return m_UpdateMode; } set { m_UpdateMode = value; } }
-		public double initialTime { get { return m_InitialTime; } set { m_InitialTime = value; } }
 		public double time { get { return m_Time; } set { m_Time = value; } }
 		public double duration { get { return m_PlayableAsset != null ? m_PlayableAsset.duration : 0; } }
 		public PlayState state { get { return m_State; } }
-		public PlayableGraph playableGraph { get { return m_Graph; } }
-
-		public void Play(PlayableAsset asset)
-		{
-			Halt();
-			m_PlayableAsset = asset;
-			Play();
-		}
 
 		public void Play()
 		{
@@ -58,19 +46,6 @@ namespace UnityEngine.Playables
 			played?.Invoke(this);
 		}
 
-		public void Resume()
-		{
-			Play();
-		}
-
-		public void Pause()
-		{
-			if (m_State != PlayState.Playing)
-				return;
-			Halt(false);
-			paused?.Invoke(this);
-		}
-
 		public void Stop()
 		{
 			bool wasBuilt = m_Graph.IsValid();
@@ -80,23 +55,10 @@ namespace UnityEngine.Playables
 				stopped?.Invoke(this);
 		}
 
-		// Evaluates the asset at the current time without advancing it.
-		public void Evaluate()
-		{
-			if (m_PlayableAsset == null)
-				return;
-			if (!m_Graph.IsValid())
-				Build();
-			Process(0f);
-		}
-
-		public void SetGenericBinding(Object key, Object value) { Set(m_BindingKeys, m_BindingValues, key, value); }
 		public Object GetGenericBinding(Object key) { int i = m_BindingKeys.IndexOf(key); return i >= 0 ? m_BindingValues[i] : null; }
-		public void ClearGenericBinding(Object key) { Set(m_BindingKeys, m_BindingValues, key, null, true); }
 
 		public void SetReferenceValue(PropertyName id, Object value) { Set(m_ExposedNames, m_ExposedValues, id, value); }
 		public Object GetReferenceValue(PropertyName id, out bool idValid) { int i = m_ExposedNames.IndexOf(id); idValid = i >= 0; return idValid ? m_ExposedValues[i] : null; }
-		public void ClearReferenceValue(PropertyName id) { Set(m_ExposedNames, m_ExposedValues, id, null, true); }
 
 		static void Set<K>(List<K> keys, List<Object> values, K key, Object value, bool remove = false)
 		{

@@ -4,11 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Playables
 {
-	public enum PlayState { Paused, Playing, Delayed }
+	public enum PlayState { Paused, Playing }
 
-	public enum DirectorWrapMode { Hold, Loop, None }
+	public enum DirectorWrapMode { Loop = 1, None }
 
-	public enum DirectorUpdateMode { DSPClock, GameTime, UnscaledGameTime, Manual }
+	public enum DirectorUpdateMode { GameTime = 1, UnscaledGameTime, Manual }
 
 	// One node of a graph; Playable and ScriptPlayable<T> are handles on it.
 	internal sealed partial class PlayableNode
@@ -54,7 +54,6 @@ namespace UnityEngine.Playables
 		public ulong frameId { get; internal set; }
 		public float deltaTime { get; internal set; }
 		public float weight { get; internal set; }
-		public float effectiveWeight { get { return weight; } }
 		public PlayState effectivePlayState { get; internal set; }
 	}
 
@@ -76,8 +75,6 @@ namespace UnityEngine.Playables
 	public partial struct ScriptPlayable<T> : IPlayable, IEquatable<ScriptPlayable<T>> where T : class, IPlayableBehaviour, new()
 	{
 		internal PlayableNode node;
-
-		public static ScriptPlayable<T> Null { get { return new ScriptPlayable<T>(); } }
 
 		public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) { return Create(graph, null, inputCount); }
 
@@ -117,7 +114,6 @@ namespace UnityEngine.Playables
 		public static void SetTime<U>(this U p, double value) where U : struct, IPlayable { N(p).time = value; }
 		public static double GetDuration<U>(this U p) where U : struct, IPlayable { return N(p).duration; }
 		public static void SetDuration<U>(this U p, double value) where U : struct, IPlayable { N(p).duration = value; }
-		public static PlayState GetPlayState<U>(this U p) where U : struct, IPlayable { return N(p).state; }
 
 		public static void SetInputCount<U>(this U p, int count) where U : struct, IPlayable
 		{
@@ -151,10 +147,8 @@ namespace UnityEngine.Playables
 		public static PlayableGraph Create(string name = null) { return new PlayableGraph { data = new Data() }; }
 
 		public bool IsValid() { return data != null; }
-		public bool IsPlaying() { return data != null && data.playing; }
 		public IExposedPropertyTable GetResolver() { return data.resolver; }
 		public void SetResolver(IExposedPropertyTable resolver) { data.resolver = resolver; }
-		public int GetPlayableCount() { return data.nodes.Count; }
 
 		internal PlayableNode AddNode(IPlayableBehaviour behaviour, int inputCount)
 		{
@@ -218,9 +212,7 @@ namespace UnityEngine
 {
 	public partial interface IExposedPropertyTable
 	{
-		void SetReferenceValue(PropertyName id, Object value);
 		Object GetReferenceValue(PropertyName id, out bool idValid);
-		void ClearReferenceValue(PropertyName id);
 	}
 
 	public partial interface IPropertyCollector { }
@@ -251,12 +243,9 @@ namespace UnityEngine
 
 		public PropertyName(string name) { m_Name = name ?? ""; }
 		public static implicit operator PropertyName(string name) { return new PropertyName(name); }
-		public static bool IsNullOrEmpty(PropertyName prop) { return string.IsNullOrEmpty(prop.m_Name); }
 		public bool Equals(PropertyName other) { return (m_Name ?? "") == (other.m_Name ?? ""); }
 		public override bool Equals(object other) { return other is PropertyName p && Equals(p); }
 		public override int GetHashCode() { return (m_Name ?? "").GetHashCode(); }
 		public override string ToString() { return m_Name ?? ""; }
-		public static bool operator ==(PropertyName a, PropertyName b) { return a.Equals(b); }
-		public static bool operator !=(PropertyName a, PropertyName b) { return !a.Equals(b); }
 	}
 }

@@ -17,8 +17,6 @@ namespace UnityEngine.Video
 		[SerializeField] bool m_Looping;
 
 		public VideoClip clip { get { return m_Clip; } set { if (value != m_Clip) Stop(); m_Clip = value; } }
-		public string url { get { return m_Url; } set { if (value != m_Url) Stop(); m_Url = value; } }
-		public bool isLooping { get { return m_Looping; } set { m_Looping = value; } }
 		public bool isPrepared { get; private set; }
 		public bool isPlaying { get; private set; }
 		public double time { get; set; }
@@ -74,30 +72,14 @@ namespace UnityEngine.AI
 		bool m_HasPath;
 
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
-		public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
 		public bool isStopped { get; set; }
-		public bool hasPath { get { return m_HasPath; } }
 		public Vector3 velocity { get; private set; }
 		public Vector3 destination { get { return m_HasPath ? m_Destination : transform.position; } set { SetDestination(value); } }
-		public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; } }
 
 		public bool SetDestination(Vector3 target)
 		{
 			m_Destination = target;
 			m_HasPath = true;
-			return true;
-		}
-
-		public void ResetPath()
-		{
-			m_HasPath = false;
-			velocity = Vector3.zero;
-		}
-
-		public bool Warp(Vector3 position)
-		{
-			transform.position = position;
-			ResetPath();
 			return true;
 		}
 

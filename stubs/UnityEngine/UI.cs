@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI (Unity's uGUI): Graphic, Text, Image, RawImage, Selectable, Button, Toggle,
-// ToggleGroup, ScrollRect, layout groups, GraphicRaycaster, VertexHelper; and Canvas, CanvasGroup, RenderMode.
+// ScrollRect, layout groups, GraphicRaycaster, VertexHelper; and Canvas, CanvasGroup, RenderMode.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -7,16 +7,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
 	public partial class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
 		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public float planeDistance { get; set; } = 100f;
-		public float scaleFactor { get; set; } = 1f;
 
 		// Nothing is laid out here, so there is nothing to bring up to date.
 		public static void ForceUpdateCanvases() { }
@@ -55,14 +52,7 @@ namespace UnityEngine.UI
 {
 	public partial class VertexHelper
 	{
-		private readonly List<Vector3> m_Positions = new List<Vector3>();
-
-		public int currentVertCount { get { return m_Positions.Count; } }
-
-		public void Clear()
-		{
-			m_Positions.Clear();
-		}
+		public void Clear() { }
 	}
 
 	public abstract partial class Graphic : UIBehaviour
@@ -77,18 +67,11 @@ namespace UnityEngine.UI
 		}
 
 		public virtual Material material { get; set; }
-		public bool raycastTarget { get; set; } = true;
 
 		// Unity fades the CanvasRenderer's alpha over the duration; nothing is drawn here, so it is set at once.
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
 		{
 			m_Alpha = alpha;
-		}
-
-		public virtual void SetAllDirty()
-		{
-			SetMaterialDirty();
-			SetVerticesDirty();
 		}
 
 		public virtual void SetMaterialDirty() { }
@@ -176,39 +159,17 @@ namespace UnityEngine.UI
 		public partial class ToggleEvent : UnityEvent<bool> { }
 
 		private bool m_IsOn;
-		private ToggleGroup m_Group;
 
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		public ToggleGroup group
-		{
-			get { return m_Group; }
-			set
-			{
-				m_Group?.m_Toggles.Remove(this);
-				m_Group = value;
-				if (value != null)
-				{
-					value.m_Toggles.Add(this);
-					if (m_IsOn)
-						value.NotifyToggleOn(this);
-				}
-			}
-		}
 
 		public bool isOn
 		{
 			get { return m_IsOn; }
 			set
 			{
-				// A group that may not be left empty keeps its last toggle on.
-				if (!value && m_Group != null && !m_Group.allowSwitchOff && !m_Group.m_Toggles.Exists(t => t != this && t.m_IsOn))
-					return;
 				if (m_IsOn == value)
 					return;
 				m_IsOn = value;
-				if (value && m_Group != null)
-					m_Group.NotifyToggleOn(this);
 				onValueChanged.Invoke(value);
 			}
 		}
@@ -218,20 +179,6 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
 				return;
 			isOn = !isOn;
-		}
-	}
-
-	public partial class ToggleGroup : UIBehaviour
-	{
-		internal readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-		public bool allowSwitchOff { get; set; }
-
-		public void NotifyToggleOn(Toggle toggle)
-		{
-			foreach (Toggle t in m_Toggles.ToArray())
-				if (t != toggle)
-					t.isOn = false;
 		}
 	}
 
@@ -245,7 +192,6 @@ namespace UnityEngine.UI
 	public abstract partial class LayoutGroup : UIBehaviour { }
 	public abstract partial class HorizontalOrVerticalLayoutGroup : LayoutGroup { }
 	public partial class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public partial class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public partial class GraphicRaycaster : BaseRaycaster
 	{

@@ -8,13 +8,10 @@ namespace UnityEngine.EventSystems
 	public partial interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public partial interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public partial interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public partial interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public partial interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 
 	public enum EventTriggerType
 	{
-		PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected,
-		Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
+		PointerDown = 2, PointerUp, PointerClick
 	}
 
 	public abstract partial class UIBehaviour : MonoBehaviour
@@ -36,31 +33,20 @@ namespace UnityEngine.EventSystems
 	public partial class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
-
-		public bool used { get; private set; }
-
-		public void Use()
-		{
-			used = true;
-		}
 	}
 
 	public partial class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public int pointerId { get; set; }
 		public InputButton button { get; set; }
 		public int clickCount { get; set; }
 		public GameObject pointerPress { get; set; }
 	}
 
-	public partial class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
-		IPointerEnterHandler, IPointerExitHandler
+	public partial class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 	{
 		public partial class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -88,8 +74,6 @@ namespace UnityEngine.EventSystems
 		public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
 		public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
 		public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
-		public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
-		public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
 	}
 
 	public abstract partial class BaseRaycaster : UIBehaviour { }

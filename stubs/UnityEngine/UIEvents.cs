@@ -7,8 +7,6 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
 	public abstract partial class UnityEventBase
 	{
@@ -17,16 +15,6 @@ namespace UnityEngine.Events
 		protected void AddCall(Delegate call)
 		{
 			m_Calls.Add(call);
-		}
-
-		protected void RemoveCall(Delegate call)
-		{
-			m_Calls.RemoveAll(c => Equals(c, call));
-		}
-
-		public void RemoveAllListeners()
-		{
-			m_Calls.Clear();
 		}
 
 		// Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
@@ -39,7 +27,6 @@ namespace UnityEngine.Events
 	public partial class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{
@@ -51,48 +38,11 @@ namespace UnityEngine.Events
 	public partial class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> c in Calls())
 				c?.Invoke(arg0);
-		}
-	}
-
-	public partial class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-
-		public void Invoke(T0 arg0, T1 arg1)
-		{
-			foreach (UnityAction<T0, T1> c in Calls())
-				c?.Invoke(arg0, arg1);
-		}
-	}
-
-	public partial class UnityEvent<T0, T1, T2> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-		{
-			foreach (UnityAction<T0, T1, T2> c in Calls())
-				c?.Invoke(arg0, arg1, arg2);
-		}
-	}
-
-	public partial class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-
-		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
-		{
-			foreach (UnityAction<T0, T1, T2, T3> c in Calls())
-				c?.Invoke(arg0, arg1, arg2, arg3);
 		}
 	}
 }
