@@ -7,9 +7,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum PlayMode { StopSameLayer = 0 }
 
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -23,9 +23,6 @@ namespace UnityEngine
 
 		public float length { get { return m_length; } set { m_length = value; } }
 		public WrapMode wrapMode { get { return m_wrapMode; } set { m_wrapMode = value; } }
-		public float frameRate { get; set; } = 60f;
-		public bool legacy { get; set; } = true;
-		public bool isLooping { get { return m_wrapMode == WrapMode.Loop; } }
 	}
 
 	// Its time runs on Time.time times speed while enabled; a clip that does not loop stops at its end.
@@ -47,8 +44,6 @@ namespace UnityEngine
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public float weight { get; set; } = 1f;
-		public int layer { get; set; }
 		public float length { get { return clip.length; } }
 		public bool enabled { get { Advance(); return m_enabled; } set { Advance(); m_enabled = value; } }
 		public float speed { get { return m_speed; } set { Advance(); m_speed = value; } }
@@ -88,9 +83,6 @@ namespace UnityEngine
 		[SerializeField] AnimationClip m_clip;
 		readonly Dictionary<string, AnimationState> m_states = new Dictionary<string, AnimationState>();
 		readonly List<string> m_queue = new List<string>();
-
-		public bool playAutomatically { get; set; } = true;
-		public WrapMode wrapMode { get; set; }
 
 		public AnimationClip clip
 		{
@@ -198,7 +190,6 @@ namespace UnityEngine
 		}
 
 		public bool Play() { return m_clip != null && Play(m_clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 
 		// Stops the others; a state that is already playing goes on without rewinding (as in Unity).
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
@@ -225,7 +216,6 @@ namespace UnityEngine
 		}
 
 		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation, mode); }
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f) { Play(animation); }
 
 		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
 		{
@@ -257,28 +247,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop(string name)
-		{
-			AnimationState state = this[name];
-			if (state != null)
-			{
-				state.enabled = false;
-				state.time = 0f;
-			}
-		}
-
 		public void Rewind()
 		{
 			foreach (AnimationState state in States())
-			{
-				state.time = 0f;
-			}
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState state = this[name];
-			if (state != null)
 			{
 				state.time = 0f;
 			}
@@ -303,13 +274,7 @@ namespace UnityEngine
 			m_time = time;
 		}
 
-		public bool IsName(string name) { return m_state != null && m_state.name == name; }
 		public bool IsTag(string tag) { return m_state != null && m_state.tag == tag; }
-		public float length { get { return m_state != null ? m_state.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? m_time / length : 0f; } }
-		public bool loop { get { return m_state != null && m_state.loop; } }
-		public int shortNameHash { get { return Animator.StringToHash(m_state != null ? m_state.name : string.Empty); } }
-		public int tagHash { get { return Animator.StringToHash(m_state != null ? m_state.tag : string.Empty); } }
 	}
 
 	public partial class Animator : Behaviour
@@ -323,28 +288,10 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get { return m_controller; } set { m_controller = value; m_current = null; } }
 		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-
-		public static int StringToHash(string name) { return name == null ? 0 : name.GetHashCode(); }
 
 		public void SetBool(string name, bool value) { m_parameters[name] = value; }
 		public bool GetBool(string name) { object v; return m_parameters.TryGetValue(name, out v) && (bool)v; }
-		public void SetInteger(string name, int value) { m_parameters[name] = value; }
-		public int GetInteger(string name) { object v; return m_parameters.TryGetValue(name, out v) ? (int)v : 0; }
-		public void SetFloat(string name, float value) { m_parameters[name] = value; }
-		public float GetFloat(string name) { object v; return m_parameters.TryGetValue(name, out v) ? (float)v : 0f; }
 		public void SetTrigger(string name) { m_triggers.Add(name); }
-		public void ResetTrigger(string name) { m_triggers.Remove(name); }
-
-		// Jumps to a state; like a state entered by a trigger it stays for its length before the conditions count.
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-		{
-			StandIn.AnimatorStateData state = m_controller == null ? null : m_controller.states.Find(s => s.name == stateName);
-			if (state != null)
-			{
-				Enter(state, true, Time.time - normalizedTime * state.length / speed);
-			}
-		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

@@ -1,35 +1,18 @@
-// Stand-in for UnityEngine's Camera (and CameraClearFlags, Ray): no drawing; it maps screen, viewport and world
+// Stand-in for UnityEngine's Camera (and CameraClearFlags): no drawing; it maps screen, viewport and world
 // points through its transform, orthographic (the default here) or perspective, on the fixed Screen size.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
-	public partial struct Ray
-	{
-		public Vector3 origin { get; set; }
-		public Vector3 direction { get; set; }
-
-		public Ray(Vector3 origin, Vector3 direction)
-		{
-			this.origin = origin;
-			this.direction = direction.normalized;
-		}
-
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
-	}
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
 
 	public partial class Camera : Behaviour
 	{
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture { get; set; }
@@ -37,7 +20,6 @@ namespace UnityEngine
 
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : (int)(Screen.width * rect.width); } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height); } }
-		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
 		public static Camera main
 		{
@@ -60,10 +42,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
 		public Matrix4x4 cameraToWorldMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1f, 1f, -1f)); } }
-		public Matrix4x4 worldToCameraMatrix { get { return cameraToWorldMatrix.inverse; } }
 
 		// World units per pixel at the given distance in front of the camera.
 		float UnitsPerPixel(float distance)
@@ -86,20 +65,7 @@ namespace UnityEngine
 			return new Vector3(local.x / u + pixelWidth * 0.5f, local.y / u + pixelHeight * 0.5f, local.z);
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
 		public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
-		public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(ViewportToScreenPoint(position)); }
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-			return new Ray(near, far - near);
-		}
-
-		public Ray ViewportPointToRay(Vector3 position) { return ScreenPointToRay(ViewportToScreenPoint(position)); }
-
-		public void Render() { }
 	}
 }

@@ -4,16 +4,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Bold = 1 }
 
 	public partial class GUIContent
 	{
-		public GUIContent() : this(string.Empty) { }
 		public GUIContent(string text) { this.text = text; }
 
 		public string text { get; set; }
-		public string tooltip { get; set; }
-		public Texture image { get; set; }
 	}
 
 	public partial class GUIStyleState
@@ -77,7 +74,6 @@ namespace UnityEngine
 	{
 		public GUIStyle label { get; set; } = new GUIStyle();
 		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
 		public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle();
 		public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle();
@@ -88,12 +84,10 @@ namespace UnityEngine
 	{
 		public static GUISkin skin { get; set; } = new GUISkin();
 		public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-		public static bool enabled { get; set; } = true;
 
 		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
 		public static void Box(Rect position, string text) { }
-		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void EndScrollView() { }
 
@@ -107,7 +101,5 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 	}
 }

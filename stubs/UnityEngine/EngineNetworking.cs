@@ -38,19 +38,13 @@ namespace UnityEngine.Networking
 	public partial class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbDELETE = "DELETE";
 
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+		public enum Result { Success = 1, ConnectionError, ProtocolError }
 
 		static readonly HttpClient s_client = new HttpClient { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
 		readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>();
-		Dictionary<string, string> m_responseHeaders;
 		volatile bool m_done;
-
-		public UnityWebRequest() { }
 
 		public UnityWebRequest(string url, string method = kHttpVerbGET)
 		{
@@ -58,14 +52,7 @@ namespace UnityEngine.Networking
 			this.method = method;
 		}
 
-		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-		{
-			this.downloadHandler = downloadHandler;
-			this.uploadHandler = uploadHandler;
-		}
-
 		public string url { get; set; }
-		public Uri uri { get { return new Uri(url); } set { url = value.ToString(); } }
 		public string method { get; set; } = kHttpVerbGET;
 		public int timeout { get; set; }
 		public UploadHandler uploadHandler { get; set; }
@@ -77,41 +64,9 @@ namespace UnityEngine.Networking
 		public string error { get; private set; }
 		public Result result { get; private set; }
 		public bool isNetworkError { get { return result == Result.ConnectionError; } }
-		public bool isHttpError { get { return result == Result.ProtocolError; } }
-		public float uploadProgress { get { return m_done ? 1f : 0f; } }
-		public float downloadProgress { get { return m_done ? 1f : 0f; } }
-
-		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-		public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-		public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-		public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData)); }
-
-		// Unity's Post(uri, string) sends the string form-encoded.
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			UnityWebRequest request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? string.Empty)));
-			request.uploadHandler.contentType = "application/x-www-form-urlencoded";
-			return request;
-		}
 
 		public void SetRequestHeader(string name, string value) { m_requestHeaders[name] = value; }
 		public string GetRequestHeader(string name) { string value; return m_requestHeaders.TryGetValue(name, out value) ? value : null; }
-		public Dictionary<string, string> GetResponseHeaders() { return m_responseHeaders; }
-
-		public string GetResponseHeader(string name)
-		{
-			if (m_responseHeaders != null)
-			{
-				foreach (KeyValuePair<string, string> header in m_responseHeaders)
-				{
-					if (string.Equals(header.Key, name, StringComparison.OrdinalIgnoreCase))
-					{
-						return header.Value;
-					}
-				}
-			}
-			return null;
-		}
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -148,15 +103,6 @@ namespace UnityEngine.Networking
 					using (HttpResponseMessage response = await s_client.SendAsync(message, cancel.Token))
 					{
 						byte[] body = await response.Content.ReadAsByteArrayAsync();
-						m_responseHeaders = new Dictionary<string, string>();
-						foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers)
-						{
-							m_responseHeaders[header.Key] = string.Join(", ", header.Value);
-						}
-						foreach (KeyValuePair<string, IEnumerable<string>> header in response.Content.Headers)
-						{
-							m_responseHeaders[header.Key] = string.Join(", ", header.Value);
-						}
 						responseCode = (long)response.StatusCode;
 						if (downloadHandler != null)
 						{
@@ -175,8 +121,6 @@ namespace UnityEngine.Networking
 			}
 			m_done = true;
 		}
-
-		public void Abort() { }
 
 		public void Dispose()
 		{
