@@ -14,10 +14,7 @@ namespace UnityEngine
 	public partial class ExecuteInEditMode : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public abstract partial class PropertyAttribute : Attribute
-	{
-		public int order { get; set; }
-	}
+	public abstract partial class PropertyAttribute : Attribute { }
 
 	public partial class TooltipAttribute : PropertyAttribute
 	{
@@ -43,16 +40,13 @@ namespace UnityEngine
 	{
 		public string menuName { get; set; }
 		public string fileName { get; set; }
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public partial class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]

@@ -17,8 +17,6 @@ namespace UnityEngine
 		internal string m_Tag = "Untagged";
 		Transform m_Transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, SceneManager.TargetScene, false) { }
 
 		public GameObject(string name, params Type[] components) : this(name, SceneManager.TargetScene, Array.IndexOf(components, typeof(RectTransform)) >= 0)
@@ -39,13 +37,10 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_ActiveSelf; } }
 		public bool activeInHierarchy { get { return m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy); } }
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 		public string tag { get { return m_Tag; } set { m_Tag = value; } }
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-		public Scene scene { get { return new Scene { m_Data = m_Transform.root.gameObject.m_Scene }; } }
 		internal bool IsLive { get { return !m_Destroyed && m_Transform.root.gameObject.m_Scene != null; } }
 
 		public void SetActive(bool value)
@@ -67,9 +62,8 @@ namespace UnityEngine
 				return m_Transform;
 			}
 			foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) == null)
-						AddComponent(t);
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null)
+					AddComponent(r.m_Type0);
 			Component c = (Component)Serial.NewInstance(componentType);
 			c.m_GameObject = this;
 			m_Components.Add(c);
@@ -88,16 +82,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-				if (c.GetType().Name == type || c.GetType().FullName == type)
-					return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		public Component[] GetComponents(Type type)
 		{
@@ -110,7 +95,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
@@ -121,8 +105,6 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
 
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
@@ -158,8 +140,6 @@ namespace UnityEngine
 			return r.Length > 0 ? r[0] : null;
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return Cast<T>(GetComponentsInParent(typeof(T), includeInactive)); }
-
 		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
 		{
 			List<Component> r = new List<Component>();
@@ -186,27 +166,17 @@ namespace UnityEngine
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 		internal override string GetName() { return m_GameObject != null ? m_GameObject.name : base.GetName(); }
 		internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
-		public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(false, results); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 	}
 
 	public partial class Behaviour
@@ -233,8 +203,6 @@ namespace UnityEngine
 	{
 		internal List<Coroutine> m_Coroutines;
 
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -260,10 +228,7 @@ namespace UnityEngine
 			Engine.s_Invokes.Add(new Engine.Invocation { m_Target = this, m_Method = methodName, m_Time = Time.s_Time + Math.Max(time, 0f), m_Rate = repeatRate });
 		}
 
-		public void CancelInvoke() { Engine.s_Invokes.RemoveAll(i => i.m_Target == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.s_Invokes.RemoveAll(i => i.m_Target == (object)this && i.m_Method == methodName); }
-		public bool IsInvoking() { return Engine.s_Invokes.Exists(i => i.m_Target == (object)this); }
-		public bool IsInvoking(string methodName) { return Engine.s_Invokes.Exists(i => i.m_Target == (object)this && i.m_Method == methodName); }
 	}
 
 	public partial class ScriptableObject
@@ -275,7 +240,6 @@ namespace UnityEngine
 			return (ScriptableObject)Serial.NewInstance(type);
 		}
 
-		public static ScriptableObject CreateInstance(string className) { return CreateInstance(StandIn.TypeNames.Find(className, typeof(ScriptableObject))); }
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
@@ -284,12 +248,9 @@ namespace UnityEngine
 		string m_Text;
 		byte[] m_Bytes;
 
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Text = text; m_Bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = System.Text.Encoding.UTF8.GetString(bytes); }
 
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return m_Text; }
 	}
 }

@@ -8,16 +8,12 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public partial class Object
 	{
 		static int s_NextId;
 		int m_InstanceID;
 		internal bool m_Destroyed;
 		string m_Name = "";
-
-		public HideFlags hideFlags { get; set; }
 
 		public string name
 		{
@@ -60,15 +56,11 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static Object Instantiate(Object original) { return Serial.Instantiate(original, null, false, false, default, default); }
-		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
 		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Serial.Instantiate(original, parent, instantiateInWorldSpace, false, default, default); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Serial.Instantiate(original, null, false, true, position, rotation); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Serial.Instantiate(original, parent, false, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
@@ -79,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -278,7 +269,6 @@ namespace UnityEngine
 			c.m_ActiveSelf = src.m_ActiveSelf;
 			c.m_Layer = src.m_Layer;
 			c.m_Tag = src.m_Tag;
-			c.hideFlags = src.hideFlags;
 			map[src] = c;
 			Transform st = src.transform, ct = c.transform;
 			map[st] = ct;

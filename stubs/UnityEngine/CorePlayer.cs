@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop: the frame loop (UnityEngine.StandIn.Player), Time, the script messages sent
-// by reflection (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Quit),
-// coroutines and their yield instructions, Invoke and deferred Destroy.
+// by reflection (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines and their yield
+// instructions, Invoke and deferred Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,19 +10,13 @@ namespace UnityEngine
 {
 	public partial class Time
 	{
-		internal static double s_Time, s_Unscaled, s_LevelLoad;
+		internal static double s_Time, s_Unscaled;
 		internal static float s_Delta, s_UnscaledDelta;
 
 		public static float time { get { return (float)s_Time; } }
 		public static float deltaTime { get { return s_Delta; } }
-		public static float smoothDeltaTime { get { return s_Delta; } }
-		public static float unscaledTime { get { return (float)s_Unscaled; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDelta; } }
-		public static float realtimeSinceStartup { get { return (float)s_Unscaled; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelLoad); } }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static int frameCount { get { return StandIn.Player.frameCount; } }
 	}
 
 	public partial class YieldInstruction { }
@@ -47,37 +41,6 @@ namespace UnityEngine
 
 	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract partial class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-
-	public partial class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		double m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.s_Unscaled + time; }
-		public override bool keepWaiting { get { return Time.s_Unscaled < m_Until - 1e-5; } }
-	}
-
-	public sealed partial class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-
-	public sealed partial class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
-
 	public partial class AsyncOperation : YieldInstruction
 	{
 		internal bool m_Done;
@@ -92,22 +55,6 @@ namespace UnityEngine
 					Complete();
 				return m_Done;
 			}
-		}
-
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (m_Done)
-					value(this);
-				else
-					m_Completed += value;
-			}
-			remove { m_Completed -= value; }
 		}
 
 		// For the stand-in's parts that finish an operation (scene loads, web requests): call on the main thread.
@@ -487,20 +434,6 @@ namespace UnityEngine.StandIn
 				Step();
 		}
 
-		public static void SendApplicationPause(bool paused)
-		{
-			foreach (Behaviour b in Engine.s_Enabled.ToArray())
-				if (b.m_Notified)
-					Engine.Send(b, "OnApplicationPause", paused);
-		}
-
-		public static void SendApplicationQuit()
-		{
-			foreach (Behaviour b in Engine.s_Enabled.ToArray())
-				if (b.m_Notified)
-					Engine.Send(b, "OnApplicationQuit");
-		}
-
 		// Destroys every scene object (sending OnDisable/OnDestroy), forgets the scenes, coroutines, invokes and
 		// Resources cache, and sets the clocks to zero. Prefab assets and Assets/Scenes registrations stay.
 		public static void Reset()
@@ -517,7 +450,7 @@ namespace UnityEngine.StandIn
 			Engine.s_Scriptables.Clear();
 			SceneManagement.SceneManager.ResetScenes();
 			Resources.ResetCache();
-			Time.s_Time = Time.s_Unscaled = Time.s_LevelLoad = 0;
+			Time.s_Time = Time.s_Unscaled = 0;
 			Time.s_Delta = Time.s_UnscaledDelta = 0;
 			Time.timeScale = 1f;
 			frameCount = 0;

@@ -12,21 +12,14 @@ namespace UnityEngine.SceneManagement
 	{
 		static int s_Handles;
 		internal string m_Name;
-		internal int m_BuildIndex, m_Handle = ++s_Handles;
-		internal bool m_Loaded;
+		internal int m_Handle = ++s_Handles;
 	}
 
 	public partial struct Scene : IEquatable<Scene>
 	{
 		internal SceneData m_Data;
 
-		public string name { get { return m_Data?.m_Name; } }
-		public string path { get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.m_Name + ".unity"; } }
-		public int buildIndex { get { return m_Data == null ? -1 : m_Data.m_BuildIndex; } }
-		public bool isLoaded { get { return m_Data != null && m_Data.m_Loaded; } }
 		public int handle { get { return m_Data == null ? 0 : m_Data.m_Handle; } }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
-		public bool IsValid() { return m_Data != null; }
 
 		public GameObject[] GetRootGameObjects()
 		{
@@ -47,8 +40,6 @@ namespace UnityEngine.SceneManagement
 		public bool Equals(Scene other) { return m_Data == other.m_Data; }
 		public override bool Equals(object other) { return other is Scene s && Equals(s); }
 		public override int GetHashCode() { return handle; }
-		public static bool operator ==(Scene a, Scene b) { return a.m_Data == b.m_Data; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Data != b.m_Data; }
 	}
 
 	public static partial class SceneManager
@@ -58,7 +49,7 @@ namespace UnityEngine.SceneManagement
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
-		internal static SceneData DontDestroyScene { get { return s_DontDestroy ??= new SceneData { m_Name = "DontDestroyOnLoad", m_BuildIndex = -1, m_Loaded = true }; } }
+		internal static SceneData DontDestroyScene { get { return s_DontDestroy ??= new SceneData { m_Name = "DontDestroyOnLoad" }; } }
 
 		// Where `new GameObject` lands: the scene being built, else the active scene (an empty one at first).
 		internal static SceneData TargetScene
@@ -69,7 +60,7 @@ namespace UnityEngine.SceneManagement
 					return s_Building;
 				if (s_Active == null)
 				{
-					s_Active = new SceneData { m_Name = "Untitled", m_BuildIndex = -1, m_Loaded = true };
+					s_Active = new SceneData { m_Name = "Untitled" };
 					s_Loaded.Add(s_Active);
 				}
 				return s_Active;
@@ -82,8 +73,6 @@ namespace UnityEngine.SceneManagement
 			s_Active = s_Building = s_DontDestroy = null;
 		}
 
-		public static int sceneCount { get { return s_Loaded.Count; } }
-		public static Scene GetSceneAt(int index) { return new Scene { m_Data = s_Loaded[index] }; }
 		public static Scene GetActiveScene() { return new Scene { m_Data = s_Active ?? TargetScene }; }
 
 		public static bool SetActiveScene(Scene scene)
@@ -104,11 +93,6 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(string sceneName) { Load(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Load(sceneName, mode); }
-		public static void LoadScene(int sceneBuildIndex) { Load(Scenes.NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Load(Scenes.NameOf(sceneBuildIndex), mode); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(Scenes.NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(Scenes.NameOf(sceneBuildIndex), mode); }
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
@@ -136,7 +120,7 @@ namespace UnityEngine.SceneManagement
 				s_Loaded.Clear();
 				s_Active = null;
 			}
-			SceneData data = new SceneData { m_Name = name, m_BuildIndex = Scenes.IndexOf(name) };
+			SceneData data = new SceneData { m_Name = name };
 			s_Loaded.Add(data);
 			if (s_Active == null)
 				s_Active = data;
@@ -146,9 +130,6 @@ namespace UnityEngine.SceneManagement
 			Engine.Guard(build);
 			Engine.s_Suspend--;
 			s_Building = outer;
-			data.m_Loaded = true;
-			if (mode == LoadSceneMode.Single)
-				Time.s_LevelLoad = Time.s_Time;
 			if (Engine.s_Suspend == 0)
 				foreach (GameObject go in Engine.s_Objects.ToArray())
 					if (go.transform.m_Parent == null && go.m_Scene != null)
@@ -163,7 +144,7 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.StandIn
 {
-	// Scene builders by name; the build index is the order of registration.
+	// Scene builders by name.
 	public static partial class Scenes
 	{
 		static readonly List<KeyValuePair<string, Action>> s_Builders = new List<KeyValuePair<string, Action>>();
@@ -179,17 +160,7 @@ namespace UnityEngine.StandIn
 
 		public static bool IsRegistered(string name) { return IndexOf(name) >= 0; }
 
-		// The root objects of every loaded scene, DontDestroyOnLoad's included, in creation order.
-		public static List<GameObject> Roots()
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in Engine.s_Objects)
-				if (go.IsLive && go.transform.m_Parent == null)
-					r.Add(go);
-			return r;
-		}
 		internal static int IndexOf(string name) { return s_Builders.FindIndex(p => p.Key == name); }
-		internal static string NameOf(int index) { return index >= 0 && index < s_Builders.Count ? s_Builders[index].Key : "#" + index; }
 		internal static Action Builder(string name) { int i = IndexOf(name); return i < 0 ? null : s_Builders[i].Value; }
 	}
 
@@ -225,8 +196,6 @@ namespace UnityEngine.StandIn
 				}
 			return null;
 		}
-
-		public static void Clear() { s_Assets.Clear(); }
 
 		internal static IEnumerable<Object> All()
 		{

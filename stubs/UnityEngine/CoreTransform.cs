@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public partial class Transform : IEnumerable
 	{
@@ -89,11 +89,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -107,14 +103,6 @@ namespace UnityEngine
 			return Divide(Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition), m_LocalScale);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(Vector3 translation, Space relativeTo) { position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo) { Turn(Quaternion.Euler(eulers), relativeTo); }
 		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
 		public void Rotate(Vector3 axis, float angle, Space relativeTo) { Turn(Quaternion.AngleAxis(angle, axis), relativeTo); }
 
@@ -126,9 +114,6 @@ namespace UnityEngine
 				rotation = q * rotation;
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
 
 		public int childCount { get { return m_Children.Count; } }
@@ -171,14 +156,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray())
-				c.SetParent(null, true);
-		}
-
-		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 
 		public void SetSiblingIndex(int index)
 		{
