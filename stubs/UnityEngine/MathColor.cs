@@ -19,41 +19,18 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public Color(float r, float g, float b) : this(r, g, b, 1f)
-		{
-		}
-
 		public static Color red => new Color(1f, 0f, 0f, 1f);
-		public static Color green => new Color(0f, 1f, 0f, 1f);
 		public static Color blue => new Color(0f, 0f, 1f, 1f);
 		public static Color white => new Color(1f, 1f, 1f, 1f);
 		public static Color black => new Color(0f, 0f, 0f, 1f);
 		public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-		public static Color cyan => new Color(0f, 1f, 1f, 1f);
-		public static Color magenta => new Color(1f, 0f, 1f, 1f);
-		public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-		public float this[int index]
-		{
-			get { return ((Vector4)this)[index]; }
-			set { Vector4 v = this; v[index] = value; this = v; }
-		}
 
 		public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 		public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
-		public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-		public static Color operator *(float d, Color a) => a * d;
-		public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
 		public static bool operator ==(Color a, Color b) => (Vector4)a == (Vector4)b;
 		public static bool operator !=(Color a, Color b) => !(a == b);
 		public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-		public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
 		public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
 		public override bool Equals(object other) => other is Color c && Equals(c);
@@ -75,13 +52,6 @@ namespace UnityEngine
 			this.b = b;
 			this.a = a;
 		}
-
-		public static Color32 Lerp(Color32 a, Color32 b, float t) => Color.Lerp(a, b, t);
-
-		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-		private static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
 		public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
 		public override bool Equals(object other) => other is Color32 c && Equals(c);

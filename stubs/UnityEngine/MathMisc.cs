@@ -7,38 +7,20 @@ namespace UnityEngine
 	public static partial class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static readonly float Epsilon = float.Epsilon;
 
-		public static float Sin(float f) => (float)Math.Sin(f);
-		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Tan(float f) => (float)Math.Tan(f);
-		public static float Asin(float f) => (float)Math.Asin(f);
-		public static float Acos(float f) => (float)Math.Acos(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
-		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
-		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Exp(float power) => (float)Math.Exp(power);
-		public static float Log(float f) => (float)Math.Log(f);
-		public static float Log(float f, float p) => (float)Math.Log(f, p);
-		public static float Log10(float f) => (float)Math.Log10(f);
 		public static float Abs(float f) => Math.Abs(f);
 		public static int Abs(int value) => Math.Abs(value);
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static float Min(params float[] values) => values.Length == 0 ? 0f : System.Linq.Enumerable.Min(values);
-		public static int Min(params int[] values) => values.Length == 0 ? 0 : System.Linq.Enumerable.Min(values);
 		public static float Max(params float[] values) => values.Length == 0 ? 0f : System.Linq.Enumerable.Max(values);
-		public static int Max(params int[] values) => values.Length == 0 ? 0 : System.Linq.Enumerable.Max(values);
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
-		public static float Round(float f) => (float)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
@@ -47,27 +29,8 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 		public static float Clamp01(float value) => Clamp(value, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
 		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-		public static float PingPong(float t, float length) => length - Abs(Repeat(t, length * 2f) - length);
-		public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-		public static float DeltaAngle(float current, float target) => Repeat(target - current + 180f, 360f) - 180f;
-		public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-		public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-		public static int NextPowerOfTwo(int value) => value <= 0 ? 0 : (int)System.Numerics.BitOperations.RoundUpToPowerOf2((uint)value);
-
-		public static bool Approximately(float a, float b)
-		{
-			return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
-		}
 	}
 
 	public static partial class Random
@@ -91,26 +54,6 @@ namespace UnityEngine
 				return s_random.Next(minInclusive, maxExclusive);
 			}
 			return minInclusive > maxExclusive ? s_random.Next(maxExclusive, minInclusive) + 1 : minInclusive;
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				float z = Range(-1f, 1f), angle = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(1f - z * z);
-				return new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z);
-			}
-		}
-
-		public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, 2f * Mathf.PI), r = Mathf.Sqrt(value);
-				return new Vector2(r * Mathf.Cos(angle), r * Mathf.Sin(angle));
-			}
 		}
 	}
 
@@ -170,8 +113,6 @@ namespace UnityEngine
 		public int length => m_keys.Count;
 		public Keyframe this[int index] => m_keys[index];
 
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
 		public int AddKey(Keyframe key)
 		{
 			int index = m_keys.FindIndex(k => k.time >= key.time);
@@ -182,11 +123,6 @@ namespace UnityEngine
 			index = index < 0 ? m_keys.Count : index;
 			m_keys.Insert(index, key);
 			return index;
-		}
-
-		public void RemoveKey(int index)
-		{
-			m_keys.RemoveAt(index);
 		}
 
 		// Cubic Hermite between the two keys around time, using their out- and in-tangents; constant beyond the ends.
@@ -220,16 +156,6 @@ namespace UnityEngine
 		{
 			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, tangent, tangent), new Keyframe(timeEnd, valueEnd, tangent, tangent));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
 		}
 	}
 }

@@ -116,16 +116,6 @@ namespace UnityEngine
 			return q.normalized;
 		}
 
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 axis = Vector3.Cross(fromDirection, toDirection);
-			if (axis.sqrMagnitude < 1e-12f)
-			{
-				axis = Vector3.Cross(fromDirection, Math.Abs(fromDirection.x) < 0.9f ? Vector3.right : Vector3.up);
-			}
-			return AngleAxis(Vector3.Angle(fromDirection, toDirection), axis);
-		}
-
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
