@@ -1,6 +1,6 @@
 /*
- * Connector-wide JSON settings and the type transitions TypeTransitionConverter applies: a type
- * registered with AddTypeTransition is read as the type it was mapped to.
+ * Connector-wide JSON settings and the type transitions TypeTransitionConverter asks for: a type
+ * mapped in s_typeTransitions is read as the type it was mapped to (none is mapped).
  */
 using System;
 using System.Collections.Generic;
@@ -13,10 +13,6 @@ namespace TorroVel {
 		public static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings {
 			Converters = new List<JsonConverter> { new TypeTransitionConverter() }
 		};
-
-		public static void AddTypeTransition(Type from, Type to) {
-			s_typeTransitions[from] = to;
-		}
 
 		public static bool HasTypeTransition(Type type) {
 			return s_typeTransitions.ContainsKey(type);
