@@ -114,9 +114,6 @@ namespace UnityEngine.StandIn
 		static readonly Func<GameObject, bool> s_clickHandler = ClickObject;
 		static readonly Func<Component, string> s_textReader = ReadText;
 
-		public static tk2dUIItem Pressed { get { return s_pressed; } }
-		public static Vector2 Position { get { return s_position; } }
-
 		// Registers the tk2dUIItem click handler and the tk2dTextMesh text reader (once).
 		public static void Install()
 		{
