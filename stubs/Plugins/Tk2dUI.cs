@@ -210,9 +210,13 @@ namespace UnityEngine.StandIn
 		{
 			// An empty text shows nothing; with inline styling on, the colour codes (^cRGBA, ^CRRGGBBAA, ^g.., ^G..) are not shown.
 			tk2dTextMesh mesh = c as tk2dTextMesh;
-			if (mesh == null || !mesh.inlineStyling || string.IsNullOrEmpty(mesh.text))
+			if (mesh == null || string.IsNullOrEmpty(mesh.text))
 			{
-				return mesh != null && !string.IsNullOrEmpty(mesh.text) ? mesh.text : null;
+				return null;
+			}
+			if (!mesh.inlineStyling)
+			{
+				return mesh.text;
 			}
 			return Regex.Replace(mesh.text, @"\^(c[0-9A-Fa-f]{4}|C[0-9A-Fa-f]{8}|g[0-9A-Fa-f]{8}|G[0-9A-Fa-f]{16})", "");
 		}

@@ -40,20 +40,15 @@ public class ZalviZoTests
 		Assert.False(panel.activeSelf || button.enabled);
 	}
 
-	static AnimationClip[] Clips(Animation anim, float length, params string[] names)
-	{
-		return names.Select(n => { var c = new AnimationClip { name = n, length = length }; anim.AddClip(c, n); return c; }).ToArray();
-	}
-
 	[Fact]
 	public void AnimationActivatorMultiCallsBackWhenEveryClipHasPlayed()
 	{
 		TestGame.Fresh();
 		GameObject prefab = Prefabs.Create("Chest");
-		Animation lid = Prefabs.Create("Lid").AddComponent<Animation>(), glow = Prefabs.Create("Glow").AddComponent<Animation>();
+		Animation lid = Kit.Clips(Prefabs.Create("Lid"), 0.4f, "LidIn", "LidIdle", "LidOut"), glow = Kit.Clips(Prefabs.Create("Glow"), 0.8f, "GlowIn", "GlowIdle", "GlowOut");
 		lid.transform.SetParent(prefab.transform);
 		glow.transform.SetParent(prefab.transform);
-		AnimationClip[] l = Clips(lid, 0.4f, "LidIn", "LidIdle", "LidOut"), g = Clips(glow, 0.8f, "GlowIn", "GlowIdle", "GlowOut");
+		AnimationClip[] l = { lid.GetClip("LidIn"), lid.GetClip("LidIdle"), lid.GetClip("LidOut") }, g = { glow.GetClip("GlowIn"), glow.GetClip("GlowIdle"), glow.GetClip("GlowOut") };
 		l[1].wrapMode = WrapMode.Loop;
 		prefab.AddComponent<AnimationActivatorMulti>().Set("m_animation", new[] { lid, glow }).Set("m_animClipShow", new[] { l[0], g[0] })
 			.Set("m_animClipIdle", new[] { l[1], g[1] }).Set("m_animClipHide", new[] { l[2], g[2] });
