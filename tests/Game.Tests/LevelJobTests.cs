@@ -63,7 +63,8 @@ public class LevelJobTests : GameJobTest
 	[Fact]
 	public void LosingOpensOutOfMovesAndLeavingCostsAnEnergyAndOffersARetry()
 	{
-		PlayLevel();
+		// The level already holds 90 of its 100 mana: the play collects the 10 left, and the hub gets them all.
+		PlayLevel(Won1.Replace("\"1\":{}", "\"1\":{\"ManaCollected\":90}"));
 		PlayOut("RedPiece GreenPiece");
 		Assert.True(Flow.HasLost);
 		Player.Run(2f);
@@ -73,6 +74,7 @@ public class LevelJobTests : GameJobTest
 		Click("PlayButton");
 		Player.Run(4f);
 		Assert.Equal(4, Wallet.Energy);
+		Assert.Equal(10, Wallet.MagicBalance);
 		Assert.True(Flow.IsRunning);
 		Assert.Equal(0, Session.GetMoveCount());
 		// The retried board takes a swap, and quitting it costs one more energy, once.

@@ -73,7 +73,7 @@ public class RoomJobTests : GameJobTest
 			("ignition heard", () => printed.ToString().Contains("[audio] Cauldron_Ignite")),
 			("light warmed", () => RenderSettings.ambientLight != light),
 			("cauldron dialogue", () => Shows("The cauldron is bubbling again")),
-			("room furnished", () => Linked("Link_CastleFurnished").activeSelf && !Linked("Link_CastleDusty").activeSelf),
+			("room furnished behind the dark", () => Linked("Link_CastleFurnished").activeSelf && !Linked("Link_CastleDusty").activeSelf && UI.DarkTransition.gameObject.activeSelf),
 			("level 3 runs", () => Flow.IsRunning && Flow.Board.CurrentLevelIndex == 2),
 		};
 		Action<string, float> runUntil = (step, seconds) =>
@@ -107,7 +107,7 @@ public class RoomJobTests : GameJobTest
 		Wallet.WinLevel(Level(1));
 		runUntil("cauldron dialogue", 30f);
 		Player.Run(3f);
-		Click("ContinueButton");
+		Click("ContinueButton", 0f); // the room switch is watched from the click on
 		runUntil("level 3 runs", 10f);
 		Assert.Equal(steps.ConvertAll(s => s.Item1), seen);
 	}

@@ -148,7 +148,7 @@ namespace Main.CustomEvents
                 level.WasLevelWon = true; // to avoid fake rewards.
                 GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.CollectedStar, level));
             }
-            m_currencyManager.AddMagic(SingletonManager.Get<GUIGameInterface>().GetCommonMagic());
+            m_currencyManager.AddMagic((int)level.ManaCollectedThisPlay);
             m_gameFlowManager.ExitRound();
             GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.LevelEnded) {EventPayload = level});
             PauseLevel(false);
