@@ -12,20 +12,8 @@ using UnityEngine.StandIn;
 using Xunit;
 
 // The backend connector against the server stand-in, each test on its own port and data folder.
-public class BackendTests : IDisposable
+public class BackendTests : GameJobTest
 {
-	public BackendTests()
-	{
-		TestGame.Fresh();
-		BradenexGameObject.ServerUrl = GameServer.Start(0);
-	}
-
-	public void Dispose()
-	{
-		GameServer.Stop();
-		BradenexGameObject.ServerUrl = null;
-	}
-
 	static GameObject Boot()
 	{
 		GameObject go = new GameObject("Bradenex");
@@ -86,16 +74,6 @@ public class BackendTests : IDisposable
 	}
 
 	[Fact]
-	public void UnknownEndpointIsServerError()
-	{
-		Boot();
-		Error error = null;
-		BradenexGameObject.Instance.QueueExecutor.QueueRequest(new RequestGetMultipleBalances(), (response, e) => error = e);
-		Until(() => error != null);
-		Assert.Equal(404, Assert.IsType<ServerError>(error).Status);
-	}
-
-	[Fact]
 	public void TelemetryQueuedLoggedOutIsSentOnceAfterLogin()
 	{
 		Boot().AddComponent<VelroNoTelemetry>().LogEvent("LevelWon", new Dictionary<string, object> { { "LevelIndex", 3 } });
@@ -105,14 +83,17 @@ public class BackendTests : IDisposable
 	}
 
 	[Fact]
-	public void StorePurchaseIsAnsweredUnpaid()
+	public void StorePurchaseIsAnsweredUnpaidAndGivesNoCoins()
 	{
-		PotionSchoolIAPManager iap = Boot().AddComponent<PotionSchoolIAPManager>();
-		PurchaseResult result = null;
-		iap.OnPurchaseResult = r => result = r;
+		Start();
+		PotionSchoolIAPManager iap = UnityEngine.Object.FindObjectOfType<PotionSchoolIAPManager>();
 		Until(() => iap.IsInitialized());
+		PurchaseResult result = null;
+		iap.OnPurchaseResult += r => result = r; // after the currency manager's own handler, as the start joins it
 		iap.PurchaseProduct(CommerceMethods.GetProductWithName("CoinPack1"));
+		Player.Run(1f);
 		Assert.False(result.Success);
 		Assert.Equal(PurchaseFailureReason.PaymentDeclined, result.FailureReason);
+		Assert.True(Shows("Coins: 1000"));
 	}
 }

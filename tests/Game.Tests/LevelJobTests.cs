@@ -90,6 +90,23 @@ public class LevelJobTests : GameJobTest
 	}
 
 	[Fact]
+	public void AHarvestLevelStartedAndLostIsSentToTheServerWithTheHarvestLeft()
+	{
+		PlayLevel();
+		PlayOut("RedPiece GreenPiece");
+		Player.Run(2f);
+		Click("CloseButton");
+		Click("CloseButton", 3f);
+		for (int i = 0; i < 400 && !GameServer.Events.Exists(e => e.StartsWith("LevelLost")); i++)
+		{
+			Player.Step();
+			System.Threading.Thread.Sleep(5);
+		}
+		Assert.Contains(GameServer.Events, e => e.StartsWith("LevelStarted {\"LevelIndex\":\"1\""));
+		Assert.Contains(GameServer.Events, e => e.StartsWith("LevelLost {\"LevelIndex\":\"1\"") && e.Contains("\"HarvestLeft_RedPiece\"") && e.Contains("\"HarvestLeft_GreenPiece\""));
+	}
+
+	[Fact]
 	public void SettingsOpensTheQuitPopupThatResumesOrQuitsForAnEnergy()
 	{
 		// Level 1 has no harvest targets: the lost level's telemetry must not stop on them.
