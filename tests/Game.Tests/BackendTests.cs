@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Bradenex;
 using Fenlera;
 using Telemetry;
@@ -19,16 +17,6 @@ public class BackendTests : GameJobTest
 		GameObject go = new GameObject("Bradenex");
 		go.AddComponent<BradenexGameObject>();
 		return go;
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 400 && !done(); i++)
-		{
-			Player.Step();
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
 	}
 
 	[Fact]

@@ -97,11 +97,7 @@ public class LevelJobTests : GameJobTest
 		Player.Run(2f);
 		Click("CloseButton");
 		Click("CloseButton", 3f);
-		for (int i = 0; i < 400 && !GameServer.Events.Exists(e => e.StartsWith("LevelLost")); i++)
-		{
-			Player.Step();
-			System.Threading.Thread.Sleep(5);
-		}
+		Until(() => GameServer.Events.Exists(e => e.StartsWith("LevelLost")));
 		Assert.Contains(GameServer.Events, e => e.StartsWith("LevelStarted {\"LevelIndex\":\"1\""));
 		Assert.Contains(GameServer.Events, e => e.StartsWith("LevelLost {\"LevelIndex\":\"1\"") && e.Contains("\"HarvestLeft_RedPiece\"") && e.Contains("\"HarvestLeft_GreenPiece\""));
 	}

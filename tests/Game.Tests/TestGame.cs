@@ -120,6 +120,17 @@ public abstract class GameJobTest : IDisposable
 		return null;
 	}
 
+	// Runs frames, giving the server stand-in real time to answer, until done holds.
+	protected static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++)
+		{
+			Player.Step();
+			System.Threading.Thread.Sleep(5);
+		}
+		Xunit.Assert.True(done());
+	}
+
 	// Runs frames until the board takes input again (the move, its cascades and refills are over).
 	protected static void Settle()
 	{
