@@ -14,14 +14,16 @@ namespace Main
 		[SerializeField]
 		private GameObject m_object;
 
+		private Coroutine m_wait;
+
 		void OnEnable()
 		{
-			StartCoroutine(Wait());
+			m_wait = StartCoroutine(Wait());
 		}
 
 		private void OnDisable()
 		{
-			StopCoroutine(Wait());
+			StopCoroutine(m_wait);
 		}
 
 		private IEnumerator Wait()

@@ -64,7 +64,7 @@ namespace Main
 
 		private void UpdateProgress(float currentMana, float totalMana)
 		{
-			m_manaProgress.Value = currentMana / totalMana;
+			m_manaProgress.Value = totalMana > 0 ? currentMana / totalMana : 0;
 		}
 
 		public void OnEventReceived(LevelEvent eventData)

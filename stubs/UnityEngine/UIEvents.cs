@@ -17,6 +17,11 @@ namespace UnityEngine.Events
 			m_Calls.Add(call);
 		}
 
+		protected void RemoveCall(Delegate call)
+		{
+			m_Calls.Remove(call);
+		}
+
 		// Listeners added or removed while invoking take effect from the next Invoke, as in Unity.
 		protected Delegate[] Calls()
 		{
@@ -27,6 +32,7 @@ namespace UnityEngine.Events
 	public partial class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
+		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{

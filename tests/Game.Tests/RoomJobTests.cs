@@ -48,6 +48,8 @@ public class RoomJobTests : GameJobTest
 	[Fact]
 	public void TheTaskListOffersALevelWithoutStarsAndATaskSpendsAStarUpgradesItsItemAndRunsItsActionsInOrder()
 	{
+		// The cauldron's wait is for energy here (there is some); its star is still waited for by the spend.
+		Resources.Load<WaitForCurrencyAction>("TaskActions/Cauldron_WaitStars").m_currencyType = WaitForCurrencyAction.eWaitForCurrencyType.Energy;
 		Start();
 		Assert.False(MapCamera.Instance.IsPlayingCannedSequence);
 		Click("TasksButton");
@@ -110,6 +112,18 @@ public class RoomJobTests : GameJobTest
 		Click("ContinueButton", 0f); // the room switch is watched from the click on
 		runUntil("level 3 runs", 10f);
 		Assert.Equal(steps.ConvertAll(s => s.Item1), seen);
+
+		// A task not set to run on start does not run when it unlocks: its star is spent from the list.
+		TestGame.Fresh();
+		Resources.Load<RoomTask>("Tasks/Task_RepairTable").RunTaskOnStart = false;
+		Start();
+		Wallet.WinLevel(Level(0));
+		Player.Run(3f);
+		Assert.Equal(1, Wallet.StarBalance);
+		Click("TasksButton");
+		Click("Task Repair the old table/BuyButton", 6f);
+		Assert.Equal(0, Wallet.StarBalance);
+		Assert.True(Linked("Link_TableUpgrade1").activeSelf);
 	}
 
 	[Fact]
@@ -118,9 +132,13 @@ public class RoomJobTests : GameJobTest
 		PlayerPrefs.SetString("SaveGame", "{\"m_itemUpgradeLevels\":{\"Item_Table\":1,\"Item_Cauldron\":1},\"m_roomTasks\":{\"Task_RepairTable\":{\"TaskActionIndex\":7},"
 			+ "\"Task_LightCauldron\":{\"TaskActionIndex\":9}},\"m_currency\":{\"Magic\":60,\"Xp\":70,\"Energy\":1}}");
 		Start();
-		Click("TableUpgrade1", 2f);
+		Click("TableUpgrade1", 0f);
+		for (int i = 0; i < 300 && MapCamera.Instance.InputRefCount > 0; i++)
+			Player.Step(); // the camera stops at the table: a tap on the cauldron now opens nothing more
+		Click("CauldronUpgrade1", 2f);
 		Assert.True(Shows("ItemUpgradeUI(Clone)/BuyButton/MagicCost: 50") && Shows("XpAward: +40"));
 		Click("BuyButton", 6f);
+		Assert.False(UI.IsOpen<MagicPopupUI>()); // the one item's upgrade is bought, no other
 		Assert.True(Linked("Link_TableUpgrade2").activeSelf);
 		Assert.Equal(10, Wallet.MagicBalance);
 		Assert.Equal(1, Wallet.PrestigeLevel);

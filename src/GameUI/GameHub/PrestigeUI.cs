@@ -24,9 +24,9 @@ namespace GameUI.GameHub
 
     public void Setup(int currentPrestigeLevel, int currentPrestigeProgress, int totalXpNeeded)
     {
+      this.m_progressWidth = this.m_progress.GetComponent<RectTransform>().sizeDelta.x;
       this.UpdateUI(currentPrestigeLevel, currentPrestigeProgress, totalXpNeeded);
       GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
-      this.m_progressWidth = this.m_progress.GetComponent<RectTransform>().sizeDelta.x;
     }
 
     public void UpdateUI(int currentPrestigeLevel, int currentPrestigeProgress, int totalXpNeeded)

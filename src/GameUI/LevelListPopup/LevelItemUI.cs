@@ -50,7 +50,7 @@ namespace GameUI.LevelListPopup
 
             m_lockedHierarchy.SetActive(level.IsLocked);
             m_unlockedHierarchy.SetActive(!level.IsLocked);
-            m_fullyCompletedIndicator.SetActive(!level.IsFullyCompleted);
+            m_fullyCompletedIndicator.SetActive(level.IsFullyCompleted);
         }
 
         public void OnPointerClick(PointerEventData eventData)

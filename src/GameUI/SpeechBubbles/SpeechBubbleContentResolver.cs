@@ -71,6 +71,7 @@ namespace GameUI.SpeechBubbles
             if (eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.PostLoad))
             {
                 m_validSpeechBubbles = new bool[m_allSpeechBubbles.Count];
+                m_currentAvailableContent.Clear();
                 m_nextSpeechBubbleIndex = 0;
                 m_previousSpeechBubbleIndex = -1;
 

@@ -13,6 +13,7 @@ namespace Main.CustomEvents
     {
         [SerializeField] private ItemUpgradeUI m_itemUpgradePrefab;
         private           ItemUpgradeUI        m_upgradeUI;
+        private bool m_openingUpgradeUI;
         [SerializeField] private UICoordinator     m_uiCoordinator;
         [SerializeField] private Currencies.CurrencyManager m_currencyManager;
 
@@ -25,7 +26,7 @@ namespace Main.CustomEvents
         {
             if (eventData.IsEventType(ItemEvent.eItemEventType.ClickedItem))
             {
-                if (m_upgradeUI == null)
+                if (m_upgradeUI == null && !m_openingUpgradeUI)
                 {
                     var vals = eventData.GetPayloadAs<object[]>();
                     var item = vals[0] as Item;
@@ -49,8 +50,10 @@ namespace Main.CustomEvents
 
         private IEnumerator OnClickItem(Item i, GameObject gameObject)
         {
+            m_openingUpgradeUI = true;
             m_uiCoordinator.HubShow(HubUI.eHubElements.PrestigeUI | HubUI.eHubElements.CommonMagicUI, additive: false);
             yield return CoroutineRunner.Run(MoveCameraToItem(i, gameObject));
+            m_openingUpgradeUI = false;
             m_upgradeUI = m_uiCoordinator.Open<ItemUpgradeUI>(m_itemUpgradePrefab);
             m_upgradeUI.OnClose = () => ItemUpgradeFinished(returnCamera: true);
             m_upgradeUI.OnBuyUpgrade = OnBuyItemUpgradeClicked;

@@ -94,6 +94,7 @@ namespace Main.Rooms.Tasks
 					entry.eventID = EventTriggerType.PointerUp;
 					EventTrigger trigger = item;
 					entry.callback.AddListener ((evData)=>{
+						trigger.triggers.Remove (entry);
 						trigger.gameObject.layer = previousLayer;
 						callBack.Invoke();
 					});
@@ -118,10 +119,13 @@ namespace Main.Rooms.Tasks
 			RectTransform buttonTransform = btn.GetComponent<RectTransform> ();
 			RectTransform handholdObject = ShowPrefab (buttonTransform,new Vector2(0.5f,1),new Vector2(0.5f,1));
 			handholdObject.anchoredPosition = Vector2.zero;
-			btn.onClick.AddListener (()=>{
+			UnityAction onClick = null;
+			onClick = ()=>{
+				btn.onClick.RemoveListener (onClick);
 				GameObject.Destroy(cGroup);
 				callBack();
-			});
+			};
+			btn.onClick.AddListener (onClick);
 			return handholdObject;
 		}
 

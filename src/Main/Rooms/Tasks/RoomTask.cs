@@ -29,7 +29,7 @@ namespace Main.Rooms.Tasks
 				m_tasksNeededToBeCompleted = value;
 				if(m_tasksNeededToBeCompleted<=0 && IsCompleted == false){
 					VisibleInTaskList = true;
-					if(RunTaskOnStart == true || m_currentTaskIndex >= 0)
+					if(RunTaskOnStart == true || m_currentTaskIndex > 0)
 						CoroutineRunner.Run (RunTask());
 				}
 			}
@@ -157,8 +157,6 @@ namespace Main.Rooms.Tasks
 
 		public void PostLoad(){
 
-			if (m_waitForTasks.Count == 0)
-				return;
 			TasksNeededToCompleted = m_waitForTasks.Count;
 			foreach (var item in m_waitForTasks) {
 				if(item.IsCompleted){

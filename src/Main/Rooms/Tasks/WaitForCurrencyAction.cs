@@ -37,6 +37,9 @@ namespace Main.Rooms.Tasks
 					case eWaitForCurrencyType.Stars:
 						m_valueFound = currencyManager.StarBalance >= m_waitForValue;
 						break;
+					case eWaitForCurrencyType.Energy:
+						m_valueFound = currencyManager.Energy >= m_waitForValue;
+						break;
 				}
 				yield return null;
 			}
