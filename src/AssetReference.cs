@@ -68,8 +68,8 @@ public class AssetReference
 		if (!string.IsNullOrEmpty(m_assetReferenceString))
 		{
 			// The lookup runs again when nothing is cached, which also covers a destroyed object,
-			// or when the arbitrator's version is lower than the stored one.
-			if (m_asset == null || SingletonManager.Get<AssetArbitrator>().GetCurrentVersion() < m_gotAtVersion)
+			// or when the arbitrator's version has risen since the stored one.
+			if (m_asset == null || SingletonManager.Get<AssetArbitrator>().GetCurrentVersion() > m_gotAtVersion)
 			{
 
 				m_gotAtVersion = SingletonManager.Get<AssetArbitrator>().GetCurrentVersion();

@@ -111,7 +111,8 @@ public class BoardTutorialRunner
 		if ( board.m_boardTutorial != null
 		&& board.m_boardTutorial.GetId() != null
 		&& m_saveSystem != null
-		&& !m_saveSystem.GetIsTutorialComplete(board.m_boardTutorial.GetId()) )
+		&& !m_saveSystem.GetIsTutorialComplete(board.m_boardTutorial.GetId())
+		&& !m_tutorialIsRunning )
 		{
 			StartCoroutine(DoTutorial(board));
 		}
@@ -157,6 +158,7 @@ public class BoardTutorialRunner
 			}
 
 			m_tutorialsEnabledHierarchy.SetActive(false);
+			m_tutorialIsRunning = false;
 		}
 	}
 

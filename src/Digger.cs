@@ -53,7 +53,7 @@ public class Digger : MonoBehaviour
 			}
 		}
 		
-		return pieces >= 0;
+		return pieces > 0;
 	}
 	
 	public IEnumerator PushUpPieces(GameBoard board, BoardTemplate.DropBiasSetup[] raiseBiases)

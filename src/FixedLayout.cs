@@ -157,12 +157,13 @@ public class FixedLayout : LayoutController
 				elementSize.x = bounds.size.x * child.localScale.x;
 				elementSize.y = bounds.size.y * child.localScale.y;
 
-				// A child replaces the current maximum only when both its width and height are at
-				// least as large, so the result is the size of one child rather than a per-axis
-				// maximum.
-				if (elementSize.x >= maxDimensions.x && elementSize.y >= maxDimensions.y)
+				// Each axis keeps its own maximum, so a wide child and a tall child both fit the cell.
+				if (elementSize.x >= maxDimensions.x)
 				{
 					maxDimensions.x = elementSize.x;
+				}
+				if (elementSize.y >= maxDimensions.y)
+				{
 					maxDimensions.y = elementSize.y;
 				}
 			}

@@ -652,7 +652,7 @@ public class GameBoard : MonoBehaviour
                 }
             }
 
-            if (allClear && !m_damagePatterns.IsRunning() && !m_comboTracker.IsRunning())
+            if (allClear && !m_damagePatterns.IsRunning() && (m_comboTracker == null || !m_comboTracker.IsRunning()))
             {
                 break;
             }
@@ -1380,7 +1380,11 @@ public class GameBoard : MonoBehaviour
         }
         else if (pmA != null && pmB != null)
         {
-            spOut = m_specialComboFastLookup[pmA][pmB];
+            Dictionary<PieceModification, SpecialCombination> dict = null;
+            if (m_specialComboFastLookup.TryGetValue(pmA, out dict))
+            {
+                dict.TryGetValue(pmB, out spOut);
+            }
         }
         else if (pmA != null)
         {

@@ -88,7 +88,7 @@ public class GatherTypeDetails : SmartCounterFetch
         foreach (var tier in m_gatherTarget.m_rewardTiers) {
             float percentage = (float)tier.m_target / (float)m_maxValue;
 
-            Vector3 position = new Vector3(percentage * m_progressBar.Value, 0, 0);
+            Vector3 position = new Vector3(percentage * DisplayUtils.GetRendererBoundsInChildren(m_progressBar.transform).size.x, 0, 0);
 
             GameObject go = Fenlera.SpawningHelper.InstantiateUnderWithIdentityTransforms(m_rewardItemPrefab, m_rewardItemParentTransform);
             go.transform.localPosition = position;
@@ -139,6 +139,7 @@ public class GatherTypeDetails : SmartCounterFetch
         m_targetProgess = 0;
         m_incrementAmount = 0;
         m_progressBar.Value = 0;
+        m_maxValue = 0;
 
         foreach (var item in m_gatherDetailItems) {
             Destroy(item.gameObject);

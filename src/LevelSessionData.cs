@@ -134,6 +134,7 @@ public class LevelSessionData
     private void ClearLevelData()
     {
         m_currentBoardTemplate = null;
+        m_piecesCreatedByPieceType.Clear();
         m_piecesClearedByPieceTypeName.Clear();
         m_piecesClearedByModification.Clear();
         m_specialMatchesAchieved.Clear();
@@ -146,7 +147,7 @@ public class LevelSessionData
         m_noValidMovesAvailable = false;
         m_bombExplodedDuringRound = false;
         m_didPlayerWinRound = false;
-        m_hintsUsedDuringLevel = true;
+        m_hintsUsedDuringLevel = false;
 
         m_score.Set(0, 0, true, null, BoardEffects.EffectColor.None);
         m_commonMagic = 0;

@@ -46,10 +46,10 @@ public static class TimeUtils
 
     public static MoonPhases GetMoonPhaseForDate(DateTime dateToCheck)
     {
-        // Days run from 1 upward. Days 1 to 5 are waxing crescent, 6 to 7 first quarter, 8 to 14
-        // waxing gibbous, 15 to 16 full, 17 to 22 waning gibbous, 23 last quarter, and later days
-        // waning crescent.
-        int dayOfCycle = GetDayOfLunarCycleForDate(dateToCheck);
+        // The cycle's days run from 1 upward; counted here from 0, day 0 is new, 1 to 5 waxing
+        // crescent, 6 to 7 first quarter, 8 to 14 waxing gibbous, 15 to 16 full, 17 to 22 waning
+        // gibbous, 23 last quarter, and later days waning crescent.
+        int dayOfCycle = GetDayOfLunarCycleForDate(dateToCheck) - 1;
 
         // Convert to moon phase
         if (dayOfCycle == 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameScenes;
 using GameUI;
 using GameUI.GameHub;
@@ -77,6 +78,9 @@ public class LevelJobTests : GameJobTest
 		Assert.Equal(10, Wallet.MagicBalance);
 		Assert.True(Flow.IsRunning);
 		Assert.Equal(0, Session.GetMoveCount());
+		// The retry's statistics are its own: the pieces it made are those on its board, and no hint was used.
+		Assert.Equal(BoardInput.Lines().Sum(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries).Length), Session.GetAllPiecesCreatedDuringRound().Values.Sum());
+		Assert.False(Session.GetWereHintsUsedDuringLevel());
 		// The retried board takes a swap, and quitting it costs one more energy, once.
 		int[] m = FindSwap(Flow.Board, true);
 		BoardInput.Swap(m[0], m[1], m[2], m[3]);

@@ -21,6 +21,17 @@ public class TutorialTests : GameJobTest
 		Click("PlayButton", 5f);
 		GameBoard board = SingletonManager.Get<GameFlowManager>().Board;
 		Assert.True(Says("Welcome"));
+		// Quitting ends the tutorial; the next play starts it again, and settings closed goes on with that one.
+		Click("SettingsButton");
+		Click("QuitButton");
+		Click("CloseButton", 3f);
+		Assert.False(SingletonManager.Get<BoardTutorialRunner>().GetIsTutorialRunning());
+		Click("LevelsButton", 5f);
+		Click("Level1", 5f);
+		Click("PlayButton", 5f);
+		Assert.True(Says("Welcome"));
+		Click("SettingsButton");
+		Click("CloseButton", 3f);
 		Click("TutorialContinue", 5f);
 		Assert.True(Says("Swap two"));
 		Click("TutorialContinue", 5f);
