@@ -491,7 +491,8 @@ namespace Currencies
                 m_currencies.Xp += 1;
                 CurrencyEvent.eEventInfo info = CurrencyEvent.eEventInfo.XpGained;
                 yield return new WaitForSeconds(timePerIncrease);
-                if (m_currencies.Xp >= m_xpPerLevel[m_currencies.PrestigeLevel])
+                // Past the table's last entry, each level needs that entry's XP.
+                if (m_currencies.Xp >= m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)])
                 {
                     m_currencies.PrestigeLevel++;
                     m_currencies.Xp = 0;
@@ -499,7 +500,7 @@ namespace Currencies
 
                     RefillEnergy();
 
-                    m_currencies.XpNeeded = m_xpPerLevel[m_currencies.PrestigeLevel];
+                    m_currencies.XpNeeded = m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)];
                 }
                 addedXp--;
 
@@ -517,7 +518,7 @@ namespace Currencies
                 if (balances != null)
                 {
                     m_currencies = balances;
-                    m_currencies.XpNeeded = m_xpPerLevel[m_currencies.PrestigeLevel];
+                    m_currencies.XpNeeded = m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)];
                     GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
                 }
             }

@@ -46,7 +46,6 @@ namespace Fenlera
 
 		void Start ()
 		{
-			SetLogSize (_logSize);
 			enabled = true;
 
 			OnStart ();
@@ -60,6 +59,10 @@ namespace Fenlera
 		{
 			if (_registered) {
 				return;
+			}
+			// The buffer is made before Log is hooked (once: enabling again keeps the lines).
+			if (_line == null) {
+				SetLogSize (_logSize);
 			}
 			Application.logMessageReceivedThreaded += Log;
 			_registered = true;

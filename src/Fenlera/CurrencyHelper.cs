@@ -23,15 +23,15 @@ namespace Fenlera
 			SymbolsByCode.Add("en_GB", "GBP");
 			SymbolsByCode.Add("de_DE", "EUR");
 			SymbolsByCode.Add("de_AT", "EUR");
-			SymbolsByCode.Add("de_LI", "EUR");
+			SymbolsByCode.Add("de_LI", "CHF");
 			SymbolsByCode.Add("de_LU", "EUR");
-			SymbolsByCode.Add("de_CH", "EUR");
+			SymbolsByCode.Add("de_CH", "CHF");
 			SymbolsByCode.Add("fr_FR", "EUR");
 			SymbolsByCode.Add("es_ES", "EUR");
 			SymbolsByCode.Add("it_IT", "EUR");
-			SymbolsByCode.Add("it_CH", "EUR");
-			SymbolsByCode.Add("en_CA", "CDN");
-			SymbolsByCode.Add("fr_CA", "CDN");
+			SymbolsByCode.Add("it_CH", "CHF");
+			SymbolsByCode.Add("en_CA", "CAD");
+			SymbolsByCode.Add("fr_CA", "CAD");
 			SymbolsByCode.Add("pt_BR", "BRL");
 			SymbolsByCode.Add("en_AU", "AUD");
 		}

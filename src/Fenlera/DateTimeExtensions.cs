@@ -16,14 +16,15 @@ namespace Fenlera
 		}
 
 		public static DateTime ToDateTimeFromUnixUtc(this Int64 unixTime) {
-			var unix = new DateTime(1970, 1, 1, 0, 0, 0); // Convert from Unix time to CRL time
+			var unix = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); // Convert from Unix time to CRL time
 			var utcTime = unix.AddMilliseconds(unixTime);
 			return utcTime;
 		}
 
 		public static Int64 ToUnixTime(this DateTime date) {
 			var origin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-			return Convert.ToInt64((date - origin).TotalSeconds);
+			// Milliseconds, as the ToDateTimeFromUnix converters read them; a local date is taken to UTC first.
+			return Convert.ToInt64((date.ToUniversalTime() - origin).TotalMilliseconds);
 		}
 
 		public static TimeSpan GetUtcOffset(this DateTime utcDateTime) {

@@ -261,7 +261,9 @@ namespace Fenlera
                 foreach (var viewController in popQueue)
                     ViewControllerStack.Remove(viewController);
 
-                InvokePopOnViewController(viewControllerToPop);
+                // With only modal entries above the target there is no full-screen view to hide.
+                if (viewControllerToPop != null)
+                    InvokePopOnViewController(viewControllerToPop);
                 InvokePushOnViewController(targetViewController);
             }
             else
@@ -274,6 +276,9 @@ namespace Fenlera
         public void SetViewControllerAsRoot(ViewController viewController)
         {
             rootViewController = viewController;
+            // Kept in history, as in Awake, so that Pop's GetPreviousViews returns it instead of
+            // removing it from the stack.
+            rootViewController.ShouldKeepInHistory = true;
             var foundViewController = false;
 
             // Entries below the given view are dropped without being hidden, so it becomes the
@@ -298,10 +303,13 @@ namespace Fenlera
                 if (!foundViewController)
                     Push(viewController);
 
-                foreach (var vc in popQueue)
-                {
-                    ViewControllerStack.Remove(vc);
-                }
+                // A Push refused while a transition runs leaves the view out of the stack; then
+                // the earlier entries stay.
+                if (ViewControllerStack.Contains(viewController))
+                    foreach (var vc in popQueue)
+                    {
+                        ViewControllerStack.Remove(vc);
+                    }
             }
             else
             {

@@ -2,8 +2,8 @@
  * Reads any List<X> from either an array or one lone value, choosing the element type at run time
  * through reflection instead of a generic parameter. ReadJson builds an empty list of the matching
  * type. It then either populates that list from an array token or deserializes the lone token as
- * one element and adds it through a cached Add method. Writing is turned off, so output follows
- * default serialization.
+ * one element and adds it through a cached Add method; a JSON null gives null. Writing is turned
+ * off, so output follows default serialization.
  */
 using System;
 using System.Collections.Generic;
@@ -36,7 +36,12 @@ namespace TorroVel
       object list = Activator.CreateInstance(listT);
       JToken token = JToken.Load(reader);
 
-      if (token.Type == JTokenType.Array)
+      // A JSON null gives null, as in the generic converter, not a list holding one default.
+      if (token.Type == JTokenType.Null)
+      {
+        return null;
+      }
+      else if (token.Type == JTokenType.Array)
       {
         using (var jTokenReader = new JTokenReader(token))
         {

@@ -65,7 +65,8 @@ namespace Utilities
 		{
 			// The blend fraction is events seen divided by children counted, clamped to 1; for
 			// example, 1 of 4 moves the colour a quarter of the way from the start colour.
-			RenderSettings.ambientLight = Color.Lerp(m_startColor, m_changeOnEnable ? m_onEnableColor : m_onDisableColor, Mathf.Clamp01(((float)m_currentObjectCount / (float)m_targetObjectCount)));
+			// With no children there is nothing to count, so the start colour stays (0/0 is not a number).
+			RenderSettings.ambientLight = Color.Lerp(m_startColor, m_changeOnEnable ? m_onEnableColor : m_onDisableColor, m_targetObjectCount == 0 ? 0f : Mathf.Clamp01(((float)m_currentObjectCount / (float)m_targetObjectCount)));
 		}
 	}
 }

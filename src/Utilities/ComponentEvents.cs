@@ -15,7 +15,12 @@ namespace Utilities
 
 		public static ComponentEvents Get(GameObject go)
 		{
-			ComponentEvents events = go.GetComponent<ComponentEvents>() ?? go.AddComponent<ComponentEvents>();
+			// Unity's null check, not ??, which takes the editor's placeholder for a missing component.
+			ComponentEvents events = go.GetComponent<ComponentEvents>();
+			if(events == null)
+			{
+				events = go.AddComponent<ComponentEvents>();
+			}
 			return events;
 		}
 

@@ -95,6 +95,11 @@ namespace ZalviZo
 				yield return new WaitForSeconds(m_delay);
 			}
 
+			if (!string.IsNullOrEmpty(m_audioEventValue))
+			{
+				WingroveAudio.WingroveRoot.Instance.PostEvent(m_audioEventValue);
+			}
+
 			if (!m_boolValue)
 			{
 				StartCoroutine(DeactivateWhenHidden(callback));

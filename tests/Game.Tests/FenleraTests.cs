@@ -89,6 +89,25 @@ public class FenleraTests
 		Assert.True(root.gameObject.activeSelf && !a.gameObject.activeSelf && !m.gameObject.activeSelf);
 		Assert.True(nav.IsActiveView(root) && !nav.HasViewControllerInStack(a));
 		Assert.Equal("Root+", log.Last());
+
+		// A root set while a push runs: the push it needs is refused, and the stack stays.
+		ViewController c = View("C", false, log);
+		Action makeRoot = () => nav.SetViewControllerAsRoot(c);
+		m.OnWillShow += makeRoot;
+		nav.Push(m);
+		m.OnWillShow -= makeRoot;
+		Assert.True(nav.HasViewControllerInStack(root) && !nav.HasViewControllerInStack(c));
+		// Only a modal above the target: there is no full-screen view to hide.
+		nav.PopToViewController(root);
+		Assert.True(root.gameObject.activeSelf);
+		nav.Pop();
+
+		// A new root not kept in history comes back when the view pushed over it pops.
+		a.ShouldKeepInHistory = false;
+		nav.SetViewControllerAsRoot(a);
+		nav.Push(root);
+		nav.Pop();
+		Assert.True(nav.IsActiveView(a) && a.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -205,7 +224,9 @@ public class FenleraTests
 		TestGame.Fresh();
 		ConsoleWindow console = null;
 		Build.Scene(() => console = new GameObject("Console").AddComponent<ConsoleWindow>().Set("_logSize", 4));
+		Debug.Log("zero"); // before the console's Start
 		Player.Step();
+		Assert.Equal("zero", Build.Get(((Array)Build.Get(console, "_line")).GetValue(0), "Log"));
 		Debug.Log("one");
 		Debug.LogWarning("two\nthree");
 		Debug.Log("four");

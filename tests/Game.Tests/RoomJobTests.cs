@@ -135,6 +135,16 @@ public class RoomJobTests : GameJobTest
 		Assert.True(Linked("Link_CauldronUpgrade2").activeSelf);
 		Assert.Equal(0, Wallet.MagicBalance);
 		Assert.True(Shows("Coins: 600") && Shows("Magic: 0"));
+
+		// Past the XP table's last level (3200 XP), the next level needs that last entry's XP again.
+		TestGame.Fresh();
+		PlayerPrefs.SetString("SaveGame", "{\"m_itemUpgradeLevels\":{\"Item_Table\":1,\"Item_Cauldron\":1},\"m_roomTasks\":{\"Task_RepairTable\":{\"TaskActionIndex\":7},"
+			+ "\"Task_LightCauldron\":{\"TaskActionIndex\":9}},\"m_currency\":{\"Magic\":60,\"Xp\":3190,\"PrestigeLevel\":5}}");
+		Start();
+		Click("TableUpgrade1", 2f);
+		Click("BuyButton", 6f);
+		Assert.Equal(6, Wallet.PrestigeLevel);
+		Assert.True(Shows("PrestigeUI(Clone)/Level: 7") && Shows("Progress: 30 / 3200"));
 	}
 
 	[Fact]

@@ -5,6 +5,7 @@ using Main;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using Utilities.RuntimeLinking;
 using Utilities.SingletonPattern;
 using ZalviZo;
 using Xunit;
@@ -26,6 +27,25 @@ public class ServiceTests
 		Assert.True(second == null);
 		Assert.Same(first, SingletonManager.Get<CoroutineRunner>());
 		Assert.True(SingletonManager.IsReady<CoroutineRunner>());
+
+		// The scene loaded again: its new service takes the place of the destroyed one.
+		CoroutineRunner again = null;
+		Load("services", () => again = new GameObject("C").AddComponent<CoroutineRunner>());
+		Assert.Same(again, SingletonManager.Get<CoroutineRunner>());
+	}
+
+	[Fact]
+	public void ALinkStaysBoundToTheClaimerThatWonItWhenAnotherClaimerIsDestroyed()
+	{
+		TestGame.Fresh();
+		RuntimeLink link = ScriptableObject.CreateInstance<RuntimeLink>();
+		GameObject first = null, second = null;
+		Load("links", () => { first = new GameObject("First"); second = new GameObject("Second"); first.AddComponent<ClaimRuntimeLink>().BindedTo = link; second.AddComponent<ClaimRuntimeLink>().BindedTo = link; });
+		Player.Step();
+		Assert.Same(first, link.Get());
+		UnityEngine.Object.Destroy(second);
+		Player.Step();
+		Assert.Same(first, link.Get());
 	}
 
 	[Fact]

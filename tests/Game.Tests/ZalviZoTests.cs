@@ -17,7 +17,7 @@ public class ZalviZoTests
 		Build.Scene(() =>
 		{
 			panel = new GameObject("Panel");
-			panel.AddComponent<AnimatedActivator>().m_defaultDelay = 0.5f;
+			panel.AddComponent<AnimatedActivator>().Set("m_activateAudioEvent", "Panel_In").Set("m_hideAudioEvent", "Panel_Out").m_defaultDelay = 0.5f;
 			var controller = new RuntimeAnimatorController();
 			controller.states.Add(new AnimatorStateData { name = "Shown", tag = "Showing", conditions = new[] { "Show" } });
 			controller.states.Add(new AnimatorStateData { name = "Gone", tag = "Hidden" });
@@ -27,6 +27,9 @@ public class ZalviZoTests
 			panel.SetActive(false);
 		});
 		var log = new List<string>();
+		System.IO.TextWriter console = System.Console.Out;
+		var heard = new System.IO.StringWriter();
+		System.Console.SetOut(heard);
 		panel.CustomActivate(true, null, () => log.Add("shown"));
 		Player.Run(0.3f);
 		Assert.Empty(log);
@@ -38,6 +41,8 @@ public class ZalviZoTests
 		Player.Run(0.1f);
 		Assert.Equal("hidden", log.Last());
 		Assert.False(panel.activeSelf || button.enabled);
+		System.Console.SetOut(console);
+		Assert.Equal(new[] { "[audio] Panel_In", "[audio] Panel_Out" }, heard.ToString().Split('\n').Where(l => l.StartsWith("[audio]")).Select(l => l.Trim()));
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 /*
- * Binds its own game object to a RuntimeLink asset at Start and releases the link when destroyed.
+ * Binds its own game object to a RuntimeLink asset at Start and releases its binding when destroyed.
  */
 using UnityEngine;
 
@@ -26,8 +26,11 @@ namespace Utilities.RuntimeLinking
 
 		private void OnDestroy()
 		{
-			// Unbinds whatever is bound, even if another object claimed the link first.
-			m_bindedTo.UnBind();
+			// Unbinds only its own binding, so a link another object claimed first stays bound.
+			if(m_bindedTo.Get() == gameObject)
+			{
+				m_bindedTo.UnBind();
+			}
 		}
 
 		public void Bind()

@@ -1,8 +1,8 @@
 /*
- * Base class for scene services. Each instance registers itself by its concrete type in Awake, and
- * a second instance of the same type destroys its own game object. A registered instance runs
- * OnAwake and then CoroutineInitialise as a coroutine. Other code polls IsReady, on the instance
- * or through the manager, to learn when that initialisation is done.
+ * Base class for scene services. Each instance registers itself by its concrete type in Awake and
+ * unregisters when destroyed, and a second instance of the same type destroys its own game object.
+ * A registered instance runs OnAwake and then CoroutineInitialise as a coroutine. Other code polls
+ * IsReady, on the instance or through the manager, to learn when that initialisation is done.
  */
 using System.Collections;
 using System.Linq;
@@ -45,6 +45,15 @@ namespace Utilities.SingletonPattern
 				OnAwake();
 				StartCoroutine(CoroutineInitialise());
 			}
+		}
+
+		/// <summary>
+		/// Unregisters this instance when it is destroyed (a refused second instance leaves the
+		/// registered one in place), so a service in a reloaded scene can register again.
+		/// </summary>
+		private void OnDestroy()
+		{
+			SingletonManager.UnRegisterService(this);
 		}
 
 		/// <summary>

@@ -89,21 +89,21 @@ namespace Utilities.SingletonPattern
 		/// <param name="serviceInstance">The singleton behaviour derived type instance to unregister</param>
 		/// <returns>
 		/// A value of true if the singleton behaviour derived type has been successfully unregistered or false 
-		/// if there is no existing registration there to unregister.
+		/// if this instance is not the one registered for its type.
 		/// </returns>
 		public static bool UnRegisterService(SingletonBehaviour serviceInstance)
 		{
 			bool result = true;
 			
-			// Removal goes by type alone, so passing any instance of the type removes whichever
-			// one is registered.
+			// Only the registered instance itself is removed, so a refused second instance of the
+			// type leaves the first registered.
 			Type instanceType = serviceInstance.GetType();
 			
 			// Lock the collection whilst we remove from it
 			lock(m_lock)
 			{
 				// Check if we have an existing registered singleton of this type
-				if(s_registeredSingletons.ContainsKey(instanceType))
+				if(s_registeredSingletons.ContainsKey(instanceType) && s_registeredSingletons[instanceType] == serviceInstance)
 				{
 					s_registeredSingletons.Remove(instanceType);	
 				}
