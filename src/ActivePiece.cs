@@ -377,7 +377,7 @@ public class ActivePiece : MonoBehaviour
 		{
 			float amt = Time.deltaTime;
 
-			while (amt >= Time.deltaTime )//try multiple times in case we've reached the destination
+			while (amt > 0 && amt >= Time.deltaTime )//try multiple times in case we've reached the destination
 			{
 				bool reachedDestination = false;
 				amt = DoMovement(amt, containedSpace, out reachedDestination, claimDic);
@@ -525,7 +525,7 @@ public class ActivePiece : MonoBehaviour
 		}
 
 		m_behModTexture.GetComponent<Renderer>().enabled = false;
-		m_behModBehindTexture.enabled = false;
+		m_behModBehindTexture.GetComponent<Renderer>().enabled = false;
 		if (beh != null)
 		{
 			if (!string.IsNullOrEmpty(beh.GetTextureName()) && beh.UseTexture())

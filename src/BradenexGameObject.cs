@@ -96,7 +96,7 @@ public class BradenexGameObject : MonoBehaviour {
 		Debug.Log("Bradenex initiating...");
 		// The first instance to wake keeps itself and builds the services; any later copy destroys
 		// its own GameObject, so the first one's inspector settings are used.
-		if (_instance == null) {
+		if (_instance == null || _instance == this) {
 			_instance = this;
 			DontDestroyOnLoad(this);
 

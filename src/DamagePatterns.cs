@@ -106,7 +106,7 @@ public class DamagePatterns : MonoBehaviour
 					{
 						for(int y = -thickness ; y <= thickness ; ++y)
 						{
-							if(Mathf.Abs(x) + Mathf.Abs(y) <= rad)
+							if(Mathf.Abs(x) + Mathf.Abs(y) == rad)
 							{
 								thisRound.Add(board.Get(originX+x,originY+y));
 							}
@@ -177,7 +177,7 @@ public class DamagePatterns : MonoBehaviour
 					{
 						if(adjacent != null)
 						{
-							board.Damage(adjacent.GetX(), adjacent.GetY(), comboIgnoreA, comboIgnoreB, origin, origin.GetActivePiece());
+							board.Damage(adjacent.GetX(), adjacent.GetY(), comboIgnoreA, comboIgnoreB, origin, origin == null ? null : origin.GetActivePiece());
 						}
 					}
 

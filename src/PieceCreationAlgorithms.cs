@@ -43,7 +43,7 @@ public class PieceCreationAlgorithms : MonoBehaviour
         SingletonManager.Get<PoolManager>().PoolsWereCleared += RepoolObjects;
         RepoolObjects();
     }
-    private void Destroy()
+    private void OnDestroy()
     {
         SingletonManager.Get<PoolManager>().PoolsWereCleared -= RepoolObjects;
     }

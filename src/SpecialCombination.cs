@@ -105,7 +105,7 @@ public class SpecialCombination : Harvestable
         {
             if (c.m_modificationAREF.Get() == null || c.m_modificationBREF.Get() == null)
             {
-                return false;
+                continue;
             }
             if (c.m_modificationAREF.Get().GetModificationType() == pmA && c.m_modificationBREF.Get().GetModificationType() == pmA)
             {

@@ -26,6 +26,11 @@ public class BackendTests : GameJobTest
 		Until(() => CommerceMethods.GetCoinsProducts.Count > 0);
 		Assert.Equal(new[] { "user/device", "user/autoRegister", "user/login" }, GameServer.Requests.Take(3));
 		Assert.Equal(new[] { "CoinPack1", "CoinPack2", "CoinPack3", "CoinPack4" }, CommerceMethods.GetCoinsProducts.Select(p => p.name));
+		// Read by another script while its scene loads, before its own Awake, it still builds its queue and logs in.
+		Player.Reset();
+		Scenes.Register("Backend", () => { Boot(); Assert.NotNull(BradenexGameObject.Instance); });
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Backend");
+		Until(() => UserMethods.LoggedIn);
 	}
 
 	[Fact]

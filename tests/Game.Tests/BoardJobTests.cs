@@ -88,6 +88,11 @@ public class BoardJobTests : GameJobTest
 		MatchRow("GreenPiece", 3, web.GetX(), web.GetY());
 		Assert.Equal(1, Count("+WebBlocker"));
 		Assert.Equal("GreenPiece", At(web.GetX(), web.GetY()));
+		// Two bombs swapped blast each space within two of them once: the rocks below keep one of their two hits.
+		Flow.Board.Get(3, 1).GetActivePiece().SetModification(Resources.Load<PieceModification>("Modifications/BombMod"));
+		Flow.Board.Get(3, 2).GetActivePiece().SetModification(Resources.Load<PieceModification>("Modifications/BombMod"));
+		Swap(new[] { 3, 2, 3, 1 });
+		Assert.Equal(2, Count("RockPiece"));
 	}
 
 	[Fact]
@@ -160,6 +165,11 @@ public class BoardJobTests : GameJobTest
 			MatchRow("WhitePiece");
 		Assert.Equal(1, Session.GetWinterComboRewards()["Rainbows_2"]);
 		Assert.Equal(rainbows + 2, Count("RainbowPiece+RainbowMod"));
+		// Blue's reaction clears the blockers on the board.
+		Put(7, 7, "RockPiece");
+		for (int i = 0; i < 3; i++)
+			MatchRow("BluePiece");
+		Assert.Equal(0, Count("RockPiece"));
 	}
 
 	[Fact]
@@ -179,6 +189,23 @@ public class BoardJobTests : GameJobTest
 		// The tiers give 10 and 25 magic and 5 coins, besides the magic (blue) collected on the board.
 		Assert.True(Shows("Coins: 1005"));
 		Assert.Equal(magic + 35 + (int)SingletonManager.Get<Levels.LevelManager>().CurrentRoom.Levels[6].TotalCollectedMana, SingletonManager.Get<Currencies.CurrencyManager>().MagicBalance);
+	}
+
+	[Fact]
+	public void SettingsOpenedWhilePiecesMoveHoldThemUntilClosed()
+	{
+		PlayLevel();
+		int[] m = FindSwap(Flow.Board, true);
+		BoardInput.Swap(m[0], m[1], m[2], m[3]);
+		Func<bool> moving = () => Flow.Board.GetSpaces().Cast<GameBoardSpace>().Any(s => s.GetActivePiece() != null && s.GetActivePiece().transform.position != s.transform.position);
+		for (int i = 0; i < 90 && !moving(); i++)
+			Player.Step();
+		Click("SettingsButton");
+		Assert.True(UI.IsOpen<QuitLevelPopupUI>() && moving());
+		Click("CloseButton");
+		Settle();
+		Assert.Equal(1, Session.GetMoveCount());
+		Assert.DoesNotContain(BoardInput.Lines(), l => l.Contains("."));
 	}
 
 	[Fact]
