@@ -282,7 +282,7 @@ public class SearchTools : MonoBehaviour
                             if (matched != null)
                             {
                                 outputList.Remove(matched);
-                                m_reusableToMergeIn.AddRange(matched);
+                                m_reusableToMergeIn.AddRange(matched.FindAll(s => !m_reusableIslandLists[currentListIndex].Contains(s)));
                                 foreach (var c in matched)
                                 {
                                     m_reusableUsedAlready.Remove(c);
@@ -327,7 +327,7 @@ public class SearchTools : MonoBehaviour
                     if (matched != null)
                     {
                         outputList.Remove(matched);
-                        m_reusableToMergeIn.AddRange(matched);
+                        m_reusableToMergeIn.AddRange(matched.FindAll(s => !m_reusableIslandLists[currentListIndex].Contains(s)));
                         foreach (var c in matched)
                         {
                             m_reusableUsedAlready.Remove(c);

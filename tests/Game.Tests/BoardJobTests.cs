@@ -88,11 +88,22 @@ public class BoardJobTests : GameJobTest
 		MatchRow("GreenPiece", 3, web.GetX(), web.GetY());
 		Assert.Equal(1, Count("+WebBlocker"));
 		Assert.Equal("GreenPiece", At(web.GetX(), web.GetY()));
-		// Two bombs swapped blast each space within two of them once: the rocks below keep one of their two hits.
+		// An L of five (three along row 1 turning up column 3) hits the rock under its corner once, as one line would.
+		for (int x = 0; x < 8; x++)
+			for (int y = 0; y < 8; y++)
+				if (At(x, y) != null && At(x, y) != "RockPiece")
+					Put(x, y, Colours[(5 * x + 4 * y) % 6]);
+		foreach (int[] c in new[] { new[] { 1, 1 }, new[] { 2, 1 }, new[] { 3, 2 }, new[] { 3, 3 }, new[] { 4, 1 } })
+			Put(c[0], c[1], "RedPiece");
+		Swap(new[] { 4, 1, 3, 1 });
+		Assert.Equal("RockPiece", At(3, 0));
+		Assert.Equal(1, Flow.Board.Get(3, 0).GetActivePiece().GetHealth());
+		// Two bombs swapped blast each space within two once: the rock three away keeps one of its two hits.
 		Flow.Board.Get(3, 1).GetActivePiece().SetModification(Resources.Load<PieceModification>("Modifications/BombMod"));
 		Flow.Board.Get(3, 2).GetActivePiece().SetModification(Resources.Load<PieceModification>("Modifications/BombMod"));
 		Swap(new[] { 3, 2, 3, 1 });
-		Assert.Equal(2, Count("RockPiece"));
+		Assert.Equal("RockPiece", At(4, 0));
+		Assert.Equal(1, Flow.Board.Get(4, 0).GetActivePiece().GetHealth());
 	}
 
 	[Fact]
@@ -175,6 +186,8 @@ public class BoardJobTests : GameJobTest
 	[Fact]
 	public void GatherLevelCountsTheColourGatheredAndAwardsEveryTierReached()
 	{
+		// The purple cauldron's magic is set to none, so the magic counted is the tiers' and the board's.
+		Resources.Load<ComboHarvestable>("Combos/PurpleCombo").Set("m_regularComboEffectiveness", 0).Set("m_superComboEffectiveness", 0);
 		PlayLevel(Won(6), "Level7");
 		Assert.True(Shows("Gathered: Gathered 0"));
 		// The panel was awake when the board set it up: its target icon is laid out in its grid.

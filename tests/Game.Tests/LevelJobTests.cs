@@ -17,6 +17,9 @@ public class LevelJobTests : GameJobTest
 	static Currencies.CurrencyManager Wallet { get { return SingletonManager.Get<Currencies.CurrencyManager>(); } }
 	static LevelReference Level(int i) { return SingletonManager.Get<LevelManager>().CurrentRoom.Levels[i]; }
 
+	// Level 2 asks for more red than its moves can clear, so its play is lost whatever the board drops.
+	static void LoseLevel2() { Resources.Load<BoardTemplate>("Levels/Level02").m_ruleData.m_harvestTargets[0].m_totalRequired = 99; }
+
 	[Fact]
 	public void PlaySetsUpTheBoardAndSwapsClearOrSwapBack()
 	{
@@ -65,6 +68,7 @@ public class LevelJobTests : GameJobTest
 	public void LosingOpensOutOfMovesAndLeavingCostsAnEnergyAndOffersARetry()
 	{
 		// The level already holds 90 of its 100 mana: the play collects the 10 left, and the hub gets them all.
+		LoseLevel2();
 		PlayLevel(Won1.Replace("\"1\":{}", "\"1\":{\"ManaCollected\":90}"));
 		PlayOut("RedPiece GreenPiece");
 		Assert.True(Flow.HasLost);
@@ -96,6 +100,7 @@ public class LevelJobTests : GameJobTest
 	[Fact]
 	public void AHarvestLevelStartedAndLostIsSentToTheServerWithTheHarvestLeft()
 	{
+		LoseLevel2();
 		PlayLevel();
 		PlayOut("RedPiece GreenPiece");
 		Player.Run(2f);
