@@ -103,9 +103,13 @@ public class BoardEffects : SingletonBehaviour
 		
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
-		SingletonManager.Get<PoolManager>().PoolsWereCleared -= RepoolObjects;
+		if (SingletonManager.Get<PoolManager>() != null)
+		{
+			SingletonManager.Get<PoolManager>().PoolsWereCleared -= RepoolObjects;
+		}
+		SingletonManager.UnRegisterService(this);
 	}
 
 	void RepoolObjects()

@@ -514,6 +514,7 @@ public class BoardTutorialRunner
 			SingletonManager.Get<GameFlowManager>().OnRoundBegin -= HandleRoundBegin;
 			SingletonManager.Get<GameFlowManager>().OnRoundExit -= HandleRoundExit;
 		}
+		SingletonManager.UnRegisterService(this);
 	}
 	#endregion
 }

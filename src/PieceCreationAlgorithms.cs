@@ -45,7 +45,10 @@ public class PieceCreationAlgorithms : MonoBehaviour
     }
     private void OnDestroy()
     {
-        SingletonManager.Get<PoolManager>().PoolsWereCleared -= RepoolObjects;
+        if (SingletonManager.Get<PoolManager>() != null)
+        {
+            SingletonManager.Get<PoolManager>().PoolsWereCleared -= RepoolObjects;
+        }
     }
     private void RepoolObjects()
     {
