@@ -15,6 +15,7 @@ public class TutorialTests : GameJobTest
 	[Fact]
 	public void Level1sTutorialStepsOnContinueAndEndsWithThePromptedSwap()
 	{
+		UnityEngine.Random.InitState(7);
 		Start();
 		Click("LevelsButton", 5f);
 		Click("Level1", 5f);
