@@ -85,10 +85,11 @@ public class GatherTypeDetails : SmartCounterFetch
             }
         }
 
+        float barWidth = DisplayUtils.GetRendererBoundsInChildren(m_progressBar.transform).size.x;
         foreach (var tier in m_gatherTarget.m_rewardTiers) {
             float percentage = (float)tier.m_target / (float)m_maxValue;
 
-            Vector3 position = new Vector3(percentage * DisplayUtils.GetRendererBoundsInChildren(m_progressBar.transform).size.x, 0, 0);
+            Vector3 position = new Vector3(percentage * barWidth, 0, 0);
 
             GameObject go = Fenlera.SpawningHelper.InstantiateUnderWithIdentityTransforms(m_rewardItemPrefab, m_rewardItemParentTransform);
             go.transform.localPosition = position;

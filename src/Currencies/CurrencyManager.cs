@@ -482,6 +482,12 @@ namespace Currencies
 
         #endregion ENERGY
 
+        // Past the table's last entry, each level needs that entry's XP.
+        private int XpNeededForLevel(int prestigeLevel)
+        {
+            return m_xpPerLevel[Mathf.Min(prestigeLevel, m_xpPerLevel.Count - 1)];
+        }
+
         private IEnumerator AddXP(int addedXp)
         {
             int startXP = Xp;
@@ -491,8 +497,7 @@ namespace Currencies
                 m_currencies.Xp += 1;
                 CurrencyEvent.eEventInfo info = CurrencyEvent.eEventInfo.XpGained;
                 yield return new WaitForSeconds(timePerIncrease);
-                // Past the table's last entry, each level needs that entry's XP.
-                if (m_currencies.Xp >= m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)])
+                if (m_currencies.Xp >= XpNeededForLevel(m_currencies.PrestigeLevel))
                 {
                     m_currencies.PrestigeLevel++;
                     m_currencies.Xp = 0;
@@ -500,7 +505,7 @@ namespace Currencies
 
                     RefillEnergy();
 
-                    m_currencies.XpNeeded = m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)];
+                    m_currencies.XpNeeded = XpNeededForLevel(m_currencies.PrestigeLevel);
                 }
                 addedXp--;
 
@@ -518,7 +523,7 @@ namespace Currencies
                 if (balances != null)
                 {
                     m_currencies = balances;
-                    m_currencies.XpNeeded = m_xpPerLevel[Mathf.Min(m_currencies.PrestigeLevel, m_xpPerLevel.Count - 1)];
+                    m_currencies.XpNeeded = XpNeededForLevel(m_currencies.PrestigeLevel);
                     GameEventManager.FireEvent(new CurrencyEvent(CurrencyEvent.eEventInfo.None, m_currencies));
                 }
             }
