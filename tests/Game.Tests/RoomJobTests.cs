@@ -61,8 +61,9 @@ public class RoomJobTests : GameJobTest
 		// Each step, in the order it is first seen while time runs.
 		Transform wizard = Linked("Link_Wizard").transform, spot = Linked("Link_Table").transform.Find("WizardSpot");
 		Color light = RenderSettings.ambientLight = Color.black; // the engine's light outlives a test's game
+		// The server stand-in prints from its own thread: the text is read under the writer's lock.
 		StringWriter printed = new StringWriter();
-		TextWriter console = Console.Out;
+		TextWriter synced = TextWriter.Synchronized(printed), console = Console.Out;
 		List<string> seen = new List<string>();
 		var steps = new List<(string, Func<bool>)>
 		{
@@ -72,7 +73,7 @@ public class RoomJobTests : GameJobTest
 			("table dialogue", () => Shows("The table is as good as new")),
 			("hand on Levels", () => Shows("LevelsButton/HandHold(Clone)")),
 			("fire lit", () => Linked("Link_CauldronFire").activeSelf),
-			("ignition heard", () => printed.ToString().Contains("[audio] Cauldron_Ignite")),
+			("ignition heard", () => { lock (synced) return printed.ToString().Contains("[audio] Cauldron_Ignite"); }),
 			("light warmed", () => RenderSettings.ambientLight != light),
 			("cauldron dialogue", () => Shows("The cauldron is bubbling again")),
 			("room furnished behind the dark", () => Linked("Link_CastleFurnished").activeSelf && !Linked("Link_CastleDusty").activeSelf && UI.DarkTransition.gameObject.activeSelf),
@@ -80,7 +81,7 @@ public class RoomJobTests : GameJobTest
 		};
 		Action<string, float> runUntil = (step, seconds) =>
 		{
-			Console.SetOut(printed);
+			Console.SetOut(synced);
 			for (float t = 0; t < seconds && !seen.Contains(step); t += 0.1f)
 			{
 				Player.Run(0.1f);
