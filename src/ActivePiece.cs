@@ -359,7 +359,7 @@ public class ActivePiece : MonoBehaviour
 		{
 			transform.position = new Vector3(m_targetPositions[m_nextTarget].transform.position.x, -m_offScreenY, transform.position.z);
 		}
-		return distLeftOver - amt;
+		return amt - distLeftOver;
 	}
 
 	public GameBoardSpace TryingToGetTo()
@@ -377,7 +377,7 @@ public class ActivePiece : MonoBehaviour
 		{
 			float amt = Time.deltaTime;
 
-			while (amt > 0 && amt >= Time.deltaTime )//try multiple times in case we've reached the destination
+			while (amt > 0)//try multiple times in case we've reached the destination
 			{
 				bool reachedDestination = false;
 				amt = DoMovement(amt, containedSpace, out reachedDestination, claimDic);

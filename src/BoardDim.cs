@@ -18,7 +18,7 @@ public class BoardDim : MonoBehaviour
     /// <summary>
     /// Resets the count without playing either animation.
     /// </summary>
-    public void Clear() {m_dim = 0;}
+    public void Clear() {m_dim = 0; StopAllCoroutines();}
     
     public void Dim( )
     {
@@ -41,6 +41,7 @@ public class BoardDim : MonoBehaviour
     public void TearDown()
     {
        m_dim = 0;
+       StopAllCoroutines();
        ShowDim( false );
     }
 

@@ -157,6 +157,7 @@ public class BoardTutorialRunner
 				m_gameBoard.SetInteractive(true);
 			}
 
+			m_continueButton.OnClick -= OnContinueClicked;
 			m_tutorialsEnabledHierarchy.SetActive(false);
 			m_tutorialIsRunning = false;
 		}
@@ -489,6 +490,7 @@ public class BoardTutorialRunner
 
 		GameEventManager.FireEvent( new LevelEvent( LevelEvent.eLevelEvent.TutorialCompleted ){ EventPayload = bt } );
 		m_gameBoard.SetInteractive(true);
+		m_tutorialsEnabledHierarchy.SetActive(false);
 		m_tutorialIsRunning = false;
 	}
 

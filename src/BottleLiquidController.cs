@@ -72,7 +72,7 @@ public class BottleLiquidController : MonoBehaviour
         m_cachedTransform = transform;
         m_stencilHolder = SingletonManager.Get<StencilValueHolder>();
 		m_setLiquidAngle = SingletonManager.Get<SetLiquidAngle>();
-        m_meshInstance = Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().mesh);
+        m_meshInstance = Instantiate(m_stencilRenderers[1].GetComponent<MeshFilter>().sharedMesh);
         m_colorArray = new Color[m_meshInstance.vertices.Length];
         m_meshInstance.colors = m_colorArray;
 		m_meshInstance.UploadMeshData(false);
@@ -81,6 +81,11 @@ public class BottleLiquidController : MonoBehaviour
         {
             m_noShaderSupport = true;
         }
+	}
+
+	private void OnDestroy()
+	{
+		Destroy(m_meshInstance);
 	}
 
 	private void OnEnable()

@@ -41,6 +41,6 @@ public static class ColorHelper
 
 	public static bool IsHexColorValid(string hex)
 	{
-		return !string.IsNullOrEmpty(hex) && ((hex.Length == 6) || (hex.StartsWith("#") && hex.Length == 7) || (hex.StartsWith("0x") && hex.Length == 8));
+		return !string.IsNullOrEmpty(hex) && ((hex.Length == 6 && !hex.StartsWith("#") && !hex.StartsWith("0x")) || (hex.StartsWith("#") && hex.Length == 7) || (hex.StartsWith("0x") && hex.Length == 8));
 	}
 }

@@ -413,7 +413,7 @@ public class ComboCauldronCharacter : MonoBehaviour {
   public void ExpendLiquid(float time)
   {
     // Drains the liquid to 0 over the given time, starting from its current level.
-    StopCoroutine("FillLiquid");
+    StopAllCoroutines();
     StartCoroutine(FillLiquid(0, time));
   }
 
@@ -443,7 +443,7 @@ public class ComboCauldronCharacter : MonoBehaviour {
   }
 
   /// <summary>
-  /// Only level 3 starts this. Any later SetFillLevel call runs StopAllCoroutines and cancels it
+  /// Only level 3 starts this. Any later SetFillLevel or ExpendLiquid call runs StopAllCoroutines and cancels it
   /// before it reaches Reset.
   /// </summary>
   IEnumerator PostComboPause()

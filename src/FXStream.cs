@@ -26,9 +26,10 @@ public class FXStream : FXTrigger{
 	[SerializeField]
 	private float m_returnToPoolDelay = 1.0f;
 
+#if UNITY_EDITOR
 	void Update() {
-		// The Return key starts the stream with zero positions and red colour, and right Shift
-		// stops it.
+		// In the editor, the Return key starts the stream with zero positions and red colour, and
+		// right Shift stops it.
 		if (Input.GetKeyDown(KeyCode.Return)) {
 			TriggerEffect(Vector3.zero, Vector3.zero, 0f, BoardEffects.EffectColor.Red, 0);
 		}
@@ -36,6 +37,7 @@ public class FXStream : FXTrigger{
 			StopEffect();
 		}
 	}
+#endif
 	void OnEnable() {
 		InitialiseParticles();
 	}

@@ -22,6 +22,7 @@ public class HighlightableHudElement : MonoBehaviour {
 
 	public void SetName( string newName ) 
 	{
+		OnDisable();
 		m_hudElementTag = newName;
 		ReRegister();
 	}

@@ -7,6 +7,6 @@ using UnityEngine;
 public class Rotate : MonoBehaviour {
 
 	void Update () {
-		transform.Rotate (transform.up, 200 * Time.deltaTime);
+		transform.Rotate (Vector3.up, 200 * Time.deltaTime);
 	}
 }
