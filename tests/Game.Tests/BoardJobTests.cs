@@ -242,6 +242,20 @@ public class BoardJobTests : GameJobTest
 	}
 
 	[Fact]
+	public void ATurnFinishesOnABoardWithNoComboTracker()
+	{
+		PlayLevel();
+		Kit.Set(Flow.Board, "m_comboTracker", null);
+		List<string> thrown = new List<string>();
+		Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); };
+		Application.logMessageReceived += log;
+		Swap(FindSwap(Flow.Board, true));
+		Application.logMessageReceived -= log;
+		Assert.Empty(thrown);
+		Assert.Equal(1, Session.GetMoveCount());
+	}
+
+	[Fact]
 	public void AHintBumpsAMoveOnceTheNewBoardHasBeenIdleFiveSeconds()
 	{
 		PlayLevel();
