@@ -17,70 +17,61 @@ public static class BiasedRandom
 
 	public static T GetRandomBiased<T>(List<T> selection) where T : class, BiasedRandomItem
 	{
-		int num = 0;
-		using (List<T>.Enumerator enumerator = selection.GetEnumerator())
+		int totalBias = 0;
+		foreach (T item in selection)
 		{
-			while (enumerator.MoveNext())
-			{
-				num += enumerator.Current.GetBiasAmount();
-			}
+			totalBias += item.GetBiasAmount();
 		}
-		if (num == 0)
+		if (totalBias == 0)
 		{
-			return (T)null;
+			return null;
 		}
 		// Rolls in [0, total) and walks the running sums; the first item whose sum exceeds the
 		// roll wins. Example: biases 2, 0, 3 give a total of 5, and a roll of 3 passes the first
 		// item (sum 2), skips the zero item, then returns the third (sum 5).
-		int num2 = Random.Range(0, num);
-		int num3 = 0;
-		using (List<T>.Enumerator enumerator = selection.GetEnumerator())
+		int roll = Random.Range(0, totalBias);
+		int runningTotal = 0;
+		foreach (T current in selection)
 		{
-			while (enumerator.MoveNext())
+			if (roll < runningTotal)
 			{
-				if (num2 < num3)
+				continue;
+			}
+			if (current.GetBiasAmount() != 0)
+			{
+				runningTotal += current.GetBiasAmount();
+				if (roll < runningTotal)
 				{
-					continue;
-				}
-				T current = enumerator.Current;
-				if (current.GetBiasAmount() != 0)
-				{
-					num3 += current.GetBiasAmount();
-					if (num2 < num3)
-					{
-						return current;
-					}
+					return current;
 				}
 			}
 		}
-		return (T)null;
+		return null;
 	}
 
 	public static BiasedRandomItem GetRandomBiased(BiasedRandomItem[] selection)
 	{
-		int num = 0;
-		BiasedRandomItem[] array = selection;
-		foreach (BiasedRandomItem biasedRandomItem in array)
+		int totalBias = 0;
+		foreach (BiasedRandomItem biasedRandomItem in selection)
 		{
-			num += biasedRandomItem.GetBiasAmount();
+			totalBias += biasedRandomItem.GetBiasAmount();
 		}
-		if (num == 0)
+		if (totalBias == 0)
 		{
 			return null;
 		}
-		int num2 = Random.Range(0, num);
-		int num3 = 0;
-		array = selection;
-		foreach (BiasedRandomItem biasedRandomItem2 in array)
+		int roll = Random.Range(0, totalBias);
+		int runningTotal = 0;
+		foreach (BiasedRandomItem biasedRandomItem in selection)
 		{
-			if (num2 < num3 || biasedRandomItem2.GetBiasAmount() == 0)
+			if (roll < runningTotal || biasedRandomItem.GetBiasAmount() == 0)
 			{
 				continue;
 			}
-			num3 += biasedRandomItem2.GetBiasAmount();
-			if (num2 < num3)
+			runningTotal += biasedRandomItem.GetBiasAmount();
+			if (roll < runningTotal)
 			{
-				return biasedRandomItem2;
+				return biasedRandomItem;
 			}
 		}
 		return null;
