@@ -124,22 +124,21 @@ public class AssetInformation : MonoBehaviour
 	/// </summary>
 	public void SetModification(PieceModification pm)
 	{
-		bool flag = false;
-		RendererSwitch[] modifications = m_modifications;
-		foreach (RendererSwitch rendererSwitch in modifications)
+		bool anyMatched = false;
+		foreach (RendererSwitch rendererSwitch in m_modifications)
 		{
-			bool flag2 = rendererSwitch.m_modificationREF.Get() == pm;
+			bool matches = rendererSwitch.m_modificationREF.Get() == pm;
 			if (rendererSwitch.m_node != null)
 			{
-				rendererSwitch.m_node.SetActive(flag2);
+				rendererSwitch.m_node.SetActive(matches);
 			}
-			if (m_liquidController != null && flag2)
+			if (m_liquidController != null && matches)
 			{
 				m_liquidController.SetLiquidAlphaVal(rendererSwitch.m_liquidAlphaValue);
 			}
-			flag |= flag2;
+			anyMatched |= matches;
 		}
-		if (!flag && m_liquidController != null)
+		if (!anyMatched && m_liquidController != null)
 		{
 			m_liquidController.SetLiquidAlphaVal(m_liquidAlphaValueDefault);
 		}

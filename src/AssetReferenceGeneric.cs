@@ -129,9 +129,7 @@ public class AssetReferenceGeneric<T> where T : UnityEngine.Object
 
 	public T Get()
 	{
-		T temp = GetAsset();
-
-		return temp;
+		return GetAsset();
 	}
 
 	private string GetAssetString()

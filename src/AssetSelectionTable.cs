@@ -42,21 +42,20 @@ public class AssetSelectionTable : ScriptableObject
 	{
 		m_quickLookUpDictionary = new Dictionary<PieceType, Dictionary<BehaviourModification, PrefabBinding>>();
 		m_quickLookUpDictionaryPlain = new Dictionary<PieceType, PrefabBinding>();
-		PrefabBinding[] prefabBindings = m_prefabBindings;
-		foreach (PrefabBinding prefabBinding in prefabBindings)
+		foreach (PrefabBinding prefabBinding in m_prefabBindings)
 		{
 			if (prefabBinding.m_behaviourModificationREF != null)
 			{
-				Dictionary<BehaviourModification, PrefabBinding> value = null;
-				m_quickLookUpDictionary.TryGetValue(prefabBinding.m_pieceTypeREF.Get(), out value);
-				if (value == null)
+				Dictionary<BehaviourModification, PrefabBinding> bindingsForType = null;
+				m_quickLookUpDictionary.TryGetValue(prefabBinding.m_pieceTypeREF.Get(), out bindingsForType);
+				if (bindingsForType == null)
 				{
-					value = new Dictionary<BehaviourModification, PrefabBinding>();
-					m_quickLookUpDictionary[prefabBinding.m_pieceTypeREF.Get()] = value;
+					bindingsForType = new Dictionary<BehaviourModification, PrefabBinding>();
+					m_quickLookUpDictionary[prefabBinding.m_pieceTypeREF.Get()] = bindingsForType;
 				}
 				// A repeated type and modification pair, or a repeated plain type, is overwritten,
 				// so the later binding in the array wins.
-				value[prefabBinding.m_behaviourModificationREF.Get()] = prefabBinding;
+				bindingsForType[prefabBinding.m_behaviourModificationREF.Get()] = prefabBinding;
 			}
 			else
 			{
@@ -70,11 +69,11 @@ public class AssetSelectionTable : ScriptableObject
 		PrefabBinding value = null;
 		if (pm != null)
 		{
-			Dictionary<BehaviourModification, PrefabBinding> value2 = null;
-			m_quickLookUpDictionary.TryGetValue(pt, out value2);
-			if (value2 != null)
+			Dictionary<BehaviourModification, PrefabBinding> bindingsForType = null;
+			m_quickLookUpDictionary.TryGetValue(pt, out bindingsForType);
+			if (bindingsForType != null)
 			{
-				value2.TryGetValue(pm, out value);
+				bindingsForType.TryGetValue(pm, out value);
 			}
 		}
 		// Falls back to the plain binding when pm is null or has no specific binding, and returns
