@@ -127,45 +127,42 @@ public class GUIGameInterface : SingletonBehaviour
 
 	public float GetLevelProgressPercentage()
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float target = 0f;
+		float progress = 0f;
 		switch (m_currentBoardTemplate.m_ruleData.m_ruleSelection)
 		{
 		case GameRules.RuleSelection.ScoreMoveLimit:
-			num = GetTargetScore();
-			num2 = GetCurrentScore();
+			target = GetTargetScore();
+			progress = GetCurrentScore();
 			break;
 		case GameRules.RuleSelection.Harvest:
 		{
-			GameRules.RuleData ruleData = m_currentBoardTemplate.m_ruleData;
-			GameRules.RuleData.HarvestTarget[] harvestTargets = ruleData.m_harvestTargets;
-			foreach (GameRules.RuleData.HarvestTarget harvestTarget in harvestTargets)
+			foreach (GameRules.RuleData.HarvestTarget harvestTarget in m_currentBoardTemplate.m_ruleData.m_harvestTargets)
 			{
 				// Only the first harvestable of each target is used to find its tracker.
 				GameRuleHarvest.HarvestTargetTracker trackerForHarvestable = m_harvestGameMode.GetTrackerForHarvestable(harvestTarget.m_harvestableREFs[0]);
-				num += (float)trackerForHarvestable.Target;
-				num2 += (float)trackerForHarvestable.TotalHarvested;
+				target += trackerForHarvestable.Target;
+				progress += trackerForHarvestable.TotalHarvested;
 			}
 			break;
 		}
 		case GameRules.RuleSelection.OrderedSpecifiedMatches:
-			num = GetOrderTarget();
-			num2 = GetOrderProgress();
+			target = GetOrderTarget();
+			progress = GetOrderProgress();
 			break;
 		case GameRules.RuleSelection.Clear:
-			num = GetTargetPiecesToClear();
+			target = GetTargetPiecesToClear();
 			// Progress for Clear is the number of pieces already cleared: a target of 30 with 12
 			// left gives 18.
-			num2 = num - (float)GetNumberOfUnclearedPieces();
+			progress = target - GetNumberOfUnclearedPieces();
 			break;
 		case GameRules.RuleSelection.Dig:
-			num = GetDigTarget();
-			num2 = GetDigDepth();
+			target = GetDigTarget();
+			progress = GetDigDepth();
 			break;
 		}
 		// 18 of 30 gives 60; overshooting, such as a score of 1200 against 1000, is clamped to
 		// 100.
-		float num3 = num2 / num * 100f;
-		return Mathf.Clamp(num3, 0f, 100f);
+		return Mathf.Clamp(progress / target * 100f, 0f, 100f);
 	}
 }
