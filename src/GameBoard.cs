@@ -252,8 +252,8 @@ public class GameBoard : MonoBehaviour
             SpecialCombination.Combination[] cList = sc.GetCombinations();
             foreach (SpecialCombination.Combination comboData in cList)
             {
-                PieceModification aRef = (PieceModification)comboData.m_modificationAREF.Get();
-                PieceModification bRef = (PieceModification)comboData.m_modificationBREF.Get();
+                PieceModification aRef = comboData.m_modificationAREF.Get();
+                PieceModification bRef = comboData.m_modificationBREF.Get();
 
                 // if not null, it's not a null match
                 if (aRef != null && bRef != null)
@@ -350,7 +350,7 @@ public class GameBoard : MonoBehaviour
             for (int j = m_board.m_height - 1; j >= 0; j--)
             {
                 // create a game board space
-                GameObject gobj = (GameObject)Instantiate(m_spacePrefab);
+                GameObject gobj = Instantiate(m_spacePrefab);
                 gobj.transform.parent = m_gridLocationNode;
                 gobj.transform.localScale = Vector3.one;
                 gobj.transform.localPosition = new Vector3(m_tileWidth * i, m_tileHeight * j) + offset;
@@ -390,7 +390,7 @@ public class GameBoard : MonoBehaviour
             {
                 // create a border wall for invisible walls
                 // create a game board space
-                GameObject gobj = (GameObject)Instantiate(m_borderPrefab);
+                GameObject gobj = Instantiate(m_borderPrefab);
                 gobj.transform.parent = m_gridLocationNode;
                 gobj.transform.localScale = Vector3.one;
                 gobj.transform.localPosition = new Vector3(m_tileWidth * i, m_tileHeight * j) + offset;
