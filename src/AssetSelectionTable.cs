@@ -66,23 +66,23 @@ public class AssetSelectionTable : ScriptableObject
 
 	public PrefabBinding GetPrefabFor(PieceType pt, BehaviourModification pm)
 	{
-		PrefabBinding value = null;
+		PrefabBinding binding = null;
 		if (pm != null)
 		{
 			Dictionary<BehaviourModification, PrefabBinding> bindingsForType = null;
 			m_quickLookUpDictionary.TryGetValue(pt, out bindingsForType);
 			if (bindingsForType != null)
 			{
-				bindingsForType.TryGetValue(pm, out value);
+				bindingsForType.TryGetValue(pm, out binding);
 			}
 		}
 		// Falls back to the plain binding when pm is null or has no specific binding, and returns
 		// null when neither table has the type. For example, a type bound both plainly and with
 		// one modification returns its plain binding for any other modification.
-		if (value == null)
+		if (binding == null)
 		{
-			m_quickLookUpDictionaryPlain.TryGetValue(pt, out value);
+			m_quickLookUpDictionaryPlain.TryGetValue(pt, out binding);
 		}
-		return value;
+		return binding;
 	}
 }
