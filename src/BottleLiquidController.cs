@@ -211,21 +211,17 @@ public class BottleLiquidController : MonoBehaviour
 
     private int GetGridX()
     {
-        int val = (100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f));        
-        return val;
+        return 100 + Mathf.CeilToInt((m_cachedTransform.position.x + 46f) / 92f);
     }
 
     private int GetGridY()
     {
-        int val = (100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f));        
-        return val;
+        return 100 + Mathf.CeilToInt(m_cachedTransform.position.y / 92f);
     }
 
     private int GetRefIndex()
     {
-        int refID = m_stencilHolder.GetRefIndex(GetGridX(), GetGridY());
-
-        return refID;
+        return m_stencilHolder.GetRefIndex(GetGridX(), GetGridY());
     }
         
     public void LateUpdate()
