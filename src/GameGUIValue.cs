@@ -91,41 +91,41 @@ public class GameGUIValue : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = false;
+		bool textChanged = false;
 		switch (m_valueToDisplay)
 		{
 		case ValueToDisplay.PlayerCurrentScore:
 			// {0:n0} adds group separators and drops decimals, so 12345 shows as 12,345 in an
 			// English culture.
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetCurrentScore(), "{0:n0}");
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetCurrentScore(), "{0:n0}");
 			break;
 		case ValueToDisplay.PlayerTargetScore:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetTargetScore(), "{0:n0}");
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetTargetScore(), "{0:n0}");
 			break;
 		case ValueToDisplay.NumberOfMovesRemaining:
 			// Clamped so that running past the move limit shows 0, not a negative count.
-			flag = UpdateText(Mathf.Max(SingletonManager.Get<GUIGameInterface>().GetMovesRemaining(), 0));
+			textChanged = UpdateText(Mathf.Max(SingletonManager.Get<GUIGameInterface>().GetMovesRemaining(), 0));
 			break;
 		case ValueToDisplay.DigDepthTarget:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigTarget());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigTarget());
 			break;
 		case ValueToDisplay.DigDepthCurrent:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigDepth());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigDepth());
 			break;
 		case ValueToDisplay.DigDepthTargetCurrentCombo:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigDepth(), SingletonManager.Get<GUIGameInterface>().GetDigTarget());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetDigDepth(), SingletonManager.Get<GUIGameInterface>().GetDigTarget());
 			break;
 		case ValueToDisplay.NumberOfUnclearedPiecesRemaining:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetNumberOfUnclearedPieces());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetNumberOfUnclearedPieces());
 			break;
 		case ValueToDisplay.OrderTargetAndProgress:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetOrderProgress(), SingletonManager.Get<GUIGameInterface>().GetOrderTarget());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetOrderProgress(), SingletonManager.Get<GUIGameInterface>().GetOrderTarget());
 			break;
 		case ValueToDisplay.CommonMagic:
-			flag = UpdateText(SingletonManager.Get<GUIGameInterface>().GetCommonMagic());
+			textChanged = UpdateText(SingletonManager.Get<GUIGameInterface>().GetCommonMagic());
 			// Fires the harvested-mana event whenever the shown magic changes, including on the
 			// very first update.
-			if (flag)
+			if (textChanged)
 			{
 				Main.CustomEvents.GameEventManager.FireEvent(new Main.CustomEvents.LevelEvent(Main.CustomEvents.LevelEvent.eLevelEvent.HarvestedMana));
 			}
@@ -137,12 +137,12 @@ public class GameGUIValue : MonoBehaviour
 			{
 				// Adds the session's common magic to the level's collected mana; the label keeps
 				// its old text while there is no current level.
-				flag = UpdateText((int)currentLevel.TotalCollectedMana + SingletonManager.Get<GUIGameInterface>().GetCommonMagic(), (int)currentLevel.TotalAvailableMana);
+				textChanged = UpdateText((int)currentLevel.TotalCollectedMana + SingletonManager.Get<GUIGameInterface>().GetCommonMagic(), (int)currentLevel.TotalAvailableMana);
 			}
 			break;
 		}
 		}
-		if (flag)
+		if (textChanged)
 		{
 			m_label.text = m_stringToDisplay;
 			m_label.Commit();
