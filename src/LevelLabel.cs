@@ -30,8 +30,7 @@ public class LevelLabel : MonoBehaviour
 			m_textMesh.Commit();
 			return;
 		}
-		string namedTextImmediate = SingletonManager.Get<ZalviZo.LanguageProvider>().GetNamedTextImmediate("level_name_format");
-		m_textMesh.text = string.Format(namedTextImmediate, m_board.CurrentLevelIndex + 1);
+		m_textMesh.text = string.Format(SingletonManager.Get<ZalviZo.LanguageProvider>().GetNamedTextImmediate("level_name_format"), m_board.CurrentLevelIndex + 1);
 		m_textMesh.Commit();
 	}
 }
