@@ -30,18 +30,18 @@ public class SpeechBubbleUI : GameUI.UIScreen
 
   private void Update()
   {
-    if ((UnityEngine.Object) this.m_wizard == (UnityEngine.Object) null)
+    if (this.m_wizard == null)
     {
       this.m_wizard = UnityEngine.Object.FindObjectOfType<Wizard>();
     }
     else
     {
       Vector3 viewportPoint = Camera.main.WorldToViewportPoint(this.m_wizard.SpeechBubbleNode.position);
-      this.m_rectTransform.anchorMin = (Vector2) viewportPoint;
-      this.m_rectTransform.anchorMax = (Vector2) viewportPoint;
-      if (!this.m_uiCoordinator.IsAnyOpen() || this.m_uiCoordinator.IsTop((GameUI.UIScreen) this))
+      this.m_rectTransform.anchorMin = viewportPoint;
+      this.m_rectTransform.anchorMax = viewportPoint;
+      if (!this.m_uiCoordinator.IsAnyOpen() || this.m_uiCoordinator.IsTop(this))
         return;
-      this.m_uiCoordinator.Close((GameUI.UIScreen) this);
+      this.m_uiCoordinator.Close(this);
       this.enabled = false;
     }
   }
@@ -57,7 +57,7 @@ public class SpeechBubbleUI : GameUI.UIScreen
     while (index < allText.Count)
     {
       this.m_textField.text = allText[index];
-      yield return (object) new WaitForSeconds(5f);
+      yield return new WaitForSeconds(5f);
       ++index;
     }
     GameEventManager.FireEvent<UIEvent>(new UIEvent(UIEvent.UIEventType.SpeechBubbleClose));
