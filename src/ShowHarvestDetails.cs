@@ -55,7 +55,7 @@ public class ShowHarvestDetails : MonoBehaviour
             RuleData ruleData = m_gameScreenReference.CurrentBoard.m_ruleData;
             for (int i = 0; i < ruleData.m_harvestTargets.Length; i++)
             {
-                GameObject harvestObject = (GameObject) Instantiate(m_harvestDetailsPrefab);
+                GameObject harvestObject = Instantiate(m_harvestDetailsPrefab);
                 harvestObject.transform.parent = m_layoutGrid.transform;
                 harvestObject.transform.localScale = m_harvestDetailsPrefab.transform.localScale;
                 m_createdObjects.Add(harvestObject);

@@ -30,7 +30,7 @@ public class ShowOrderedHarvestDetails : MonoBehaviour
 
         for (int i = 0; i < 3; i++ )
         {
-            GameObject harvestObject = (GameObject) Instantiate(m_harvestDetailsPrefab);
+            GameObject harvestObject = Instantiate(m_harvestDetailsPrefab);
             harvestObject.transform.parent = m_layoutGrid.transform;
             harvestObject.transform.localScale = m_harvestDetailsPrefab.transform.localScale;
             m_createdObjects.Add(harvestObject);

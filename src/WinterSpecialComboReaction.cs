@@ -136,7 +136,7 @@ public class WinterSpecialComboReaction : ComboReaction
 	{
 		int numToCreate = comboType.GetEffectiveness();
 
-		var newSpinner = (GameObject)Instantiate(m_trickOrTreatSpinner);
+		var newSpinner = Instantiate(m_trickOrTreatSpinner);
 
 		int selectedIndex = s_forceNextSpinIndex;
 		if (!s_forceNextSpin)
