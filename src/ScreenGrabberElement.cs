@@ -39,8 +39,8 @@ public class ScreenGrabberElement : MonoBehaviour
 			this._rawImage.uvRect = new Rect(
 				0f,
 				0f,
-				(float)(Screen.width / 1f) / (float)this._rawImage.texture.width,
-				(float)(Screen.height / 1f) / (float)this._rawImage.texture.height);
+				(Screen.width / 1f) / (float)this._rawImage.texture.width,
+				(Screen.height / 1f) / (float)this._rawImage.texture.height);
 		}
     }
 
