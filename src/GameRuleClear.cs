@@ -87,7 +87,7 @@ public class GameRuleClear : GameRules
         int _boardWidth = board.GetWidth();
         int _boardHeight = board.GetHeight();
 
-        int _numberOfUnclearedPiecesForInitialBoard = 0;
+        int _numberOfUnclearedPieces = 0;
 
         for (int x = 0; x < _boardWidth; x++)
         {
@@ -100,12 +100,12 @@ public class GameRuleClear : GameRules
                 {
                     if (_gameBoardSpace.GetSpaceType().CountsAsUncleared() == true)
                     {
-                        _numberOfUnclearedPiecesForInitialBoard++;
+                        _numberOfUnclearedPieces++;
                     }
                 }
             }
         }
 
-        return _numberOfUnclearedPiecesForInitialBoard;
+        return _numberOfUnclearedPieces;
     }
 }
