@@ -62,8 +62,8 @@ public class ShowOrderedHarvestDetails : MonoBehaviour
                 {
                     harvestable = ruleData.m_harvestTargets[index].m_harvestableREFs[0].Get();
                 }
-                var tracker = m_orderedHarvestController.GetCounterFor(index);
-                currentGameObject.GetComponent<HarvestTypeDetails>().SetUpFor(harvestable, required, tracker);                                                     
+                var counter = m_orderedHarvestController.GetCounterFor(index);
+                currentGameObject.GetComponent<HarvestTypeDetails>().SetUpFor(harvestable, required, counter);                                                     
             }
         }
     }
