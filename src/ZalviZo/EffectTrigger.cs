@@ -65,8 +65,7 @@ namespace ZalviZo
 
 		private void DisableParticleEmission()
 		{
-			ParticleEmissionSetting[] particleSystems = m_particleSystems;
-			foreach (ParticleEmissionSetting particleEmissionSetting in particleSystems)
+			foreach (ParticleEmissionSetting particleEmissionSetting in m_particleSystems)
 			{
 				particleEmissionSetting.m_particleSystem.enableEmission = false;
 			}
@@ -74,8 +73,7 @@ namespace ZalviZo
 
 		private void SetSpentFalse()
 		{
-			ParticleEmissionSetting[] particleSystems = m_particleSystems;
-			foreach (ParticleEmissionSetting particleEmissionSetting in particleSystems)
+			foreach (ParticleEmissionSetting particleEmissionSetting in m_particleSystems)
 			{
 				particleEmissionSetting.Spent = false;
 			}
@@ -84,8 +82,7 @@ namespace ZalviZo
 		private void SetEffectEmmissionTime()
 		{
 			m_effectEmissionTime = 0f;
-			ParticleEmissionSetting[] particleSystems = m_particleSystems;
-			foreach (ParticleEmissionSetting particleEmissionSetting in particleSystems)
+			foreach (ParticleEmissionSetting particleEmissionSetting in m_particleSystems)
 			{
 				// A run lasts half a second past the longest delay; for example, delays of 0.2 and
 				// 1.0 give 1.5 seconds.
@@ -102,8 +99,7 @@ namespace ZalviZo
 			while (m_counter <= m_effectEmissionTime)
 			{
 				m_counter += Time.deltaTime;
-				ParticleEmissionSetting[] particleSystems = m_particleSystems;
-				foreach (ParticleEmissionSetting particleEmissionSetting in particleSystems)
+				foreach (ParticleEmissionSetting particleEmissionSetting in m_particleSystems)
 				{
 					if (m_counter >= particleEmissionSetting.m_delay && !particleEmissionSetting.Spent)
 					{
