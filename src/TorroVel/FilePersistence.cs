@@ -50,11 +50,11 @@ namespace TorroVel {
 			}
 		}
 
-		public bool Put(string name, object pootis) {
-			m_values[name] = pootis;
+		public bool Put(string name, object value) {
+			m_values[name] = value;
 			try {
 				Directory.CreateDirectory(m_directory);
-				File.WriteAllBytes(PathOf(name), Encryption.Encrypt(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(pootis, Velrono.JsonSettings)), m_key));
+				File.WriteAllBytes(PathOf(name), Encryption.Encrypt(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, Velrono.JsonSettings)), m_key));
 				return true;
 			} catch(Exception e) {
 				Debug.LogWarning("FilePersistence: cannot write " + name + ": " + e.Message);

@@ -11,7 +11,7 @@ namespace TorroVel
 
     T Get<T>(string key);
 
-    bool Put(string name, object pootis);
+    bool Put(string name, object value);
 
     bool Remove(string name);
 
