@@ -49,8 +49,7 @@ namespace TorroVel
 
     public static TrackVars Create()
     {
-      TrackVars trackVars = new TrackVars();
-      return trackVars;
+      return new TrackVars();
     }
   }
 }
