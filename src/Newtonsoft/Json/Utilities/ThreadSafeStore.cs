@@ -49,10 +49,10 @@ namespace Newtonsoft.Json.Utilities
 				}
 				else
 				{
-					TValue value1;
+					TValue checkValue;
 					// double check locking
-					if (_store.TryGetValue(key, out value1))
-						return value1;
+					if (_store.TryGetValue(key, out checkValue))
+						return checkValue;
 
 					Dictionary<TKey, TValue> newStore = new Dictionary<TKey, TValue>(_store);
 					newStore[key] = value;
