@@ -73,8 +73,8 @@ namespace Bradenex {
 						{
 							applicationSpecific = false, 
 							user = user
-						}, (autoregisterUser, error2) => {
-							if(error2 == null)
+						}, (autoregisterUser, autoregisterError) => {
+							if(autoregisterError == null)
 							{
 								Persistence.Put(PersistencePlayer, autoregisterUser);
 								Login();
