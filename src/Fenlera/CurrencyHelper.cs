@@ -14,26 +14,26 @@ namespace Fenlera
 {
 	public static class CurrencyHelper
 	{
-		private static readonly Dictionary<string, string> SymbolsByCode;
+		private static readonly Dictionary<string, string> CurrencyCodesByLocale;
 
 		static CurrencyHelper()
 		{
-			SymbolsByCode = new Dictionary<string, string>();
-			SymbolsByCode.Add("en_US", "USD");
-			SymbolsByCode.Add("en_GB", "GBP");
-			SymbolsByCode.Add("de_DE", "EUR");
-			SymbolsByCode.Add("de_AT", "EUR");
-			SymbolsByCode.Add("de_LI", "CHF");
-			SymbolsByCode.Add("de_LU", "EUR");
-			SymbolsByCode.Add("de_CH", "CHF");
-			SymbolsByCode.Add("fr_FR", "EUR");
-			SymbolsByCode.Add("es_ES", "EUR");
-			SymbolsByCode.Add("it_IT", "EUR");
-			SymbolsByCode.Add("it_CH", "CHF");
-			SymbolsByCode.Add("en_CA", "CAD");
-			SymbolsByCode.Add("fr_CA", "CAD");
-			SymbolsByCode.Add("pt_BR", "BRL");
-			SymbolsByCode.Add("en_AU", "AUD");
+			CurrencyCodesByLocale = new Dictionary<string, string>();
+			CurrencyCodesByLocale.Add("en_US", "USD");
+			CurrencyCodesByLocale.Add("en_GB", "GBP");
+			CurrencyCodesByLocale.Add("de_DE", "EUR");
+			CurrencyCodesByLocale.Add("de_AT", "EUR");
+			CurrencyCodesByLocale.Add("de_LI", "CHF");
+			CurrencyCodesByLocale.Add("de_LU", "EUR");
+			CurrencyCodesByLocale.Add("de_CH", "CHF");
+			CurrencyCodesByLocale.Add("fr_FR", "EUR");
+			CurrencyCodesByLocale.Add("es_ES", "EUR");
+			CurrencyCodesByLocale.Add("it_IT", "EUR");
+			CurrencyCodesByLocale.Add("it_CH", "CHF");
+			CurrencyCodesByLocale.Add("en_CA", "CAD");
+			CurrencyCodesByLocale.Add("fr_CA", "CAD");
+			CurrencyCodesByLocale.Add("pt_BR", "BRL");
+			CurrencyCodesByLocale.Add("en_AU", "AUD");
 		}
 
 		public static string GetCurrencyCode(string locale)
@@ -42,7 +42,7 @@ namespace Fenlera
 			// Keys are case-sensitive and TryGetValue leaves currencyCode null on a miss, so a
 			// locale such as "fr_BE" or "en_us" logs an exception and returns "N/A" instead of
 			// throwing; a null locale makes TryGetValue throw.
-			SymbolsByCode.TryGetValue(locale, out currencyCode);
+			CurrencyCodesByLocale.TryGetValue(locale, out currencyCode);
 
 			if (string.IsNullOrEmpty(currencyCode) == false)
 			{
