@@ -37,16 +37,16 @@ namespace GameUI
       base.OnDisable();
       if (this.m_waitRoutine != null)
         this.StopCoroutine(this.m_waitRoutine);
-      this.m_waitRoutine = (Coroutine) null;
+      this.m_waitRoutine = null;
     }
 
     public override void OnPointerClick(PointerEventData eventData)
     {
       this.m_loopTime = 0.0f;
-      if ((Object) this.m_hint != (Object) null)
+      if (this.m_hint != null)
       {
-        Object.Destroy((Object) this.m_hint.gameObject);
-        this.m_hint = (RectTransform) null;
+        Object.Destroy(this.m_hint.gameObject);
+        this.m_hint = null;
       }
       base.OnPointerClick(eventData);
     }
@@ -61,32 +61,32 @@ namespace GameUI
       {
         if (SingletonManager.Get<UICoordinator>().IsAnyOpen())
           this.m_loopTime = 0.0f;
-        if ((double) this.m_loopTime >= (double) this.m_timeToWaitUntilSparkle && (double) this.m_loopTime < (double) this.m_timeToWaitUntilSparkle + (double) this.m_sparkleTime)
+        if (this.m_loopTime >= this.m_timeToWaitUntilSparkle && this.m_loopTime < (double) this.m_timeToWaitUntilSparkle + this.m_sparkleTime)
           emission.rateOverTime = new ParticleSystem.MinMaxCurve(5f);
         else
           emission.rateOverTime = new ParticleSystem.MinMaxCurve(0.0f);
-        if ((double) this.m_loopTime >= (double) this.m_timeToWaitUntilSparkle + (double) this.m_sparkleTime + (double) this.m_gapBetweenSparkles)
+        if (this.m_loopTime >= (double) this.m_timeToWaitUntilSparkle + this.m_sparkleTime + this.m_gapBetweenSparkles)
           this.m_loopTime = this.m_timeToWaitUntilSparkle;
         this.m_loopTime += Time.deltaTime;
-        yield return (object) null;
+        yield return null;
       }
     }
 
     private RectTransform ShowPrefab(Transform parent, Vector2 anchorMax, Vector2 anchorMin)
     {
-      GameObject gameObject = Object.Instantiate<GameObject>(this.m_hintPrefab, parent, false);
-      RectTransform component = gameObject.GetComponent<RectTransform>();
-      component.pivot = new Vector2(0.5f, 1f);
-      component.SetParent(parent);
-      component.anchorMax = anchorMax;
-      component.anchorMin = component.anchorMax;
-      Canvas canvas = component.gameObject.AddComponent<Canvas>();
+      GameObject hintObject = Object.Instantiate(this.m_hintPrefab, parent, false);
+      RectTransform hint = hintObject.GetComponent<RectTransform>();
+      hint.pivot = new Vector2(0.5f, 1f);
+      hint.SetParent(parent);
+      hint.anchorMax = anchorMax;
+      hint.anchorMin = hint.anchorMax;
+      Canvas canvas = hint.gameObject.AddComponent<Canvas>();
       canvas.overrideSorting = true;
       canvas.sortingOrder = 1;
-      Image componentInChildren = component.GetComponentInChildren<Image>();
-      if ((Object) componentInChildren != (Object) null)
-        componentInChildren.GetComponent<RectTransform>().Rotate(Vector3.forward, this.m_hintAngle);
-      return component;
+      Image hintImage = hint.GetComponentInChildren<Image>();
+      if (hintImage != null)
+        hintImage.GetComponent<RectTransform>().Rotate(Vector3.forward, this.m_hintAngle);
+      return hint;
     }
   }
 }
