@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace GameUI.GameHub
 {
-  public class PremiumCurrencyUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>, IGameEventReceiverBase
+  public class PremiumCurrencyUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>
   {
     [SerializeField]
     private Text m_currencyBalance;
@@ -19,7 +19,7 @@ namespace GameUI.GameHub
     {
       this.UpdateUI(currentCurrency);
       this.m_getMoreCurrencyButton.onClick.AddListener(GetMoreCurrencyClicked);
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      GameEventManager.RegisterForEvents(this);
     }
 
     public void UpdateUI(int currentCurrency)
@@ -44,7 +44,7 @@ namespace GameUI.GameHub
     {
       if (!eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.Loaded))
         return;
-      this.IsUnlocked = ((SaveModel) eventData.GetPayloadAs<SaveModel>()).GetIsPremiumCurrencyVisible();
+      this.IsUnlocked = eventData.GetPayloadAs<SaveModel>().GetIsPremiumCurrencyVisible();
     }
   }
 }

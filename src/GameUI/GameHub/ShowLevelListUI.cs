@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace GameUI.GameHub
 {
-  public class ShowLevelListUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>, IGameEventReceiverBase
+  public class ShowLevelListUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>
   {
     [SerializeField]
     private Button m_onShowLevelListPopup;
@@ -16,7 +16,7 @@ namespace GameUI.GameHub
     public void Setup(UnityAction OnShowListClicked)
     {
       this.m_onShowLevelListPopup.onClick.AddListener(OnShowListClicked);
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      GameEventManager.RegisterForEvents(this);
     }
 
     public bool IsUnlocked
@@ -36,7 +36,7 @@ namespace GameUI.GameHub
     {
       if (!eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.Loaded))
         return;
-      this.IsUnlocked = ((SaveModel) eventData.GetPayloadAs<SaveModel>()).GetIsLevelListButtonVisible();
+      this.IsUnlocked = eventData.GetPayloadAs<SaveModel>().GetIsLevelListButtonVisible();
     }
   }
 }

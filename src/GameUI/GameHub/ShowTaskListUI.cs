@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace GameUI.GameHub
 {
-  public class ShowTaskListUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>, IGameEventReceiverBase
+  public class ShowTaskListUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>
   {
     [SerializeField]
     private Button m_onShowTaskListPopup;
@@ -16,7 +16,7 @@ namespace GameUI.GameHub
     public void Setup(UnityAction OnShowTasksClicked)
     {
       this.m_onShowTaskListPopup.onClick.AddListener(OnShowTasksClicked);
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      GameEventManager.RegisterForEvents(this);
     }
 
     public bool IsUnlocked
@@ -36,7 +36,7 @@ namespace GameUI.GameHub
     {
       if (!eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.Loaded))
         return;
-      this.IsUnlocked = ((SaveModel) eventData.GetPayloadAs<SaveModel>()).GetIsTaskListButtonVisible();
+      this.IsUnlocked = eventData.GetPayloadAs<SaveModel>().GetIsTaskListButtonVisible();
     }
   }
 }

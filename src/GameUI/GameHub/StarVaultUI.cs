@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace GameUI.GameHub
 {
-  public class StarVaultUI : SpendableUI, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>, IGameEventReceiverBase
+  public class StarVaultUI : SpendableUI, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>
   {
     [SerializeField]
     private Text m_numberOfStarsInBank;
@@ -15,7 +15,7 @@ namespace GameUI.GameHub
     public void Setup(int numberOfStars)
     {
       this.UpdateUI(numberOfStars);
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      GameEventManager.RegisterForEvents(this);
     }
 
     public void UpdateUI(int numberOfStars)
@@ -40,7 +40,7 @@ namespace GameUI.GameHub
     {
       if (!eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.Loaded))
         return;
-      this.IsUnlocked = ((SaveModel) eventData.GetPayloadAs<SaveModel>()).GetIsStarVaultVisible();
+      this.IsUnlocked = eventData.GetPayloadAs<SaveModel>().GetIsStarVaultVisible();
     }
   }
 }
