@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace GameUI.GameHub
 {
-  public class PrestigeUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>, IGameEventReceiverBase
+  public class PrestigeUI : MonoBehaviour, IUnlockableGraphic, IGameEventReceiver<SaveSystemEvent>
   {
     [SerializeField]
     private ParticleSystem m_fillBarFX;
@@ -26,17 +26,17 @@ namespace GameUI.GameHub
     {
       this.m_progressWidth = this.m_progress.GetComponent<RectTransform>().sizeDelta.x;
       this.UpdateUI(currentPrestigeLevel, currentPrestigeProgress, totalXpNeeded);
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      GameEventManager.RegisterForEvents(this);
     }
 
     public void UpdateUI(int currentPrestigeLevel, int currentPrestigeProgress, int totalXpNeeded)
     {
       this.m_currentPrestigeLevel.text = currentPrestigeLevel.ToString();
-      this.m_currentPrestigeProgress.text = string.Format("{0} / {1}", (object) currentPrestigeProgress, (object) totalXpNeeded);
+      this.m_currentPrestigeProgress.text = string.Format("{0} / {1}", currentPrestigeProgress, totalXpNeeded);
       this.m_progress.fillAmount = (float) currentPrestigeProgress / (float) totalXpNeeded;
-      if ((double) Mathf.Abs((float) (currentPrestigeProgress - (int) this.m_previousPrestigeProgress)) <= 1.40129846432482E-45)
+      if (Mathf.Abs((float) (currentPrestigeProgress - (int) this.m_previousPrestigeProgress)) <= Mathf.Epsilon)
         return;
-      this.m_previousPrestigeProgress = (float) currentPrestigeProgress;
+      this.m_previousPrestigeProgress = currentPrestigeProgress;
       this.m_fillBarFX.gameObject.SetActive(true);
       this.m_fillBarFX.Play();
       this.m_fillBarFX.transform.localPosition = Vector3.Lerp(new Vector3(0.0f, 0.0f, -10f), new Vector3(this.m_progressWidth, 0.0f, 0.0f), this.m_progress.fillAmount);
@@ -63,7 +63,7 @@ namespace GameUI.GameHub
     {
       if (!eventData.IsEventType(SaveSystemEvent.eSaveSystemEvent.Loaded))
         return;
-      this.IsUnlocked = ((SaveModel) eventData.GetPayloadAs<SaveModel>()).GetIsPrestigeVisible();
+      this.IsUnlocked = eventData.GetPayloadAs<SaveModel>().GetIsPrestigeVisible();
     }
   }
 }
