@@ -11,7 +11,7 @@ using Utilities.RuntimeLinking;
 
 namespace GameUI.GameHub
 {
-  public class HubUI : UIScreen, IGameEventReceiver<CurrencyEvent>, IGameEventReceiver<TaskActionEvent>, IGameEventReceiverBase
+  public class HubUI : UIScreen, IGameEventReceiver<CurrencyEvent>, IGameEventReceiver<TaskActionEvent>
   {
     [SerializeField]
     private PrestigeUI m_prestigeUIPrefab;
@@ -55,14 +55,14 @@ namespace GameUI.GameHub
 
     public void Initialise(MapTemplate room)
     {
-      this.m_prestigeUI = UnityEngine.Object.Instantiate<PrestigeUI>(this.m_prestigeUIPrefab, this.transform, false);
-      this.m_starVaultUI = UnityEngine.Object.Instantiate<StarVaultUI>(this.m_starVaultUIPrefab, this.transform, false);
-      this.m_energyUI = UnityEngine.Object.Instantiate<EnergyUI>(this.m_energyUIPrefab, this.transform, false);
-      this.m_currencyUI = UnityEngine.Object.Instantiate<PremiumCurrencyUI>(this.m_currencyUIPrefab, this.transform, false);
-      this.m_commonMagicUI = UnityEngine.Object.Instantiate<CommonMagicUI>(this.m_commonMagicUIPrefab, this.transform, false);
-      this.m_specialMagicUI = UnityEngine.Object.Instantiate<SpecialMagicUI>(this.m_specialMagicUIPrefab, this.transform, false);
-      this.m_showLevelList = UnityEngine.Object.Instantiate<ShowLevelListUI>(this.m_showLevelListPrefab, this.transform, false);
-      this.m_showTaskList = UnityEngine.Object.Instantiate<ShowTaskListUI>(this.m_showTaskListPrefab, this.transform, false);
+      this.m_prestigeUI = Instantiate(this.m_prestigeUIPrefab, this.transform, false);
+      this.m_starVaultUI = Instantiate(this.m_starVaultUIPrefab, this.transform, false);
+      this.m_energyUI = Instantiate(this.m_energyUIPrefab, this.transform, false);
+      this.m_currencyUI = Instantiate(this.m_currencyUIPrefab, this.transform, false);
+      this.m_commonMagicUI = Instantiate(this.m_commonMagicUIPrefab, this.transform, false);
+      this.m_specialMagicUI = Instantiate(this.m_specialMagicUIPrefab, this.transform, false);
+      this.m_showLevelList = Instantiate(this.m_showLevelListPrefab, this.transform, false);
+      this.m_showTaskList = Instantiate(this.m_showTaskListPrefab, this.transform, false);
       this.m_prestigeUI.Setup(0, 0, 100);
       this.m_starVaultUI.Setup(0);
       this.m_energyUI.Setup(new UnityAction(this.OnGetMoreEnergy));
@@ -71,9 +71,9 @@ namespace GameUI.GameHub
       this.m_specialMagicUI.Setup(0);
       this.m_showLevelList.Setup(new UnityAction(this.OnShowLevelList));
       this.m_showTaskList.Setup(new UnityAction(this.OnShowTaskList));
-      foreach (Component component in this.GetComponentsInChildren<ClaimRuntimeLink>())
-        (component as ClaimRuntimeLink).Bind();
-      GameEventManager.RegisterForEvents((IGameEventReceiverBase) this);
+      foreach (ClaimRuntimeLink link in this.GetComponentsInChildren<ClaimRuntimeLink>())
+        link.Bind();
+      GameEventManager.RegisterForEvents(this);
     }
 
     public bool HasFlag(HubUI.eHubElements flag)
@@ -142,7 +142,7 @@ namespace GameUI.GameHub
 
     private void OnGetMoreCurrency()
     {
-      GameEventManager.FireEvent<CurrencyEvent>(new CurrencyEvent(CurrencyEvent.eEventInfo.NotEnoughCoins, (object) new object[2]));
+      GameEventManager.FireEvent<CurrencyEvent>(new CurrencyEvent(CurrencyEvent.eEventInfo.NotEnoughCoins, new object[2]));
     }
 
     private void OnGetMoreEnergy()
@@ -161,17 +161,17 @@ namespace GameUI.GameHub
 
     public void OnEventReceived(CurrencyEvent eventData)
     {
-      CurrencyManager.Currencies payloadAs1 = eventData.GetPayloadAs<CurrencyManager.Currencies>();
-      if (payloadAs1 != null)
+      CurrencyManager.Currencies currencies = eventData.GetPayloadAs<CurrencyManager.Currencies>();
+      if (currencies != null)
       {
-        this.UpdateCurrencies(payloadAs1);
+        this.UpdateCurrencies(currencies);
       }
       else
       {
-        GameEvent.BoxedValue payloadAs2 = eventData.GetPayloadAs<GameEvent.BoxedValue>();
-        if (payloadAs2 == null)
+        GameEvent.BoxedValue magic = eventData.GetPayloadAs<GameEvent.BoxedValue>();
+        if (magic == null)
           return;
-        this.m_commonMagicUI.UpdateUI((int) payloadAs2.FloatValue);
+        this.m_commonMagicUI.UpdateUI((int) magic.FloatValue);
       }
     }
 
