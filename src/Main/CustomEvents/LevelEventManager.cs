@@ -329,26 +329,26 @@ namespace Main.CustomEvents
                 finished();
             }
             level.CollectMana(m_gameFlowManager.HasWon);
-            var analyticData2 = new AnalyticData();
+            var levelEndData = new AnalyticData();
             LevelSessionData session = SingletonManager.Get<SessionData>().GetCurrentLevelSessionData();
-            analyticData2.SetLevelData(level.GetIndex(), level.ManaCollectedThisPlay, session.GetMovesRemainingBeforeLastHurrah(), session.GetHarvestLeft());
+            levelEndData.SetLevelData(level.GetIndex(), level.ManaCollectedThisPlay, session.GetMovesRemainingBeforeLastHurrah(), session.GetHarvestLeft());
             if (m_gameFlowManager.HasWon)
             {
                 GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.LevelWasWon){EventPayload = level});
 
-                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.LevelWon, analyticData2));
+                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.LevelWon, levelEndData));
             }
             else
             {
                 GameEventManager.FireEvent<LevelEvent>(new LevelEvent(LevelEvent.eLevelEvent.LevelWasLost){EventPayload = level});
 
-                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.LevelLost, analyticData2));
+                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.LevelLost, levelEndData));
                 
                 m_currencyManager.LoseLevel();
             }
             if (level.TotalAvailableMana <= level.TotalCollectedMana && level.TotalAvailableMana > 0f)
             {
-                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.CollectedAllMana, analyticData2));
+                GameEventManager.FireEvent<AnalyticEvent>(new AnalyticEvent(AnalyticEvent.eAnalyticEvent.CollectedAllMana, levelEndData));
             }
             CleanPopups();
             if (m_uiCoordinator.IsOpen<WinLevelPopupUI>())
