@@ -39,8 +39,8 @@ public class ScreenGrabberElement : MonoBehaviour
 			this._rawImage.uvRect = new Rect(
 				0f,
 				0f,
-				(Screen.width / 1f) / (float)this._rawImage.texture.width,
-				(Screen.height / 1f) / (float)this._rawImage.texture.height);
+				Screen.width / (float)this._rawImage.texture.width,
+				Screen.height / (float)this._rawImage.texture.height);
 		}
     }
 
